@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Linq;
+using System;
+
+namespace HotfixScript.PropertyData
+{
+    /// <summary>
+    /// Holds the list of active effects as a single indexed field.
+    /// </summary>
+    public class BuffBag : PropertyBasics
+    {
+        public BuffPro[] buffPros;
+        public BuffBag()
+        {
+        }
+        public BuffBag(byte[] bytes)
+        {
+            int index = 0;
+            ApplyBytes(bytes, ref index);
+        }
+        public BuffBag(byte[] bytes, ref int index)
+        {
+            ApplyBytes(bytes, ref index);
+        }
+        public override void ApplyBytes(byte[] bytes, ref int index)
+        {
+            Dictionary<int, int[]> dir = new System.Collections.Generic.Dictionary<int, int[]>();
+            string[] ipAd = BtConvent.ReadLengthString(bytes, ref index).Split(new char[] { ';' });
+            for (int i = 0; i < ipAd.Length; i++)
+            {
+                if (!string.IsNullOrEmpty(ipAd[i]))
+                {
+                    var tepIp = ipAd[i].Split(new char[] { ',' });
+                    int tepInt;
+                    int.TryParse(tepIp[0], out tepInt);
+                    int intIp;
+                    int.TryParse(tepIp[1], out intIp);
+                    int intPort;
+                    int.TryParse(tepIp[2], out intPort);
+                    dir.Add(tepInt, new int[] { intIp, intPort });
+                }
+            }
+            bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            if (dir.ContainsKey(1))
+            {
+                var bytes1 = BtConvent.ArraySubToCount(bytes, dir[1][0], dir[1][1]);
+                int index1 = 0;
+                var aCount = BtConvent.ReadInt(bytes1, ref index1); ;
+                // Each effect needs at least its 4-byte length prefix, which bounds the count
+                // before the array is allocated.
+                if (aCount < 0 || aCount > (bytes1.Length - index1) / 4)
+                {
+                    throw new ArgumentOutOfRangeException("bytes");
+                }
+                buffPros = new BuffPro[aCount];
+                for (int i = 0; i < aCount; i++)
+                {
+                    var len = BtConvent.ReadInt(bytes1, ref index1);
+                    int pIndex = 0;
+                    // The effect is parsed from a copy limited to its declared length, so a short
+                    // or long element cannot shift the next one.
+                    buffPros[i] = new BuffPro(BtConvent.ArraySubToCount(bytes1, index1, len), ref pIndex);
+                    index1 += len;
+                }
+            }
+            else
+            {
+                buffPros = new BuffPro[0];
+            }
+
+        }
+
+        public override byte[] GetBytes()
+        {
+            Dictionary<int, byte[]> dir = new System.Collections.Generic.Dictionary<int, byte[]>();
+            // Nothing is written when the list is null or empty, and reading that back gives an
+            // empty array.
+            if (buffPros != null && buffPros.Length > 0)
+            {
+                List<byte> a = new System.Collections.Generic.List<byte>();
+                a.AddRange(BitConverter.GetBytes(buffPros.Length));
+                for (int i = 0; i < buffPros.Length; i++)
+                {
+                    var tepByte = buffPros[i].GetBytes();
+                    a.AddRange(BitConverter.GetBytes(tepByte.Length));
+                    a.AddRange(tepByte);
+                }
+                dir.Add(1, a.ToArray());
+            }
+            string indexJson = "";
+            var enumerator = dir.GetEnumerator();
+            List<byte> jsonBytes = new List<byte>();
+            while (enumerator.MoveNext())
+            {
+                var item = enumerator.Current;
+                int vCount = item.Value.Length;
+                // With one field the header is "1,0,N;" where N is 4 plus, per effect, 4 plus that
+                // effect's size.
+                indexJson += item.Key + "," + (jsonBytes.Count) + "," + (vCount) + ";";
+                jsonBytes.AddRange(item.Value);
+            }
+            var jsonByte = BtConvent.GetStringBytes(indexJson);
+            List<byte> allByte = new System.Collections.Generic.List<byte>();
+            allByte.AddRange(BitConverter.GetBytes(jsonByte.Length));
+            allByte.AddRange(jsonByte);
+            allByte.AddRange(jsonBytes);
+            return allByte.ToArray();
+
+        }
+    }
+}

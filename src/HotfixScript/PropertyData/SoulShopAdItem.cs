@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using System;
+
+namespace HotfixScript.PropertyData
+{
+    /// <summary>
+    /// Shop reward entry holding a summoner id and a star level.
+    /// </summary>
+    public class SoulShopAdItem
+    {
+        public int summonerId;
+        public int starLevel;
+        public SoulShopAdItem()
+        {
+        }
+        public SoulShopAdItem(byte[] bytes)
+        {
+            int index = 0;
+            ApplyBytes(bytes, ref index);
+        }
+        public SoulShopAdItem(byte[] bytes, ref int index)
+        {
+            ApplyBytes(bytes, ref index);
+        }
+        public void ApplyBytes(byte[] bytes, ref int index)
+        {
+            Dictionary<int, int[]> dir = new System.Collections.Generic.Dictionary<int, int[]>();
+            string[] ipAd = BtConvent.ReadLengthString(bytes, ref index).Split(new char[] { ';' });
+            for (int i = 0; i < ipAd.Length; i++)
+            {
+                if (!string.IsNullOrEmpty(ipAd[i]))
+                {
+                    var tepIp = ipAd[i].Split(new char[] { ',' });
+                    int tepInt;
+                    int.TryParse(tepIp[0], out tepInt);
+                    int intIp;
+                    int.TryParse(tepIp[1], out intIp);
+                    int intPort;
+                    int.TryParse(tepIp[2], out intPort);
+                    dir.Add(tepInt, new int[] { intIp, intPort });
+                }
+            }
+            bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            // A missing key leaves the field at its current value, 0 on a new instance.
+            if (dir.ContainsKey(1))
+            {
+                var aindex = dir[1][0];
+                // The value is read as a 4-byte int at its header offset, whatever length the
+                // header records.
+                this.summonerId = BtConvent.ReadInt(bytes, ref aindex);
+            }
+            if (dir.ContainsKey(2))
+            {
+                var aindex = dir[2][0];
+                this.starLevel = BtConvent.ReadInt(bytes, ref aindex);
+            }
+
+        }
+
+        public byte[] GetBytes()
+        {
+            Dictionary<int, byte[]> dir = new System.Collections.Generic.Dictionary<int, byte[]>();
+            // Both fields are always written, so the header is "1,0,4;2,4,4;".
+            dir.Add(1, BitConverter.GetBytes(this.summonerId));
+            dir.Add(2, BitConverter.GetBytes(this.starLevel));
+            string indexJson = "";
+            var enumerator = dir.GetEnumerator();
+            List<byte> jsonBytes = new List<byte>();
+            while (enumerator.MoveNext())
+            {
+                var item = enumerator.Current;
+                int vCount = item.Value.Length;
+                indexJson += item.Key + "," + (jsonBytes.Count) + "," + (vCount) + ";";
+                jsonBytes.AddRange(item.Value);
+            }
+            var jsonByte = BtConvent.GetStringBytes(indexJson);
+            List<byte> allByte = new System.Collections.Generic.List<byte>();
+            allByte.AddRange(BitConverter.GetBytes(jsonByte.Length));
+            allByte.AddRange(jsonByte);
+            allByte.AddRange(jsonBytes);
+            return allByte.ToArray();
+
+        }
+    }
+}

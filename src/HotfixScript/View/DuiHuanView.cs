@@ -1,0 +1,118 @@
+using System;
+using UIFramework;
+using UnityEngine;
+using HotfixScript.PropertyData;
+using DataConfig;
+using HotfixScript.Runtime;
+using HUnityFrame;
+
+namespace HotfixScript.View
+{
+	//兑换界面
+	class DuiHuanView : UICompBase
+	{
+		int goldRatio,goldDailyFreeNum, goldDailyTotalNum;
+		int zhuanshiNum, zhuanshiDailyFreeNum, zhuanshiDailyTotalNum;
+
+		/// <summary>
+		/// Config entries 14 and 15 are comma lists in the order ratio, daily free count, daily
+		/// total count, ad slot. Fewer than four fields throws in the constructor.
+		/// </summary>
+		string adSlot1 = "", adSlot2 = "";
+		public DuiHuanView(AComponent aComponent) : base(aComponent)
+		{
+
+			uiACom.SetButtonClickEvent("ButtonFree1", OnButtonFree1);
+			uiACom.SetButtonClickEvent("ButtonFree2", OnButtonFree2);
+			var str1 = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 14);
+			var str2 = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 15);
+			var strs1 = str1.Split(',');
+			var strs2 = str2.Split(',');
+			int.TryParse(strs1[0], out goldRatio);
+			int.TryParse(strs1[1], out goldDailyFreeNum);
+			int.TryParse(strs1[2], out goldDailyTotalNum);
+			adSlot1 = strs1[3];
+			int.TryParse(strs2[0], out zhuanshiNum);
+			int.TryParse(strs2[1], out zhuanshiDailyFreeNum);
+			int.TryParse(strs2[2], out zhuanshiDailyTotalNum);
+			adSlot2 = strs2[3];
+
+		}
+
+		protected override void OnShow()
+		{
+			uiACom.GetComp<UITextMeshProCus>("TextAward1").text = BattleRuntime.Instance.levelRuntime.addLevelGold.CalcMaxValueRatio(goldRatio*0.01f).ToNumberString();
+			uiACom.GetComp<UITextMeshProCus>("TextAward2").text = zhuanshiNum.ToString();
+			// duihuanNum1 and duihuanNum2 count uses today, so the label shows uses so far against
+			// the total, not the remaining uses.
+			var ad1 = PlayerDatas.Instance.duihuanAdPro.duihuanNum1;
+			var ad2 = PlayerDatas.Instance.duihuanAdPro.duihuanNum2;
+			uiACom.GetComp<UITextMeshProCus>("TextDaily1").text = string.Format("（今日可用{0}/{1}）", ad1, goldDailyTotalNum);
+			uiACom.GetComp<UITextMeshProCus>("TextDaily2").text = string.Format("（今日可用{0}/{1}）", ad2, zhuanshiDailyTotalNum);
+			// The ad icon appears once the free uses are spent, which is when the next use needs
+			// an ad.
+			uiACom.GetGameObject("ImageAd1").SetActive(ad1 >= goldDailyFreeNum);
+			uiACom.GetGameObject("ImageAd2").SetActive(ad2 >= zhuanshiDailyFreeNum);
+		}
+
+		void OnButtonFree1()
+		{
+			var ad = PlayerDatas.Instance.duihuanAdPro.duihuanNum1;
+			if (ad >= goldDailyTotalNum)
+			{
+				EventSystem.Instance.CallEvent(EventEnum.PopupText, "今日次数已用完");
+				return;
+			}
+			// The first goldDailyFreeNum uses pay out at once. After that each use needs a watched
+			// ad, up to goldDailyTotalNum.
+			if (ad < goldDailyFreeNum)
+			{
+				PushGold();
+				return;
+			}
+			PanleAdapterComp.Instance.LoadRewardAd(adSlot1, PushGold);
+		}
+
+		void OnButtonFree2()
+		{
+			var ad = PlayerDatas.Instance.duihuanAdPro.duihuanNum2;
+			if (ad >= zhuanshiDailyTotalNum)
+			{
+				EventSystem.Instance.CallEvent(EventEnum.PopupText, "今日次数已用完");
+				return;
+			}
+			if (ad < zhuanshiDailyFreeNum)
+			{
+				PushZhuanshi();
+				return;
+			}
+			PanleAdapterComp.Instance.LoadRewardAd(adSlot2, PushZhuanshi);
+		}
+
+		void PushGold()
+		{
+			// The first use of the day by either counter stamps the server time on duihuanAdPro,
+			// and that stamp is shared by both counters.
+			if(PlayerDatas.Instance.duihuanAdPro.duihuanNum1 == 0 && PlayerDatas.Instance.duihuanAdPro.duihuanNum2 == 0)
+			{
+				PlayerDatas.Instance.duihuanAdPro.dateTime = PlatformDataComp.Instance.serverTime.ToString();
+			}
+			PlayerDatas.Instance.duihuanAdPro.duihuanNum1++;
+			PlayerDatas.Instance.Gold += BattleRuntime.Instance.levelRuntime.addLevelGold.CalcMaxValueRatio(goldRatio * 0.01f);
+			EventSystem.Instance.CallEvent(EventEnum.PlayerGold);
+			// Calls OnShow again so the counters and ad icons show the new use count.
+			OnShow();
+		}
+
+		void PushZhuanshi()
+		{
+			if (PlayerDatas.Instance.duihuanAdPro.duihuanNum1 == 0 && PlayerDatas.Instance.duihuanAdPro.duihuanNum2 == 0)
+			{
+				PlayerDatas.Instance.duihuanAdPro.dateTime = PlatformDataComp.Instance.serverTime.ToString();
+			}
+			PlayerDatas.Instance.duihuanAdPro.duihuanNum2++;
+			PlayerDatas.Instance.AddMoney(zhuanshiNum);
+			OnShow();
+		}
+	}
+}
