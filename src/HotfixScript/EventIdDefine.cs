@@ -112,6 +112,14 @@ namespace HotfixScript
         public const int LoginSuccess = 50;
         //在丛界中选中怪兽
         public const int BattleSelectMonsterInfo = 51;
+        //切换工具栏页签
+        public const int ToolbarChangeItem = 52;
+        //设置战斗场景显示
+        public const int BattleSceneSet = 53;
+        //阵型中聚焦英雄
+        public const int SummonerFormationFocus = 54;
+        //点击战斗buff列表项
+        public const int ClickBattleBuffListItem = 55;
 
         //场景切换通知
         public const int SceneChange = 10001;
@@ -133,6 +141,8 @@ namespace HotfixScript
         /// 回到房间刷新玩家数据
         /// </summary>
         public const int GuideEnterHome = 100001;
+        //引导检查
+        public const int GuideCheck = 100002;
 
     }
 }

@@ -120,12 +120,12 @@ namespace HotfixScript.Runtime
             formationSummonerDic = new Dictionary<int, SummonerCombat>();
             mainRole = this.AddEntityObject<PlayerCombat>();
             mainRole.InitConfig(PlayerDatas.Instance.PlayerFormationId);
-            EventSystem.Instance.AddEvent<int, int>(EventEnum.EventThreeCardSelect, OnThreeCardSelect);
-            EventSystem.Instance.AddEvent(EventEnum.EventOpenFormationEdit, OnOpenFormationEdit);
-            EventSystem.Instance.AddEvent(EventEnum.EventCloseFormationEdit, OnCloseFormationEdit);
-            EventSystem.Instance.AddEvent<int, int, bool>(EventEnum.EventSetUnitCambatFormation, OnSetUnitCambatFormation);
-            EventSystem.Instance.AddEvent<int>(EventEnum.EventUseSkill, OnUseSkill);
-            EventSystem.Instance.AddEvent<int, bool>(EventEnum.EventSetUnitActiveByFormation, OnSetUnitActiveByFormation);
+            EventSystem.Instance.AddEvent<int, int>(EventIdDefine.ThreeCardSelect, OnThreeCardSelect);
+            EventSystem.Instance.AddEvent(EventIdDefine.OpenFormationEdit, OnOpenFormationEdit);
+            EventSystem.Instance.AddEvent(EventIdDefine.CloseFormationEdit, OnCloseFormationEdit);
+            EventSystem.Instance.AddEvent<int, int, bool>(EventIdDefine.SetUnitCambatFormation, OnSetUnitCambatFormation);
+            EventSystem.Instance.AddEvent<int>(EventIdDefine.SkillUseEvent, OnUseSkill);
+            EventSystem.Instance.AddEvent<int, bool>(EventIdDefine.SetUnitActiveByFormation, OnSetUnitActiveByFormation);
             // Treasures are refreshed before summoners, so treasure bonuses are already applied
             // when RefshFormationSummoner calls CalcProperty.
             RefshTreasure();
@@ -134,12 +134,12 @@ namespace HotfixScript.Runtime
 
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent<int, int>(EventEnum.EventThreeCardSelect, OnThreeCardSelect);
-            EventSystem.Instance.RemoveEvent(EventEnum.EventOpenFormationEdit, OnOpenFormationEdit);
-            EventSystem.Instance.RemoveEvent(EventEnum.EventCloseFormationEdit, OnCloseFormationEdit);
-            EventSystem.Instance.RemoveEvent<int, int, bool>(EventEnum.EventSetUnitCambatFormation, OnSetUnitCambatFormation);
-            EventSystem.Instance.RemoveEvent<int>(EventEnum.EventUseSkill, OnUseSkill);
-            EventSystem.Instance.RemoveEvent<int, bool>(EventEnum.EventSetUnitActiveByFormation, OnSetUnitActiveByFormation);
+            EventSystem.Instance.RemoveEvent<int, int>(EventIdDefine.ThreeCardSelect, OnThreeCardSelect);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.OpenFormationEdit, OnOpenFormationEdit);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.CloseFormationEdit, OnCloseFormationEdit);
+            EventSystem.Instance.RemoveEvent<int, int, bool>(EventIdDefine.SetUnitCambatFormation, OnSetUnitCambatFormation);
+            EventSystem.Instance.RemoveEvent<int>(EventIdDefine.SkillUseEvent, OnUseSkill);
+            EventSystem.Instance.RemoveEvent<int, bool>(EventIdDefine.SetUnitActiveByFormation, OnSetUnitActiveByFormation);
             // Handlers are removed before the base destroys children. Instance is cleared last
             // because child OnDestroy methods still call BattleRuntime.Instance.
             base.OnDestroy();
@@ -381,7 +381,7 @@ namespace HotfixScript.Runtime
             SummonerCombat summonerCombat = AddEntityObject<SummonerCombat>();
             summonerCombat.InitConfig(info, formationConfigId);
             formationSummonerDic.Add(formationConfigId, summonerCombat);
-            EventSystem.Instance.CallEvent<uint, bool>(EventEnum.EventPlayEffect, summonerCombat.objectId, true);
+            EventSystem.Instance.CallEvent<uint, bool>(EventIdDefine.SetUnitActive, summonerCombat.objectId, true);
         }
 
         /// <summary>
@@ -392,7 +392,7 @@ namespace HotfixScript.Runtime
         {
             PlayerDatas.Instance.AddSummonerd(summonerId, 1, 0);
             PlayerDatas.Instance.RemoveThreeDrop(threeId);
-            EventSystem.Instance.CallEvent<int>(EventEnum.EventThreeCardSelectOver, summonerId);
+            EventSystem.Instance.CallEvent<int>(EventIdDefine.SummonerAddChange, summonerId);
             
         }
 
@@ -419,11 +419,11 @@ namespace HotfixScript.Runtime
             {
                 if (formationId == 0)//下阵了 禁用
                 {
-                    EventSystem.Instance.CallEvent<uint, bool>(EventEnum.EventPlayEffect, mainRole.objectId, false);
+                    EventSystem.Instance.CallEvent<uint, bool>(EventIdDefine.SetUnitActive, mainRole.objectId, false);
                 }
                 else
                 {
-                    EventSystem.Instance.CallEvent<uint, bool>(EventEnum.EventPlayEffect, mainRole.objectId, true);
+                    EventSystem.Instance.CallEvent<uint, bool>(EventIdDefine.SetUnitActive, mainRole.objectId, true);
                 }
             }
             // Whatever slot was hidden on the previous drag step is shown again first, so at most
@@ -432,7 +432,7 @@ namespace HotfixScript.Runtime
             {
                 if (this.formationSummonerDic.ContainsKey(this.editTempFormationId))
                 {
-                    EventSystem.Instance.CallEvent<uint, bool>(EventEnum.EventPlayEffect, this.formationSummonerDic[this.editTempFormationId].objectId, true);
+                    EventSystem.Instance.CallEvent<uint, bool>(EventIdDefine.SetUnitActive, this.formationSummonerDic[this.editTempFormationId].objectId, true);
                 }
                 this.editTempFormationId = 0;
             }
@@ -444,7 +444,7 @@ namespace HotfixScript.Runtime
                 if (this.formationSummonerDic.ContainsKey(formationId))
                 {
                     this.editTempFormationId = formationId;
-                    EventSystem.Instance.CallEvent<uint, bool>(EventEnum.EventPlayEffect, this.formationSummonerDic[formationId].objectId, false);
+                    EventSystem.Instance.CallEvent<uint, bool>(EventIdDefine.SetUnitActive, this.formationSummonerDic[formationId].objectId, false);
                 }
             }
             else
@@ -571,7 +571,7 @@ namespace HotfixScript.Runtime
         public void AddCalcPropertyUnitValue(PropertyUnitType unitType, DictionaryClass<int, PropertyValue> addProperty, bool add)
         {
             battleBuffComp.AddCalcPropertyUnitValue(unitType, addProperty, add);
-            EventSystem.Instance.CallEvent(EventEnum.EventChangeBaseValue);
+            EventSystem.Instance.CallEvent(EventIdDefine.PropertyChange);
         }
         public void OnUseSkill(int configId)
         {
@@ -603,7 +603,7 @@ namespace HotfixScript.Runtime
                     AddBuff(config.buffId[i]);
                 }
             }
-            EventSystem.Instance.CallEvent<int>(EventEnum.EventUseSkillOver, skillPro.Id);
+            EventSystem.Instance.CallEvent<int>(EventIdDefine.SkillCDSetEvent, skillPro.Id);
         }
         private void OnSetUnitActiveByFormation(int summonerId, bool isActive)
         {
@@ -612,7 +612,7 @@ namespace HotfixScript.Runtime
             {
                 if (this.formationSummonerDic.ContainsKey(formationData.configId))
                 {
-                    EventSystem.Instance.CallEvent<uint, bool>(EventEnum.EventPlayEffect, this.formationSummonerDic[formationData.configId].objectId, isActive);
+                    EventSystem.Instance.CallEvent<uint, bool>(EventIdDefine.SetUnitActive, this.formationSummonerDic[formationData.configId].objectId, isActive);
                 }
             }
         }

@@ -27,7 +27,7 @@ namespace HotfixScript.Runtime
             this.isHit = isHit;
             // target.position is read once here, so the projectile flies to where the target was
             // at launch.
-            EventSystem.Instance.CallEvent<int, float, Vector2, Vector2>(EventEnum.EventUseBullet, bulletId, hurtTime, pos, target.position);
+            EventSystem.Instance.CallEvent<int, float, Vector2, Vector2>(EventIdDefine.CreateBullet, bulletId, hurtTime, pos, target.position);
             enabled = true;
         }
 

@@ -46,7 +46,7 @@ namespace HotfixScript.Runtime
             set
             {
                 PlayerDatas.Instance.CurrLevelId = value;
-                EventSystem.Instance.CallEvent((int)Game_Event.change_LevelId);
+                EventSystem.Instance.CallEvent((int)EventIdDefine.BattleLevelChange);
             }
         }
 
@@ -62,7 +62,7 @@ namespace HotfixScript.Runtime
             set
             {
                 PlayerDatas.Instance.Gold = value;
-                EventSystem.Instance.CallEvent((int)Game_Event.change_gold);
+                EventSystem.Instance.CallEvent((int)EventIdDefine.GoldUpdate);
             }
         }
 
@@ -275,7 +275,7 @@ namespace HotfixScript.Runtime
                     monsterCombatList.Add(combat);
                 }
 
-                EventSystem.Instance.CallEvent((int)Game_Event.crate_monster);
+                EventSystem.Instance.CallEvent((int)EventIdDefine.LevelHpChange);
             }
         }
 
@@ -305,7 +305,7 @@ namespace HotfixScript.Runtime
             // upLostLevelPro, which NextLevelMonster stores each time it advances.
             if (currLevelId - 1 == PlayerDatas.Instance.upLostLevelPro.levelId)
             {
-                EventSystem.Instance.CallEvent((int)Game_Event.show_tip, "挑战失败");
+                EventSystem.Instance.CallEvent((int)EventIdDefine.PopupText, "挑战失败");
 
                 //还原数据
                 addLevelGold = new NumberSuperValue(PlayerDatas.Instance.upLostLevelPro.numberAddLevelGold);//倒退到上一个关卡的金币爆率
@@ -364,7 +364,7 @@ namespace HotfixScript.Runtime
                     monsterCombatList.Add(combat);
                 }
 
-                EventSystem.Instance.CallEvent((int)Game_Event.crate_monster);
+                EventSystem.Instance.CallEvent((int)EventIdDefine.LevelHpChange);
             }
         }
 
@@ -513,8 +513,8 @@ namespace HotfixScript.Runtime
 
             // Set after spawning; a clone, so later currHp subtraction leaves maxHp unchanged.
             currHp = maxHp.Clone();//当前血量
-            EventSystem.Instance.CallEvent((int)Game_Event.crate_monster);
-            EventSystem.Instance.CallEvent((int)Game_Event.change_LevelId);
+            EventSystem.Instance.CallEvent((int)EventIdDefine.LevelHpChange);
+            EventSystem.Instance.CallEvent((int)EventIdDefine.BattleLevelChange);
         }
 
         /// <summary>
@@ -579,7 +579,7 @@ namespace HotfixScript.Runtime
             // Shares the dictionary's instance, which the next refresh changes with +=.
             maxHp = levelHpInitDic[monsterType];//当前血量
             currHp = maxHp.Clone();//当前血量
-            EventSystem.Instance.CallEvent((int)Game_Event.crate_monster);
+            EventSystem.Instance.CallEvent((int)EventIdDefine.LevelHpChange);
         }
 
         public int GetBossMaxClamp()
@@ -621,7 +621,7 @@ namespace HotfixScript.Runtime
                 }
                 return;
             }
-            EventSystem.Instance.CallEvent((int)Game_Event.add_hurt, attack, target.position.x, target.position.y, attackHurtType, isHit);
+            EventSystem.Instance.CallEvent((int)EventIdDefine.PopupTextHurt, attack, target.position.x, target.position.y, attackHurtType, isHit);
 
             // A lethal hit removes only that monster's remaining hp from the stage, not the whole
             // attack.
@@ -663,7 +663,7 @@ namespace HotfixScript.Runtime
                 target.currHp -= attack;
                 currHp -= attack;
             }
-            EventSystem.Instance.CallEvent((int)Game_Event.crate_monster);
+            EventSystem.Instance.CallEvent((int)EventIdDefine.LevelHpChange);
         }
 
         /// <summary>
@@ -722,15 +722,15 @@ namespace HotfixScript.Runtime
                 //增加三选一卡
                 if (PlayerDatas.Instance.AddThreeDrop(dropValue))
                 {
-                    EventSystem.Instance.CallEvent((int)Game_Event.show_tip, "获得三选一卡");
+                    EventSystem.Instance.CallEvent((int)EventIdDefine.PopupText, "获得三选一卡");
 
-                    EventSystem.Instance.CallEvent((int)Game_Event.show_tip, 0, "+1");
+                    EventSystem.Instance.CallEvent((int)EventIdDefine.PopupText, 0, "+1");
                 }
             }
             else if (levelDrop.dropType == 2)
             {
                 PlayerDatas.Instance.AddToBattleBag(1, dropValue, 1);
-                EventSystem.Instance.CallEvent((int)Game_Event.show_tip, "获得特殊召唤卡");
+                EventSystem.Instance.CallEvent((int)EventIdDefine.PopupText, "获得特殊召唤卡");
             }
             else if (levelDrop.dropType == 3)
             {
@@ -738,7 +738,7 @@ namespace HotfixScript.Runtime
 
                 if (EquipConfigCategory.Instance.Contain(dropValue))
                 {
-                    EventSystem.Instance.CallEvent((int)Game_Event.show_tip, "获得装备：" + EquipConfigCategory.Instance.Get(dropValue).name);
+                    EventSystem.Instance.CallEvent((int)EventIdDefine.PopupText, "获得装备：" + EquipConfigCategory.Instance.Get(dropValue).name);
                 }
             }
         }
@@ -756,7 +756,7 @@ namespace HotfixScript.Runtime
                     // A click picks the first monster within 0.5 units.
                     if ((pos - monsterCombatList[i].position).magnitude < 0.5f)
                     {
-                        EventSystem.Instance.CallEvent((int)Game_Event.show_monster_popup, monsterCombatList[i].currHp, monsterCombatList[i].monsterConfig.Id);
+                        EventSystem.Instance.CallEvent((int)EventIdDefine.BattleSelectMonsterInfo, monsterCombatList[i].currHp, monsterCombatList[i].monsterConfig.Id);
                         break;
                     }
                 }

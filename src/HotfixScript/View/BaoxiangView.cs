@@ -66,7 +66,7 @@ namespace HotfixScript.View
             // totalSeco at which the chest unlocks.
             if (chestAwardPro.cds[index] > 0 && chestAwardPro.cds[index] > PlayerDatas.Instance.playerPro.totalSeco)
             {
-                EventSystem.Instance.CallEvent(EventEnum.PopupText, "这不可以急的哦，耐心等待吧!");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "这不可以急的哦，耐心等待吧!");
                 return;
             }
             chestWin.gameObject.SetActive(true);
@@ -90,7 +90,7 @@ namespace HotfixScript.View
             index = 1;
             if (chestAwardPro.cds[index] > 0 && chestAwardPro.cds[index] > PlayerDatas.Instance.playerPro.totalSeco)
             {
-                EventSystem.Instance.CallEvent(EventEnum.PopupText, "这不可以急的哦，耐心等待吧!");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "这不可以急的哦，耐心等待吧!");
                 return;
             }
             chestWin.gameObject.SetActive(true);
@@ -113,7 +113,7 @@ namespace HotfixScript.View
             index = 2;
             if (chestAwardPro.cds[index] > 0 && chestAwardPro.cds[index] > PlayerDatas.Instance.playerPro.totalSeco)
             {
-                EventSystem.Instance.CallEvent(EventEnum.PopupText, "这不可以急的哦，耐心等待吧!");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "这不可以急的哦，耐心等待吧!");
                 return;
             }
             chestWin.gameObject.SetActive(true);
@@ -152,7 +152,7 @@ namespace HotfixScript.View
             // The gold is recomputed at reward time, so it can differ from the preview if the
             // level changed during the ad.
             PlayerDatas.Instance.Gold += BattleRuntime.Instance.levelRuntime.addLevelGold.CalcMaxValueRatio(chestConfig.goldRatio * 0.01f);
-            EventSystem.Instance.CallEvent(EventEnum.PlayerGold);
+            EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
             //魂石
             PlayerDatas.Instance.AddSoul(chestConfig.soulNum);
 
@@ -165,9 +165,9 @@ namespace HotfixScript.View
                 SummonedConfig config = summonedConfigs[RandomHelper.random.Next(0, summonedConfigs.Count)];
                 PlayerDatas.Instance.AddSummonerd(config.Id, 1, 0);
             }
-            EventSystem.Instance.CallEvent(EventEnum.UpDateSummon, 0);
+            EventSystem.Instance.CallEvent(EventIdDefine.SummonerAddChange, 0);
 
-            EventSystem.Instance.CallEvent(EventEnum.PopupText, "宝箱获取成功");
+            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "宝箱获取成功");
             #endregion
         }
 

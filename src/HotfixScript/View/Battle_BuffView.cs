@@ -20,11 +20,11 @@ namespace HotfixScript.View
                 uiACom.GetGameObject("Item"), CreateHandle, DataHandle);
             // Re-shows the list whenever TopBuffShow fires; OnDestroy unregisters a new Event
             // wrapping the same method.
-            EventSystem.Instance.AddEvent(SytemEventID.TopBuffShow, new Event(OnShow));
+            EventSystem.Instance.AddEvent(EventIdDefine.BuffChangeEvent, new Event(OnShow));
         }
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent(SytemEventID.TopBuffShow, new Event(OnShow));
+            EventSystem.Instance.RemoveEvent(EventIdDefine.BuffChangeEvent, new Event(OnShow));
         }
 
         protected override void OnShow()
@@ -33,7 +33,7 @@ namespace HotfixScript.View
             // for an empty bag.
             if (PlayerDatas.Instance.buffBag.buffPros.Length > 0)
             {
-                EventSystem.Instance.CallEvent<int>(SytemEventID.ClickBattleBuffListItemEvent, 0);
+                EventSystem.Instance.CallEvent<int>(EventIdDefine.ClickBattleBuffListItem, 0);
             }
             scrollViewLoop.SetCount(PlayerDatas.Instance.buffBag.buffPros.Length);
         }

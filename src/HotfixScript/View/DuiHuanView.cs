@@ -60,7 +60,7 @@ namespace HotfixScript.View
 			var ad = PlayerDatas.Instance.duihuanAdPro.duihuanNum1;
 			if (ad >= goldDailyTotalNum)
 			{
-				EventSystem.Instance.CallEvent(EventEnum.PopupText, "今日次数已用完");
+				EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "今日次数已用完");
 				return;
 			}
 			// The first goldDailyFreeNum uses pay out at once. After that each use needs a watched
@@ -78,7 +78,7 @@ namespace HotfixScript.View
 			var ad = PlayerDatas.Instance.duihuanAdPro.duihuanNum2;
 			if (ad >= zhuanshiDailyTotalNum)
 			{
-				EventSystem.Instance.CallEvent(EventEnum.PopupText, "今日次数已用完");
+				EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "今日次数已用完");
 				return;
 			}
 			if (ad < zhuanshiDailyFreeNum)
@@ -99,7 +99,7 @@ namespace HotfixScript.View
 			}
 			PlayerDatas.Instance.duihuanAdPro.duihuanNum1++;
 			PlayerDatas.Instance.Gold += BattleRuntime.Instance.levelRuntime.addLevelGold.CalcMaxValueRatio(goldRatio * 0.01f);
-			EventSystem.Instance.CallEvent(EventEnum.PlayerGold);
+			EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
 			// Calls OnShow again so the counters and ad icons show the new use count.
 			OnShow();
 		}

@@ -29,10 +29,10 @@ namespace HotfixScript.View {
             // AssetComp is added, so a message sent while AssetComp initialises is still caught.
             this.AddMessageEvent("assetFinish", Start);
             this.AddEntityObject<AssetComp>();
-            EventSystem.Instance.AddEvent(WorldEventDefine.StartLoadGame, StartLoadGame);
+            EventSystem.Instance.AddEvent(EventIdDefine.LoginSuccess, StartLoadGame);
         }
         protected override void OnDestroy() {
-            EventSystem.Instance.RemoveEvent(WorldEventDefine.StartLoadGame, StartLoadGame);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.LoginSuccess, StartLoadGame);
             Instance = null;
         }
         void Start() {
@@ -54,16 +54,16 @@ namespace HotfixScript.View {
             // Loading views before this point would fail, since property, load and destroy
             // callbacks are only supplied here.
             UIManager.InitUI(LoadUIProperty, LoadAsset, DestroyAsset);
-            EventSystem.Instance.AddEvent(WorldEventDefine.EnterLogin, EnterLogin);
+            EventSystem.Instance.AddEvent(EventIdDefine.FadeViewInitFinish, EnterLogin);
             // The loading view opens only after InitUI. "Main" is then told that loading has
             // finished, and updates are switched on last.
-            UIManager.OpenView(UIViewId.UILoading);
+            UIManager.OpenView(UIConfigDefine.UIFadeInOutView);
             GameObject.Find("Main").SendMessage("LoadFinish");
             this.enabled = true;
         }
 
         void EnterLogin() {
-            UIManager.OpenView(UIViewId.UIMain);
+            UIManager.OpenView(UIConfigDefine.UIPopupTextView);
             UIManager.OpenView(10);
         }
 
@@ -80,7 +80,7 @@ namespace HotfixScript.View {
         /// </summary>
         public void ResetRefshAllGame() {
             foreach (var item in UIConfigCategory.Instance.GetAll()) {
-                if (item.Key != UIViewId.UILoading && item.Key != UIViewId.UIMain) {
+                if (item.Key != UIConfigDefine.UIFadeInOutView && item.Key != UIConfigDefine.UIPopupTextView) {
                     UIManager.CloseView(item.Key);
                 }
             }

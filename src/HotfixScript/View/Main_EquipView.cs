@@ -25,7 +25,7 @@ namespace HotfixScript.View
 
         protected override void OnShow()
         {
-            EventSystem.Instance.CallEvent(EventEnum.ToolbarChangeItem, 3);
+            EventSystem.Instance.CallEvent(EventIdDefine.ToolbarChangeItem, 3);
             equipDic = new Dictionary<int, List<EquipPro>>();
 
             for (int i = 0; i < PlayerDatas.Instance.battleBag.equips.Length; i++)

@@ -31,23 +31,23 @@ namespace HotfixScript.View
                                            uiACom.GetGameObject("ButtonMax").GetComponent<ImageCus>()
             };
 
-            EventSystem.Instance.AddEvent(EventEnum.PlayerBattlePropertyChanged, new Event(RefshBattlePro));
+            EventSystem.Instance.AddEvent(EventIdDefine.RolePropertyChange, new Event(RefshBattlePro));
             ///基础属性改变
-            EventSystem.Instance.AddEvent(EventEnum.PlayerBasePropertyChanged, new Event(RefshBattlePro));
+            EventSystem.Instance.AddEvent(EventIdDefine.PlayerUpLevel, new Event(RefshBattlePro));
 
             OnClickUpCount1();
         }
 
         protected override void OnShow()
         {
-            EventSystem.Instance.CallEvent(EventEnum.ToolbarChangeItem, 1);
+            EventSystem.Instance.CallEvent(EventIdDefine.ToolbarChangeItem, 1);
             RefshBattlePro();
         }
 
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent(EventEnum.PlayerBattlePropertyChanged, new Event(RefshBattlePro));
-            EventSystem.Instance.RemoveEvent(EventEnum.PlayerBasePropertyChanged, new Event(RefshBattlePro));
+            EventSystem.Instance.RemoveEvent(EventIdDefine.RolePropertyChange, new Event(RefshBattlePro));
+            EventSystem.Instance.RemoveEvent(EventIdDefine.PlayerUpLevel, new Event(RefshBattlePro));
         }
 
         /// <summary>

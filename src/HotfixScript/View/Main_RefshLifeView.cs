@@ -94,10 +94,10 @@ namespace HotfixScript.View
             int.TryParse(DataConfig.GameConfigCategory.Instance.Get(10).pamas, out int levelNum);
             if (PropertyData.PlayerDatas.Instance.battlePro.levelBossNum < levelNum)
             {
-                EventSystem.Instance.CallEvent(EventEnum.PopupText, "关卡数不足");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "关卡数不足");
                 return;
             }
-            EventSystem.Instance.CallEvent(EventEnum.ShowGuide, 4);
+            EventSystem.Instance.CallEvent(EventIdDefine.GuideCheck, 4);
             uiACom.GetGameObject("ImagePopup").SetActive(true);
             // Shows the soul stones this rebirth would give, before the player confirms.
             uiACom.GetComp<UITextMeshProCus>("TextLeft").text = PropertyData.PlayerDatas.Instance.GetSoulCalc().ToString();

@@ -33,17 +33,17 @@ namespace HotfixScript.View
 
             // Any UpDateEquip event recounts the list. The matching removal in OnDestroy stops the
             // handler from outliving the view.
-            EventSystem.Instance.AddEvent<int>(EventEnum.UpDateEquip, RefshScrollView);
+            EventSystem.Instance.AddEvent<int>(EventIdDefine.SkillUpLevelEvent, RefshScrollView);
         }
 
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent<int>(EventEnum.UpDateEquip, RefshScrollView);
+            EventSystem.Instance.RemoveEvent<int>(EventIdDefine.SkillUpLevelEvent, RefshScrollView);
         }
 
         protected override void OnShow()
         {
-            EventSystem.Instance.CallEvent(EventEnum.ShowGuide, 2);
+            EventSystem.Instance.CallEvent(EventIdDefine.GuideCheck, 2);
 
             // The config list is rebuilt on each show, so indexes from an earlier show must not be
             // kept.

@@ -54,7 +54,7 @@ namespace HotfixScript.View
 
             // Keeps the diamond count label current while this tab exists; removed again in
             // OnDestroy.
-            EventSystem.Instance.AddEvent(EventDefine.MoneyChange, new Event(RefshMoney));
+            EventSystem.Instance.AddEvent(EventIdDefine.SoulGoldUpdate, new Event(RefshMoney));
         }
         protected override void OnDestroy()
         {
@@ -65,7 +65,7 @@ namespace HotfixScript.View
                 timerEvent.isClose = true;
             }
             timerEvent = null;
-            EventSystem.Instance.RemoveEvent(EventDefine.MoneyChange, new Event(RefshMoney));
+            EventSystem.Instance.RemoveEvent(EventIdDefine.SoulGoldUpdate, new Event(RefshMoney));
         }
 
         protected override void OnShow()
@@ -137,24 +137,24 @@ namespace HotfixScript.View
         /// </summary>
         void OnButton()
         {
-           var acom= UIManager.OpenView(UIViewDefine.UIMessageBox);
+           var acom= UIManager.OpenView(UIConfigDefine.UIComfigCanelView);
             acom.CallEvent($"立即刷新需要消耗{forceRefshZhuanshi}钻石，确定吗？",0);
             // The listener is added per click and removed at the first result in ForceRefsh, so
             // each answer handles a single request.
-            EventSystem.Instance.AddEvent<bool>(EventDefine.MessageBoxResult, ForceRefsh);
+            EventSystem.Instance.AddEvent<bool>(EventIdDefine.ComfigCanelClickEvent, ForceRefsh);
         }
 
         void ForceRefsh(bool isOk)
         {
             // Removed before the result is checked so that a cancel also detaches it.
-            EventSystem.Instance.RemoveEvent<bool>(EventDefine.MessageBoxResult, ForceRefsh);
+            EventSystem.Instance.RemoveEvent<bool>(EventIdDefine.ComfigCanelClickEvent, ForceRefsh);
             if (isOk)
             {
                 // Money is checked again after confirmation because the balance may have changed
                 // while the box was open.
                 if (PlayerDatas.Instance.playerPro.money < forceRefshZhuanshi)
                 {
-                    EventSystem.Instance.CallEvent(EventDefine.ShowTips, "钻石不足");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "钻石不足");
                 }
                 else
                 {
@@ -190,7 +190,7 @@ namespace HotfixScript.View
             ShopAdSoulConfig shopAdSoulConfig = ShopAdSoulConfigCategory.Instance.Get(currSelectIndex + 1);
             if (PlayerDatas.Instance.playerPro.money < shopAdSoulConfig.money)
             {
-                EventSystem.Instance.CallEvent(EventDefine.ShowTips, "钻石不足");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "钻石不足");
             }
             else
             {

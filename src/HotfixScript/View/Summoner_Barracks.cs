@@ -63,16 +63,16 @@ namespace HotfixScript.View
                 CreateHandle, DataHandle);
 
 
-            EventSystem.Instance.AddEvent((int)EventTypeCus1.SummonerListRefsh, RefshScrollView);
-            EventSystem.Instance.AddEvent((int)EventTypeCus1.SummonerWinRefsh, RefshScrollView);
-            EventSystem.Instance.AddEvent((int)EventTypeCus1.SummonerDragFinish, DragUnitChangeFormationEnd);
-            EventSystem.Instance.AddEvent((int)EventTypeCus1.SummonerDragOpenEdit, OnOpenEdit);
-            EventSystem.Instance.AddEvent((int)EventTypeCus1.SummonerDragCloseEdit, OnCloseEdit);
+            EventSystem.Instance.AddEvent((int)EventIdDefine.SummonerAddChange, RefshScrollView);
+            EventSystem.Instance.AddEvent((int)EventIdDefine.SummonerStarLevel, RefshScrollView);
+            EventSystem.Instance.AddEvent((int)EventIdDefine.DragUnitChangeFormationEnd, DragUnitChangeFormationEnd);
+            EventSystem.Instance.AddEvent((int)EventIdDefine.OpenFormationEdit, OnOpenEdit);
+            EventSystem.Instance.AddEvent((int)EventIdDefine.CloseFormationEdit, OnCloseEdit);
 
             
             // SummonerListRefsh also has a listener with an int argument. It rebuilds the whole
             // cache, while the listener without an argument only refreshes the count.
-            EventSystem.Instance.AddEvent<int>((int)EventTypeCus1.SummonerListRefsh, SummonerUpdateChange);
+            EventSystem.Instance.AddEvent<int>((int)EventIdDefine.SummonerAddChange, SummonerUpdateChange);
         }
 
 
@@ -80,7 +80,7 @@ namespace HotfixScript.View
         protected override void OnShow()
         {
             // The value 7 is passed as the battle scene setting for this screen.
-            EventSystem.Instance.CallEvent((int)EventTypeCus1.BattleSceneSet, 7);
+            EventSystem.Instance.CallEvent((int)EventIdDefine.BattleSceneSet, 7);
 
             ResetAllSummonerDic();
             OnClickSubMenu1(null);
@@ -94,19 +94,19 @@ namespace HotfixScript.View
 
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent((int)EventTypeCus1.SummonerListRefsh, RefshScrollView);
-            EventSystem.Instance.RemoveEvent((int)EventTypeCus1.SummonerWinRefsh, RefshScrollView);
-            EventSystem.Instance.RemoveEvent((int)EventTypeCus1.SummonerDragFinish, DragUnitChangeFormationEnd);
-            EventSystem.Instance.RemoveEvent((int)EventTypeCus1.SummonerDragOpenEdit, OnOpenEdit);
-            EventSystem.Instance.RemoveEvent((int)EventTypeCus1.SummonerDragCloseEdit, OnCloseEdit);
+            EventSystem.Instance.RemoveEvent((int)EventIdDefine.SummonerAddChange, RefshScrollView);
+            EventSystem.Instance.RemoveEvent((int)EventIdDefine.SummonerStarLevel, RefshScrollView);
+            EventSystem.Instance.RemoveEvent((int)EventIdDefine.DragUnitChangeFormationEnd, DragUnitChangeFormationEnd);
+            EventSystem.Instance.RemoveEvent((int)EventIdDefine.OpenFormationEdit, OnOpenEdit);
+            EventSystem.Instance.RemoveEvent((int)EventIdDefine.CloseFormationEdit, OnCloseEdit);
 
             
 
-            EventSystem.Instance.RemoveEvent<int>((int)EventTypeCus1.SummonerListRefsh, SummonerUpdateChange);
+            EventSystem.Instance.RemoveEvent<int>((int)EventIdDefine.SummonerAddChange, SummonerUpdateChange);
 
             // If the screen is destroyed while the editor is open, this closes the editor so it is
             // not left in edit state.
-            EventSystem.Instance.CallEvent((int)EventTypeCus1.SummonerDragCloseEdit);
+            EventSystem.Instance.CallEvent((int)EventIdDefine.CloseFormationEdit);
         }
 
         public void Update()
@@ -120,7 +120,7 @@ namespace HotfixScript.View
                 isItemPress = false;
                 if (BattleRuntime.Instance.isFormationEditState)
                 {
-                    EventSystem.Instance.CallEvent((int)EventTypeCus1.SummonerDragCloseEdit);
+                    EventSystem.Instance.CallEvent((int)EventIdDefine.CloseFormationEdit);
                 }
                 
             }
@@ -294,8 +294,8 @@ namespace HotfixScript.View
         private void OnItemImageDrap(PointerEventData pointerEventData)
         {
             uiACom.GetGameObject("drapTips").SetActive(false);
-            EventSystem.Instance.CallEvent((int)EventTypeCus1.SummonerDragOpenEdit);
-            EventSystem.Instance.CallEvent((int)EventTypeCus1.SummonerFormationFocus, currPressId);
+            EventSystem.Instance.CallEvent((int)EventIdDefine.OpenFormationEdit);
+            EventSystem.Instance.CallEvent((int)EventIdDefine.SummonerFormationFocus, currPressId);
         }
 
         
@@ -477,13 +477,13 @@ namespace HotfixScript.View
         {
             // This is a one-shot listener that is removed in OnOneKeyUpStarFinish. Pressing again
             // before success arrives adds another one.
-            EventSystem.Instance.AddEvent((int)EventTypeCus1.SummonerOneKeyUpStarPostPacketSucess, OnOneKeyUpStarFinish);
+            EventSystem.Instance.AddEvent((int)EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
             PlayerDatas.Instance.OneKeyUpStarSummoner((int)currQuality);
         }
 
         private void OnOneKeyUpStarFinish()
         {
-            EventSystem.Instance.RemoveEvent((int)EventTypeCus1.SummonerOneKeyUpStarPostPacketSucess, OnOneKeyUpStarFinish);
+            EventSystem.Instance.RemoveEvent((int)EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
             ResetAllSummonerDic();
             ChangeSubMenu(currQuality);
         }

@@ -33,19 +33,19 @@ namespace HotfixScript.View
             fettersConfigs = new List<FettersConfig>(DataConfig.FettersConfigCategory.Instance.GetAll().Values);
             TextFetters = view_fettersPro.GetComp<UITextMeshProCus>("TextFetters");
 
-            EventSystem.Instance.AddEvent(EventType.ON_TEAM_UPDATE, RefshBattleProperty);
-            EventSystem.Instance.AddEvent(EventType.ON_SUMMONER_UPDATE_PROPERTY, RefshFettersDesc);
+            EventSystem.Instance.AddEvent(EventIdDefine.PropertyChange, RefshBattleProperty);
+            EventSystem.Instance.AddEvent(EventIdDefine.DragUnitChangeFormationEnd, RefshFettersDesc);
         }
 
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent(EventType.ON_TEAM_UPDATE, RefshBattleProperty);
-            EventSystem.Instance.RemoveEvent(EventType.ON_SUMMONER_UPDATE_PROPERTY, RefshFettersDesc);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.PropertyChange, RefshBattleProperty);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.DragUnitChangeFormationEnd, RefshFettersDesc);
         }
 
         protected override void OnShow()
         {
-            EventSystem.Instance.CallEvent(EventType.ON_GUIDE_CHECK, 5);
+            EventSystem.Instance.CallEvent(EventIdDefine.GuideCheck, 5);
             OnClickSubMenu1(null);
         }
 

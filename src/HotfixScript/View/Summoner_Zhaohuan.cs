@@ -19,7 +19,7 @@ namespace HotfixScript.View
 
         protected override void OnShow()
         {
-            EventSystem.Instance.CallEvent(EventType.ON_GUIDE_CHECK, 8);
+            EventSystem.Instance.CallEvent(EventIdDefine.GuideCheck, 8);
             OnClickJipin();
         }
 

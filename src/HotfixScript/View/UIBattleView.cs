@@ -84,19 +84,19 @@ namespace HotfixScript.View {
 
             // The last entry is never opened through this array, because ChangeMenuType treats the
             // last index as the settings button.
-            menuViewIds = new int[] { UIViewId.UIDepositorySkill, UIViewId.UIDepositoryEquipment, UIViewId.UIDepositorySummoned, UIViewId.UIDepositorySoulRoad,UIViewId.UIMenu};
+            menuViewIds = new int[] { UIConfigDefine.UIMainPlayerView, UIConfigDefine.UISummonerView, UIConfigDefine.UIWarehouseView, UIConfigDefine.UIShopView,UIConfigDefine.UISettingView};
 
-            EventSystem.Instance.AddEvent(WorldEventDefine.SetLevelHp, OnLevelHpChange);
-            EventSystem.Instance.AddEvent(WorldEventDefine.SetMoney, OnMoneyChange);
-            EventSystem.Instance.AddEvent(WorldEventDefine.BattleLevelChange, OnBattleLevelChange);
-            EventSystem.Instance.AddEvent(WorldEventDefine.ThreeCardChange, OnThreeCardChange);
-            EventSystem.Instance.AddEvent(WorldEventDefine.PlayerUpLevel, OnPlayerUpLevel);
-            EventSystem.Instance.AddEvent<int>(WorldEventDefine.RefshSkillSelect, SkillCreate);
-            EventSystem.Instance.AddEvent<int>(WorldEventDefine.SkillCDSet, OnSkillCDSetEvent);
-            EventSystem.Instance.AddEvent<int>(WorldEventDefine.HelpDescChange, OnShowBattleHelpDesc);
-            EventSystem.Instance.AddEvent(WorldEventDefine.RedPointUpdate, OnRedPointUpdate);
-            EventSystem.Instance.AddEvent<int>(WorldEventDefine.BattleSelectFormationBeastInfo, BattleSelectFormationBeastInfo);//出战天兽信息
-            EventSystem.Instance.AddEvent<NumberSuperValue,int>(WorldEventDefine.BattleSelectMonsterInfo, BattleSelectMonsterInfo);//怪物信息
+            EventSystem.Instance.AddEvent(EventIdDefine.LevelHpChange, OnLevelHpChange);
+            EventSystem.Instance.AddEvent(EventIdDefine.GoldUpdate, OnMoneyChange);
+            EventSystem.Instance.AddEvent(EventIdDefine.BattleLevelChange, OnBattleLevelChange);
+            EventSystem.Instance.AddEvent(EventIdDefine.ThreeCardChange, OnThreeCardChange);
+            EventSystem.Instance.AddEvent(EventIdDefine.PlayerUpLevel, OnPlayerUpLevel);
+            EventSystem.Instance.AddEvent<int>(EventIdDefine.SkillUpLevelEvent, SkillCreate);
+            EventSystem.Instance.AddEvent<int>(EventIdDefine.SkillCDSetEvent, OnSkillCDSetEvent);
+            EventSystem.Instance.AddEvent<int>(EventIdDefine.ShowBattleHelpDesc, OnShowBattleHelpDesc);
+            EventSystem.Instance.AddEvent(EventIdDefine.RedPointUpdate, OnRedPointUpdate);
+            EventSystem.Instance.AddEvent<int>(EventIdDefine.BattleSelectFormationBeastInfo, BattleSelectFormationBeastInfo);//出战天兽信息
+            EventSystem.Instance.AddEvent<NumberSuperValue,int>(EventIdDefine.BattleSelectMonsterInfo, BattleSelectMonsterInfo);//怪物信息
 
 
             skillCDUnits = new List<SkillCDUnit>();
@@ -106,20 +106,20 @@ namespace HotfixScript.View {
             uiACom.GetComp<UITextMeshProCus>("TextBtBuff").text = "BUFF";
             // Turns on OnUpdate for the HP trail, cooldowns and boss timer.
             this.enabled = true;
-            UIManager.OpenView(UIViewId.UIBattleTop);
+            UIManager.OpenView(UIConfigDefine.UILineBaoxiangView);
         }
         protected override void OnDestroy() {
-            EventSystem.Instance.RemoveEvent(WorldEventDefine.SetLevelHp, OnLevelHpChange);
-            EventSystem.Instance.RemoveEvent(WorldEventDefine.SetMoney, OnMoneyChange);
-            EventSystem.Instance.RemoveEvent(WorldEventDefine.BattleLevelChange, OnBattleLevelChange);
-            EventSystem.Instance.RemoveEvent(WorldEventDefine.ThreeCardChange, OnThreeCardChange);
-            EventSystem.Instance.RemoveEvent(WorldEventDefine.PlayerUpLevel, OnPlayerUpLevel);
-            EventSystem.Instance.RemoveEvent<int>(WorldEventDefine.RefshSkillSelect, SkillCreate);
-            EventSystem.Instance.RemoveEvent<int>(WorldEventDefine.SkillCDSet, OnSkillCDSetEvent);
-            EventSystem.Instance.RemoveEvent<int>(WorldEventDefine.HelpDescChange, OnShowBattleHelpDesc);
-            EventSystem.Instance.RemoveEvent(WorldEventDefine.RedPointUpdate, OnRedPointUpdate);
-            EventSystem.Instance.RemoveEvent<int>(WorldEventDefine.BattleSelectFormationBeastInfo, BattleSelectFormationBeastInfo);
-            EventSystem.Instance.RemoveEvent<NumberSuperValue, int>(WorldEventDefine.BattleSelectMonsterInfo, BattleSelectMonsterInfo);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.LevelHpChange, OnLevelHpChange);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.GoldUpdate, OnMoneyChange);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.BattleLevelChange, OnBattleLevelChange);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.ThreeCardChange, OnThreeCardChange);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.PlayerUpLevel, OnPlayerUpLevel);
+            EventSystem.Instance.RemoveEvent<int>(EventIdDefine.SkillUpLevelEvent, SkillCreate);
+            EventSystem.Instance.RemoveEvent<int>(EventIdDefine.SkillCDSetEvent, OnSkillCDSetEvent);
+            EventSystem.Instance.RemoveEvent<int>(EventIdDefine.ShowBattleHelpDesc, OnShowBattleHelpDesc);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.RedPointUpdate, OnRedPointUpdate);
+            EventSystem.Instance.RemoveEvent<int>(EventIdDefine.BattleSelectFormationBeastInfo, BattleSelectFormationBeastInfo);
+            EventSystem.Instance.RemoveEvent<NumberSuperValue, int>(EventIdDefine.BattleSelectMonsterInfo, BattleSelectMonsterInfo);
             battle_BuffView.Destroy();
         }
 
@@ -168,7 +168,7 @@ namespace HotfixScript.View {
             ExCommonStatic.zero = pos;
             // GameAssetReadyFinish is raised only after the anchor position has been stored. The
             // first menu then opens and every widget is refreshed from the current data.
-            EventSystem.Instance.CallEvent(WorldEventDefine.GameAssetReadyFinish);
+            EventSystem.Instance.CallEvent(EventIdDefine.GameAssetReadyFinish);
             OnClickMenu1();
             OnLevelHpChange();
             OnMoneyChange();
@@ -276,7 +276,7 @@ namespace HotfixScript.View {
             }
         }
         void OnAttack(UnityEngine.EventSystems.PointerEventData eventData) {
-            EventSystem.Instance.CallEvent(WorldEventDefine.PlayerAttack);
+            EventSystem.Instance.CallEvent(EventIdDefine.ClickAttack);
         }
         void OnClickMenu1() {
             ChangeMenuType(0);
@@ -301,17 +301,17 @@ namespace HotfixScript.View {
 
         void OnButtonThree() {
             if (PlayerDatas.Instance.ThreeDrops != null && PlayerDatas.Instance.ThreeDrops.Length > 0) {
-                UIManager.OpenView(UIViewId.UIBattleThreeSelect);
+                UIManager.OpenView(UIConfigDefine.UIThreeSelectView);
             }
         }
 
         void OnButtonFormation() {
             if (BattleRuntime.Instance.isFormationEditState) {
                 uiACom.GetGameObject("Text_formation").SetActive(false);
-                EventSystem.Instance.CallEvent(WorldEventDefine.EquipFormationFinish);//编辑布阵完成
+                EventSystem.Instance.CallEvent(EventIdDefine.CloseFormationEdit);//编辑布阵完成
             } else {
                 uiACom.GetGameObject("Text_formation").SetActive(true);
-                EventSystem.Instance.CallEvent(WorldEventDefine.EquipFormationEditStart);//编辑布阵开始
+                EventSystem.Instance.CallEvent(EventIdDefine.OpenFormationEdit);//编辑布阵开始
             }
         }
 
@@ -322,7 +322,7 @@ namespace HotfixScript.View {
         /// </summary>
         void ChangeMenuType(int index) {
             if (index == menuViewIds.Length - 1) {
-                UIManager.OpenView(UIViewId.UISetting);
+                UIManager.OpenView(UIConfigDefine.UISettingView);
                 return;
             }
             if (currMenuIndex == index) {
@@ -366,11 +366,11 @@ namespace HotfixScript.View {
 
         void ItemClick(GameObject go) {
             ScrollLoopItemEx item = scrollItemDic[go];
-            EventSystem.Instance.CallEvent(WorldEventDefine.SkillDescChange, PlayerDatas.Instance.battleBag.skills[item.dataIndex].configId);
+            EventSystem.Instance.CallEvent(EventIdDefine.SkillUseEvent, PlayerDatas.Instance.battleBag.skills[item.dataIndex].configId);
         }
         public override void CallEvent(string key, object obj) {
             if (key == "SetFormationEditActive") {
-                EventSystem.Instance.CallEvent(WorldEventDefine.EquipFormationFinish);
+                EventSystem.Instance.CallEvent(EventIdDefine.CloseFormationEdit);
             }
         }
 

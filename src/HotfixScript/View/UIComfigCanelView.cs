@@ -36,12 +36,12 @@ namespace HotfixScript.View
         {
             // Closes before broadcasting so listeners may open another dialog.
             Close();
-            EventSystem.Instance.CallEvent(SytemEventID.ComfigCanelViewCloseEvent, true);
+            EventSystem.Instance.CallEvent(EventIdDefine.ComfigCanelClickEvent, true);
         }
         void OnButtonCanel()
         {
             Close();
-            EventSystem.Instance.CallEvent(SytemEventID.ComfigCanelViewCloseEvent, false);
+            EventSystem.Instance.CallEvent(EventIdDefine.ComfigCanelClickEvent, false);
         }
     }
 }

@@ -14,11 +14,11 @@ namespace HotfixScript.View
         protected override void OnLoad()
         {
             imageCus = uiACom.GetComp<RawImageCus>("RawImage");
-            EventSystem.Instance.AddEvent(SytemEventID.FadeInAndOutToBlack, new Event(ToBlack));
-            EventSystem.Instance.AddEvent(SytemEventID.FadeInAndOutToClear, new Event(ToClear));
+            EventSystem.Instance.AddEvent(EventIdDefine.FadeToBlack, new Event(ToBlack));
+            EventSystem.Instance.AddEvent(EventIdDefine.FadeToClear, new Event(ToClear));
             // Update is off until ToClear, so the overlay does not fade before it is asked.
             enabled = false;
-            EventSystem.Instance.CallEvent(SytemEventID.FadeInAndOutBefore);
+            EventSystem.Instance.CallEvent(EventIdDefine.FadeViewInitFinish);
             // Starts fully black so the first screen reveals through a fade.
             imageCus.color = Color.black;
             ToClear();
@@ -29,7 +29,7 @@ namespace HotfixScript.View
             uiACom.gameObject.SetActive(true);
             imageCus.color = Color.black;
             imageCus.raycastTarget = true;
-            EventSystem.Instance.CallEvent(SytemEventID.FadeInAndOutAfter);
+            EventSystem.Instance.CallEvent(EventIdDefine.OnFadeToBlack);
         }
 
         void ToClear()
@@ -40,8 +40,8 @@ namespace HotfixScript.View
 
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent(SytemEventID.FadeInAndOutToBlack, new Event(ToBlack));
-            EventSystem.Instance.RemoveEvent(SytemEventID.FadeInAndOutToClear, new Event(ToClear));
+            EventSystem.Instance.RemoveEvent(EventIdDefine.FadeToBlack, new Event(ToBlack));
+            EventSystem.Instance.RemoveEvent(EventIdDefine.FadeToClear, new Event(ToClear));
         }
 
         protected override void OnUpdate()
@@ -57,7 +57,7 @@ namespace HotfixScript.View
             if (imageCus.color.a < 0.01f)
             {
                 enabled = false;
-                EventSystem.Instance.CallEvent(SytemEventID.FadeInAndOutSuccess);
+                EventSystem.Instance.CallEvent(EventIdDefine.OnFadeToClear);
                 uiACom.gameObject.SetActive(false);
             }
         }

@@ -35,7 +35,7 @@ namespace HotfixScript.View
         {
             // Config format "minutes,failPercent,goldPercent,adSlot"; fewer than four fields
             // throws here.
-            var str = GameConfigCategory.Instance.GetGameConfigStrEx((int)GameConfigEnum.BestLineBaoxiang);
+            var str = GameConfigCategory.Instance.GetGameConfigStrEx((int)GameConfigType.lineBaoxiangAward);
             string[] strs = str.Split(',');
             int.TryParse(strs[0], out minInterval);
             int.TryParse(strs[1], out failRatio);
@@ -127,7 +127,7 @@ namespace HotfixScript.View
             go.SetActive(false);
             SelectBaoxiangWin.gameObject.SetActive(false);
             PropertyData.PlayerDatas.Instance.Gold += BattleRuntime.Instance.levelRuntime.addLevelGold.CalcMaxValueRatio(currLevelGoldRatio * 0.01f);
-            EventSystem.Instance.CallEvent(SytemEventID.UpdateGold);
+            EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
             // Collecting schedules the next chest; closing only through a reward keeps one chest
             // at a time.
             GameView.Instance.AddTimerEvent(60 * minInterval, RefshBaoxiang);
@@ -143,7 +143,7 @@ namespace HotfixScript.View
             SelectBaoxiangWin.gameObject.SetActive(false);
             // The ad reward uses three times the base percent, for example 20 becomes 0.6.
             PropertyData.PlayerDatas.Instance.Gold += BattleRuntime.Instance.levelRuntime.addLevelGold.CalcMaxValueRatio(currLevelGoldRatio * 0.03f);
-            EventSystem.Instance.CallEvent(SytemEventID.UpdateGold);
+            EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
             GameView.Instance.AddTimerEvent(60 * minInterval, RefshBaoxiang);
         }
 

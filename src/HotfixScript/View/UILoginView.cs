@@ -70,7 +70,7 @@ namespace HotfixScript.View
            {
                if (string.IsNullOrEmpty(inputFieldUser.text) || string.IsNullOrEmpty(inputFieldPassw.text))
                {
-                  EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "请输入账号密码");
+                  EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "请输入账号密码");
                    return;
                }
 
@@ -99,13 +99,13 @@ namespace HotfixScript.View
            {
                if (string.IsNullOrEmpty(inputFieldUser.text) || string.IsNullOrEmpty(inputFieldPassw.text))
                {
-                   EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "请输入账号密码");
+                   EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "请输入账号密码");
                    return;
                }
 
                if (!inputFieldPassw.text.Equals(inputFieldPassw2.text))
                {
-                   EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "两次密码不一致");
+                   EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "两次密码不一致");
                    return;
                }
 
@@ -122,13 +122,13 @@ namespace HotfixScript.View
        {
            if (user.Length < 6 || user.Length > 12)
            {
-               EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "账号请输入6至12位字符");
+               EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "账号请输入6至12位字符");
                return;
            }
 
            if (passw.Length < 6 || passw.Length > 12)
            {
-               EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "密码请输入6至12位字符");
+               EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "密码请输入6至12位字符");
                return;
            }
 
@@ -162,7 +162,7 @@ namespace HotfixScript.View
                    }
                    else
                    {
-                      EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "网络错误或其它");
+                      EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "网络错误或其它");
                    }
                }
            });
@@ -177,13 +177,13 @@ namespace HotfixScript.View
        {
            if (user.Length < 6 || user.Length > 12)
            {
-               EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "账号请输入6至12位字符");
+               EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "账号请输入6至12位字符");
                return;
            }
 
            if (passw.Length < 6 || passw.Length > 12)
            {
-               EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "密码请输入6至12位字符");
+               EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "密码请输入6至12位字符");
                return;
            }
 
@@ -220,7 +220,7 @@ namespace HotfixScript.View
                    }
                    else
                    {
-                      EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "网络错误或其它");
+                      EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "网络错误或其它");
                    }
                }
            });
@@ -232,7 +232,7 @@ namespace HotfixScript.View
            string userId = InputField_authId.text;
            if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(userId))
            {
-              EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "请输入完整信息");
+              EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "请输入完整信息");
                return;
            }
 
@@ -256,11 +256,11 @@ namespace HotfixScript.View
                            string errorId = (string)jsonData["error"];
                            if (errorId == "212")
                            {
-                              EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "实名信息填写非法");
+                              EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "实名信息填写非法");
                            }
                            else
                            {
-                              EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "账号登录过期");
+                              EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "账号登录过期");
                                uiACom.GetGameObject("authentication").SetActive(false);
                                uiACom.GetGameObject("verlayout").SetActive(true);
                                uiACom.GetGameObject("InputField_passw2").SetActive(false);
@@ -275,7 +275,7 @@ namespace HotfixScript.View
                    }
                    else
                    {
-                      EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "网络错误或其它");
+                      EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "网络错误或其它");
                    }
                }
            });
@@ -321,15 +321,15 @@ namespace HotfixScript.View
                    if (PlayerPrefs.GetInt("gonggaoId",0) != gonggaoId)
                    {
                        PlayerPrefs.SetInt("gonggaoId", gonggaoId);
-                       UIManager.OpenView((int)UIViewEnum.UI_Gonggao);
+                       UIManager.OpenView((int)UIConfigDefine.UIUpdateDescView);
                        return;
                    }
-                   EventSystem.Instance.CallEvent(EventEnum.GuideTest);
+                   EventSystem.Instance.CallEvent(EventIdDefine.LoginSuccess);
                    GameView.Instance.AddEntityObject<GuideComp>();
                } 
                else if(account_type == 1)
                {
-                  EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "未成年人不能进行游戏，谢谢");
+                  EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "未成年人不能进行游戏，谢谢");
                }
                else
                {
@@ -351,16 +351,16 @@ namespace HotfixScript.View
            switch (errorCode)
            {
                case "208":
-                  EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "还没有登录");
+                  EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "还没有登录");
                    break;
                case "210":
-                  EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "用户不存在或密码错误");
+                  EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "用户不存在或密码错误");
                    break;
                case "211":
-                   EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "用户已存在");
+                   EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "用户已存在");
                    break;
                default:
-                  EventSystem.Instance.CallEvent(EventEnum.PopupHintNotice, "数据错误");
+                  EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "数据错误");
                    break;
            }
        }

@@ -59,7 +59,7 @@ namespace HotfixScript.View
         {
             // The equipment tab is blocked with a notice, so uICompBases[2] is only ever closed,
             // through ChangeMenuType.
-            EventSystem.Instance.CallEvent(EventEnum.PopupText, "暂未开放");
+            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "暂未开放");
         }
 
 

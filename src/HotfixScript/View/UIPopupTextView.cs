@@ -12,9 +12,9 @@ namespace HotfixScript.View
             TextPopupPool.Instance.Init(uiACom.GetGameObject("PopupItem"), uiACom.trans);
             // PopupText is subscribed twice under different signatures, so string events and (int,
             // string) events reach separate handlers.
-            EventSystem.Instance.AddEvent<NumberSuperValue, float, float, int, bool>(EventEnum.HurtValue, OnPopupTextHurt);
-            EventSystem.Instance.AddEvent<string>(EventEnum.PopupText, OnPopupText);
-            EventSystem.Instance.AddEvent<int,string>(EventEnum.PopupText, OnPopupTypeText);
+            EventSystem.Instance.AddEvent<NumberSuperValue, float, float, int, bool>(EventIdDefine.PopupTextHurt, OnPopupTextHurt);
+            EventSystem.Instance.AddEvent<string>(EventIdDefine.PopupText, OnPopupText);
+            EventSystem.Instance.AddEvent<int,string>(EventIdDefine.PopupText, OnPopupTypeText);
         }
 
         /// <summary>
@@ -77,9 +77,9 @@ namespace HotfixScript.View
 
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent<NumberSuperValue, float, float, int, bool>(EventEnum.HurtValue, OnPopupTextHurt);
-            EventSystem.Instance.RemoveEvent<string>(EventEnum.PopupText, OnPopupText);
-            EventSystem.Instance.RemoveEvent<int, string>(EventEnum.PopupText, OnPopupTypeText);
+            EventSystem.Instance.RemoveEvent<NumberSuperValue, float, float, int, bool>(EventIdDefine.PopupTextHurt, OnPopupTextHurt);
+            EventSystem.Instance.RemoveEvent<string>(EventIdDefine.PopupText, OnPopupText);
+            EventSystem.Instance.RemoveEvent<int, string>(EventIdDefine.PopupText, OnPopupTypeText);
 
             // The pool was set up in OnLoad, so it is torn down here after the event subscriptions
             // are removed.

@@ -67,33 +67,33 @@ namespace HotfixScript.View
                                 string date = (string)jsonData["date"];
                                 if (state == 201)
                                 {
-                                    EventSystem.Instance.CallEvent(EventType.ON_PANEL_TIP_SHOW, "存档时间过快，请等待");
+                                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "存档时间过快，请等待");
                                 }
                                 else if (state == 200)
                                 {
                                     currServerDate = date;
-                                    UIManager.OpenView(UIName.CENTER_PANEL_TIP).CallEvent("上传将覆盖服务器存档\n是否继续？", 0);
-                                    EventSystem.Instance.AddEvent<bool>(EventType.ON_MAIN_MSG_CALLBACK, RequstSaveData);
+                                    UIManager.OpenView(UIConfigDefine.UIComfigCanelView).CallEvent("上传将覆盖服务器存档\n是否继续？", 0);
+                                    EventSystem.Instance.AddEvent<bool>(EventIdDefine.ComfigCanelClickEvent, RequstSaveData);
                                 }
                             }
                         }
                         else
                         {
-                            EventSystem.Instance.CallEvent(EventType.ON_PANEL_TIP_SHOW, "网络错误或其它");
+                            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "网络错误或其它");
                         }
                     }
                 });
             }
             else
             {
-                UIManager.OpenView(UIName.CENTER_PANEL_TIP).CallEvent("上传将覆盖服务器存档\n是否继续？", 0);
-                EventSystem.Instance.AddEvent<bool>(EventType.ON_MAIN_MSG_CALLBACK, RequstSaveData);
+                UIManager.OpenView(UIConfigDefine.UIComfigCanelView).CallEvent("上传将覆盖服务器存档\n是否继续？", 0);
+                EventSystem.Instance.AddEvent<bool>(EventIdDefine.ComfigCanelClickEvent, RequstSaveData);
             }
         }
 
         void RequstSaveData(bool isOK)
         {
-            EventSystem.Instance.RemoveEvent<bool>(EventType.ON_MAIN_MSG_CALLBACK, RequstSaveData);
+            EventSystem.Instance.RemoveEvent<bool>(EventIdDefine.ComfigCanelClickEvent, RequstSaveData);
             if (!isOK)
             {
                 return;
@@ -129,12 +129,12 @@ namespace HotfixScript.View
                          {
                              PlayerDatas.Instance.settingPro.saveDate = (string)jsonData["date"];
                              upOnceTimeText.text = "上次存档：" + PlayerDatas.Instance.settingPro.saveDate;
-                             EventSystem.Instance.CallEvent(EventType.ON_PANEL_TIP_SHOW, "上传成功");
+                             EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "上传成功");
                          }
                      }
                      else
                      {
-                         EventSystem.Instance.CallEvent(EventType.ON_PANEL_TIP_SHOW, "网络错误或其它");
+                         EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "网络错误或其它");
                      }
                  }
              });
@@ -142,13 +142,13 @@ namespace HotfixScript.View
 
         void Button_downData()
         {
-            UIManager.OpenView(UIName.CENTER_PANEL_TIP).CallEvent("下载存档将覆盖本地存档并刷新游戏\n是否继续？", 0);
-            EventSystem.Instance.AddEvent<bool>(EventType.ON_MAIN_MSG_CALLBACK, RequstDownData);
+            UIManager.OpenView(UIConfigDefine.UIComfigCanelView).CallEvent("下载存档将覆盖本地存档并刷新游戏\n是否继续？", 0);
+            EventSystem.Instance.AddEvent<bool>(EventIdDefine.ComfigCanelClickEvent, RequstDownData);
         }
 
         void RequstDownData(bool isOK)
         {
-            EventSystem.Instance.RemoveEvent<bool>(EventType.ON_MAIN_MSG_CALLBACK, RequstDownData);
+            EventSystem.Instance.RemoveEvent<bool>(EventIdDefine.ComfigCanelClickEvent, RequstDownData);
             if (!isOK)
             {
                 return;
@@ -174,11 +174,11 @@ namespace HotfixScript.View
                         PlayerDatas.Instance.playerPro.deviceId = PlatformDataComp.Instance.deviceUniqueIdentifier;
                         GameView.Instance.ResetRefshAllGame();
                         PlayerDatas.Instance.Save();
-                        EventSystem.Instance.CallEvent(EventType.ON_PANEL_TIP_SHOW, "读取成功");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "读取成功");
                     }
                     else
                     {
-                        EventSystem.Instance.CallEvent(EventType.ON_PANEL_TIP_SHOW, "未查询到存档信息");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "未查询到存档信息");
                     }
                 }
             });

@@ -27,13 +27,13 @@ namespace HotfixScript.View
             ClickState = uiACom.GetComp<AComponent>("ClickState");            
             ClickState.InitComponent();
 
-            EventSystem.Instance.AddEvent(EventType.ON_REFSH_REDPOINT, OnRedPointUpdate);
+            EventSystem.Instance.AddEvent(EventIdDefine.RedPointUpdate, OnRedPointUpdate);
             enabled = true;
         }
 
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent(EventType.ON_REFSH_REDPOINT, OnRedPointUpdate);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.RedPointUpdate, OnRedPointUpdate);
             for (int i = 0; i < uICompBases.Length; i++)
             {
                 uICompBases[i].Destroy();
@@ -69,7 +69,7 @@ namespace HotfixScript.View
 
         void OnClickSummoner()
         {
-            EventSystem.Instance.CallEvent(EventType.ON_PANEL_TIP_SHOW, "暂未开放");
+            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "暂未开放");
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace HotfixScript.View {
         GameView gameView;
         protected override void OnInit() {
             gameView = Entity as GameView;
-            EventSystem.Instance.AddEvent(WorldEventDefine.GameAssetReadyFinish, OnGameAssetReadyFinish);
+            EventSystem.Instance.AddEvent(EventIdDefine.GameAssetReadyFinish, OnGameAssetReadyFinish);
         }
 
         /// <summary>
@@ -15,7 +15,7 @@ namespace HotfixScript.View {
         /// this component after it is destroyed.
         /// </summary>
         protected override void OnDestroy() {
-            EventSystem.Instance.RemoveEvent(WorldEventDefine.GameAssetReadyFinish, OnGameAssetReadyFinish);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.GameAssetReadyFinish, OnGameAssetReadyFinish);
         }
 
         void OnGameAssetReadyFinish() {
