@@ -8,7 +8,7 @@ namespace HotfixScript
     /// through ref. Multi-byte values use BitConverter, so byte order is the machine's own, and
     /// writer and reader must run with the same order.
     /// </summary>
-    public class BtConvent
+    public static class BtConvent
 	{
         /// <summary>
         /// One byte per char, keeping only the low 8 bits, so a char above 255 loses its high byte.
@@ -268,7 +268,7 @@ namespace HotfixScript
         /// Always returns a new array one longer than the input, and a null input gives a
         /// one-element array. Callers must use the returned array.
         /// </summary>
-        public static T[] AddToArray<T>(T[] ts,T t)
+        public static T[] AddToArray<T>(this T[] ts,T t)
         {
             T[] tsNew = ts;
             if (tsNew == null)

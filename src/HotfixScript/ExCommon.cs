@@ -151,7 +151,7 @@ namespace HotfixScript
         /// </summary>
         /// <param name="pos"></param>
         /// <returns></returns>
-        public static Runtime.Vector2 GetFormationAdaptaPos(Runtime.Vector2 pos)
+        public static UnityEngine.Vector2 GetFormationAdaptaPos(UnityEngine.Vector2 pos)
         {
             // Shifts the position by the shared zero vector, whose z is dropped. zero is a public
             // static field, so changing it moves every formation position.

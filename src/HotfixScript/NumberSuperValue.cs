@@ -12,8 +12,7 @@ namespace HotfixScript
     {
         /// <summary>
         /// Zero or negative input leaves unit 0 with every slot 0; a value below 10000 goes
-        /// straight into slot 0, larger ones are split into base-10000 slots using float
-        /// arithmetic.
+        /// straight into slot 0, larger ones are split into base-10000 slots.
         /// </summary>
         public NumberSuperValue(int number)
         {
@@ -28,19 +27,12 @@ namespace HotfixScript
                     return;
                 }
                 int n = number;
-                float f2 = 0;
                 while (n >= ratio)
                 {
-                    f2 = n * floatRatio;
-                    n = (int)f2;
-                    f2 -= n;
-                    f2 += 0.0001f;
-                    if (n >= 1)
-                    {
-                        values[currUnitType] = (ushort)(f2 * ratio);
-                        currUnitType++;
-                        values[currUnitType] = (ushort)n;
-                    }
+                    values[currUnitType] = (ushort)(n % ratio);
+                    n /= ratio;
+                    currUnitType++;
+                    values[currUnitType] = (ushort)n;
                 }
             }
         }
@@ -316,12 +308,15 @@ namespace HotfixScript
                     }
                 }
                 n.values[i] = (ushort)(va - vb);
-                // Stops at the top slot; a top slot that drops to 0 lowers the unit by one.
+                // Stops at the top slot; a top slot that drops to 0 lowers the unit to the highest
+                // non-zero slot.
                 if (i == n.currUnitType || i == 16)
                 {
                     if (n.values[i] == 0 && n.currUnitType > 0)
                     {
                         n.currUnitType--;
+                        while (n.currUnitType > 0 && n.currUnitType < maxCalcCount && n.values[n.currUnitType] == 0)
+                            n.currUnitType--;
                         break;
                     }
                     break;
@@ -335,7 +330,7 @@ namespace HotfixScript
         /// </summary>
         public static NumberSuperValue operator *(NumberSuperValue a, int b)
         {
-            NumberSuperValue n = a;
+            NumberSuperValue n = b > 0 ? a : new NumberSuperValue(0);
             for (int i = 1; i < b; i++)
             {
                 n += a;
@@ -394,7 +389,8 @@ namespace HotfixScript
             }
             if (curr.currUnitType >= max.currUnitType - 1)
             {
-                return (curr.GetMaxValueInt()) * 1f / (max.GetMaxValueInt());
+                // Above unit 0 the top-two pair of a value one unit lower is 10000 times smaller.
+                return (curr.GetMaxValueInt()) * 1f / (max.GetMaxValueInt()) / (curr.currUnitType > 0 && curr.currUnitType < max.currUnitType ? ratio : 1);
             }
 
             if (max.currUnitType == 0)
@@ -490,7 +486,7 @@ namespace HotfixScript
             }
             else
             {
-                n.MoveCurrToTargetUnitType(currUnitType - 1);
+                n.MoveCurrToTargetUnitType(currUnitType - 1 + n.currUnitType);
             }
             return n;
         }

@@ -334,7 +334,7 @@ namespace HotfixScript.PropertyData
             // stored per-second summoner damage is positive.
             if(!string.IsNullOrEmpty(battlePro.offlineTimeStr))
             {
-                var offlineDate = System.DateTime.Parse(battlePro.offlineTimeStr);
+                var offlineDate = System.DateTime.Parse(battlePro.offlineTimeStr, System.Globalization.CultureInfo.InvariantCulture);
                 double totalSecs = (System.DateTime.Now - offlineDate).TotalSeconds;
                 // The offline seconds are added to the total play counter before any check, so
                 // they count even when no earnings are simulated.
@@ -353,7 +353,7 @@ namespace HotfixScript.PropertyData
                             var form = battlePro.formations[i];
                             if(form.level > 0 && form.summonerId > 0)
                             {
-                                if (form.summonerId == this.PlayerFormationId)
+                                if (form.configId == this.PlayerFormationId)
                                     continue;
                                 isHaveFormationSum = true;
                                 break;
@@ -392,7 +392,7 @@ namespace HotfixScript.PropertyData
                             var bossHpRatioValue = bossHpRatio * 0.01f;
 
                             int bossGoldRatio;
-                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(7).pamas, out bossGoldRatio);
+                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(8).pamas, out bossGoldRatio);
                             var bossGoldRatioValue = bossGoldRatio * 0.01f;
 
                             //获取当时关卡掉落列表=>防止玩家获取一些关卡中不应得到的装备，比如虎王剑
@@ -609,7 +609,7 @@ namespace HotfixScript.PropertyData
 
         public float Random(float a, float b)
         {
-            return Runtime.Mathf.Lerp(a, b, RandomHelper.RandFloat01());
+            return UnityEngine.Mathf.Lerp(a, b, RandomHelper.RandFloat01());
         }
 
         /// <summary>
@@ -632,7 +632,7 @@ namespace HotfixScript.PropertyData
                 this.battlePro.summoerTotalSecoHurt = Runtime.BattleRuntime.Instance.GetSummonerSecoHurt().toArray();
                 this.playerPro.gameTime = Runtime.BattleRuntime.Instance.gameTime;
             }
-            battlePro.offlineTimeStr = System.DateTime.Now.ToString();
+            battlePro.offlineTimeStr = System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture);
             var data =  GetAllBytes();
             var value = Convert.ToBase64String(data);
             data = Encoding.UTF8.GetBytes(value);
@@ -789,7 +789,7 @@ namespace HotfixScript.PropertyData
                 }
                 else
                 {
-                    addNum.MoveCurrToTargetUnitType(backValue.currUnitType - 1);
+                    addNum.MoveCurrToTargetUnitType(backValue.currUnitType - 1 + addNum.currUnitType);
                 }
                 backValue = backValue + addNum;
                 addValue = addValue + addNum;
@@ -1200,6 +1200,8 @@ namespace HotfixScript.PropertyData
         {
             // Builds an array one shorter. An absent Id overflows it, and false is returned with
             // the list unchanged.
+            if (battlePro.summoneds.Length == 0)
+                return false;
             var temp = new SummonedPro[battlePro.summoneds.Length - 1];
             int offset = 0;
             for (int i = 0; i < battlePro.summoneds.Length; i++)
@@ -1280,6 +1282,7 @@ namespace HotfixScript.PropertyData
                     // The summoner counts itself. Promotion needs two other copies with the same
                     // config and star that sit in no formation.
                     int addCount = 1;
+                    int otherId = 0;
                     for (int i = 0; i < battlePro.summoneds.Length; i++)
                     {
                         //判断是否满足宝宝的配置条件：configid，以及星级相同
@@ -1290,11 +1293,14 @@ namespace HotfixScript.PropertyData
                             && GetFormationDataBySummonerId(battlePro.summoneds[i].Id) == null)
                         {
                             addCount++;
+                            if (addCount == 2)
+                                otherId = battlePro.summoneds[i].Id;
                             if (addCount == 3)
                             {
                                 summoned.starLevel++;
                                 var config = SummonedConfigCategory.Instance.Get(summoned.configId);
                                 RemoveSummonerd(battlePro.summoneds[i].Id);
+                                RemoveSummonerd(otherId);
                                 if (isTips)
                                 {
                                     EventSystem.Instance.CallEvent(8, "晋升成功");
@@ -1537,6 +1543,8 @@ namespace HotfixScript.PropertyData
 
         public void RemoveEquip(int Id)
         {
+            if (battleBag.equips.Length == 0)
+                return;
             var temp = new EquipPro[battleBag.equips.Length - 1];
             int offset = 0;
             for (int i = 0; i < battleBag.equips.Length; i++)
@@ -1750,7 +1758,7 @@ namespace HotfixScript.PropertyData
         {
             var ratio = PlayerConfigCategory.Instance.Get(playerPro.heroId).hitRatio;
             // The config ratio is raised by the runtime crit bonus from skills.
-            ratio = ratio * (1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, (int)SkillValueType.color_hit));
+            ratio = (int)(ratio * (1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, (int)SkillValueType.color_hit) * 0.01f));
             return ratio;
         }
 
@@ -1760,7 +1768,7 @@ namespace HotfixScript.PropertyData
         public NumberSuperValue GetHitHurtValue()
         {
             var hitValueRatio = PlayerConfigCategory.Instance.Get(playerPro.heroId).hitValueRatio;
-            hitValueRatio = hitValueRatio * (1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, (int)SkillValueType.color_hit_hurt));
+            hitValueRatio = (int)(hitValueRatio * (1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, (int)SkillValueType.color_hit_hurt) * 0.01f));
             // hitValueRatio is a percentage, so 150 means 1.5 times attack.
             var hitHurt = playerAttackValue.CalcMaxValueRatio(hitValueRatio * 0.01f);
             return hitHurt;
@@ -1823,7 +1831,7 @@ namespace HotfixScript.PropertyData
                             //有条件或者匹配召唤师的种族
                             if (conditions[j][0] == 0 || conditions[j][0] == summonedConfig.raceType)
                             {
-                                if (conditions[j][1] == 0 || conditions[j][1] >= summoned.starLevel)
+                                if (conditions[j][1] == 0 || summoned.starLevel >= conditions[j][1])
                                 {
                                     conditions.RemoveAt(j);
                                     ensureCount++;
@@ -2016,7 +2024,7 @@ namespace HotfixScript.PropertyData
         public void RefshSoulShopAdItems()
         {
             int time;
-            int.TryParse(ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, (int)DataConfig.GameConfigType.SoulShopAdTime),out time);
+            int.TryParse(ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.soulShopAutoRefshCD),out time);
             // The config gives minutes. The next refresh is stored against the play-seconds
             // counter.
             soulShopAdPro.nextRefshTime = playerPro.totalSeco + time * 60;

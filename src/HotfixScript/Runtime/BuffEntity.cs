@@ -63,7 +63,7 @@ namespace HotfixScript.Runtime
                 }
             }
             // Only new applications increase the layer. A restored buff applies its bonus once
-            // here, even though OnDestroy removes one copy per saved layer.
+            // per saved layer, matching OnDestroy's one removal per layer.
             if (Id == 0)
             {
                 currLayer += 1;
@@ -71,7 +71,7 @@ namespace HotfixScript.Runtime
             }
             if (effectType == BuffEffectType.property)
             {
-                if (properValueDic != null)
+                for (int n = Id > 0 ? currLayer : 1; n > 0 && properValueDic != null; n--)
                 {
                     if (buffConfig.effectTarget == 1)
                     {
@@ -163,9 +163,13 @@ namespace HotfixScript.Runtime
                 int.TryParse(buffConfig.property, out addValue);
                 BattleRuntime.Instance.bossClampSubIndex -= addValue;
             }
-            // Removes the saved record, then asks BattleRuntime, and through it the buff
-            // component, to drop this buff by its config id.
-            PlayerDatas.Instance.RemoveBuff(buffPro.Id);
+            // Removes the saved record only when the buff expired (a teardown keeps it for the
+            // next battle), then asks BattleRuntime, and through it the buff component, to drop
+            // this buff by its config id.
+            if (lifeTime <= 0 && buffConfig.lifeTime != -1)
+            {
+                PlayerDatas.Instance.RemoveBuff(buffPro.Id);
+            }
             BattleRuntime.Instance.RemoveBuff(buffConfig.Id);
         }
     }

@@ -171,9 +171,7 @@ namespace HotfixScript.Runtime
             bossInterHpRatio = bossInterHpRatioF * 0.01f;
 
             int bossInterGoldRatioF = 0;
-            // Reads the same config entry (7) as the hp ratio, so the boss hp and gold ratios
-            // always come out equal.
-            int.TryParse(GameConfigCategory.Instance.Get(7).pamas, out bossInterGoldRatioF);
+            int.TryParse(GameConfigCategory.Instance.Get(GameConfigType.bossInterGoldRatio).pamas, out bossInterGoldRatioF);
             bossInterGoldRatio = bossInterGoldRatioF * 0.01f;
 
             //加载关卡配置
@@ -605,11 +603,11 @@ namespace HotfixScript.Runtime
         /// <param name="attack"></param>
         public void AddHurt(NumberSuperValue attack, MonsterCombat target, int attackHurtType, bool isHit)
         {
-            // A hit landing on a monster that already died ends the stage only when nothing is
-            // left or the hit covers the remaining stage hp.
+            // A hit landing on a monster that already died (possibly of an earlier stage) ends
+            // the stage only when nothing is left.
             if (target.isDie)
             {
-                if (monsterCombatList.Count == 0 || attack >= currHp)
+                if (monsterCombatList.Count == 0)
                 {
                     for (int i = 0; i < monsterCombatList.Count; i++)
                     {

@@ -43,12 +43,12 @@ namespace HotfixScript.View
 		{
 			uiACom.GetComp<UITextMeshProCus>("TextAward1").text = BattleRuntime.Instance.levelRuntime.addLevelGold.CalcMaxValueRatio(goldRatio*0.01f).ToNumberString();
 			uiACom.GetComp<UITextMeshProCus>("TextAward2").text = zhuanshiNum.ToString();
-			// duihuanNum1 and duihuanNum2 count uses today, so the label shows uses so far against
-			// the total, not the remaining uses.
+			// duihuanNum1 and duihuanNum2 count uses today; the label shows the uses left against
+			// the total.
 			var ad1 = PlayerDatas.Instance.duihuanAdPro.duihuanNum1;
 			var ad2 = PlayerDatas.Instance.duihuanAdPro.duihuanNum2;
-			uiACom.GetComp<UITextMeshProCus>("TextDaily1").text = string.Format("（今日可用{0}/{1}）", ad1, goldDailyTotalNum);
-			uiACom.GetComp<UITextMeshProCus>("TextDaily2").text = string.Format("（今日可用{0}/{1}）", ad2, zhuanshiDailyTotalNum);
+			uiACom.GetComp<UITextMeshProCus>("TextDaily1").text = string.Format("（今日可用{0}/{1}）", goldDailyTotalNum - ad1, goldDailyTotalNum);
+			uiACom.GetComp<UITextMeshProCus>("TextDaily2").text = string.Format("（今日可用{0}/{1}）", zhuanshiDailyTotalNum - ad2, zhuanshiDailyTotalNum);
 			// The ad icon appears once the free uses are spent, which is when the next use needs
 			// an ad.
 			uiACom.GetGameObject("ImageAd1").SetActive(ad1 >= goldDailyFreeNum);

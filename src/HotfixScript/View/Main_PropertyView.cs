@@ -58,8 +58,8 @@ namespace HotfixScript.View
             uiACom.GetComp<UITextMeshProCus>("TextLevel").text = "召唤师等级：                Lv." + PlayerDatas.Instance.PlayerLevel;
             uiACom.GetComp<UITextMeshProCus>("TextAttack").text = "点击伤害：" + PlayerDatas.Instance.playerAttackValue.ToNumberString();
             uiACom.GetComp<UITextMeshProCus>("TextSecoAttack").text = "每秒伤害：" + PlayerDatas.Instance.GetSecoHurtValue().ToNumberString();
-            uiACom.GetComp<UITextMeshProCus>("TextPhyRatio").text = "物理加成：" + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, PropertyKey.PhyRatio) + "%";
-            uiACom.GetComp<UITextMeshProCus>("TextMagicRatio").text = "魔法加成：" + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, PropertyKey.MagicRatio) + "%";
+            uiACom.GetComp<UITextMeshProCus>("TextPhyRatio").text = "物理加成：" + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, PropertyDefine.physicsAddRatio) + "%";
+            uiACom.GetComp<UITextMeshProCus>("TextMagicRatio").text = "魔法加成：" + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, PropertyDefine.magicAddRatio) + "%";
             uiACom.GetComp<UITextMeshProCus>("TextHitValue").text = "暴击伤害：" + PlayerDatas.Instance.GetHitHurtValue().ToNumberString();
             uiACom.GetComp<UITextMeshProCus>("TextHitRatio").text = "暴击概率：" + PlayerDatas.Instance.GetHitRatio() + "%";
             uiACom.GetComp<UITextMeshProCus>("TextGold").text = PlayerDatas.Instance.GetPlayerUpLevelGoldNumber(upLevels[optIndex]).ToNumberString();
@@ -106,6 +106,7 @@ namespace HotfixScript.View
                     buttonImages[i].color = Color.white;
                 }
             }
+            RefshBattlePro();
         }
     }
 }

@@ -46,8 +46,9 @@ namespace HotfixScript.View
             EventSystem.Instance.CallEvent(EventIdDefine.GuideCheck, 2);
 
             // The config list is rebuilt on each show, so indexes from an earlier show must not be
-            // kept.
-            skillConfigs = new List<SkillConfig>(SkillConfigCategory.Instance.GetAll().Values);
+            // kept. One row per skill: its first level, the one no other level points at.
+            var allSkills = SkillConfigCategory.Instance.GetAll().Values;
+            skillConfigs = allSkills.Where(c => !allSkills.Any(o => o.nextLevelId == c.Id)).ToList();
             OnClickSubMenu1(null);
         }
 
@@ -63,7 +64,7 @@ namespace HotfixScript.View
         {
             var scroll = scrollItemDic[go];
             scroll.dataIndex = dataIndex;
-            var config = skillConfigs[dataIndex];
+            var config = CurrLevelConfig(skillConfigs[dataIndex]);
             scroll.GetComp<UITextMeshProCus>("TextName").text = config.name;
             scroll.GetComp<UITextMeshProCus>("TextDesc").text = config.desc;
 
@@ -93,8 +94,19 @@ namespace HotfixScript.View
         private void ItemClickUpLevel(GameObject go)
         {
             var scroll = scrollItemDic[go];
-            var config = skillConfigs[scroll.dataIndex];
+            var config = CurrLevelConfig(skillConfigs[scroll.dataIndex]);
             PlayerDatas.Instance.SkillUpLevel(config.Id);
+        }
+
+        // 沿升级链找到已拥有的那一级（升级会把 skillPro.configId 换成下一级），未拥有时为首级
+        SkillConfig CurrLevelConfig(SkillConfig config)
+        {
+            for (var c = config; c != null; c = SkillConfigCategory.Instance.Contain(c.nextLevelId) ? SkillConfigCategory.Instance.Get(c.nextLevelId) : null)
+            {
+                if (PlayerDatas.Instance.GetSkillProByConfig(c.Id) != null)
+                    return c;
+            }
+            return config;
         }
 
 

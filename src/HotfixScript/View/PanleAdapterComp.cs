@@ -1,4 +1,5 @@
 using System;
+using HotfixScript.PropertyData;
 
 namespace HotfixScript.View {
     /// <summary>

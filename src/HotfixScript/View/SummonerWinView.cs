@@ -41,23 +41,23 @@ namespace HotfixScript.View
                 //召唤师小头像
                 this.uiACom.GetComp<ImageCus>("ImageIcon").sprite = AssetComp.Instance.LoadSprite("FilePack/Atlas/Atlas_HeadIcon", "Icon_Head_player");
                 //描述
-                UITextMeshProCus compDesc = this.uiACom.GetComp<UITextMeshProCus>("TextDesc");
-                compDesc.text = "攻击力: " + PlayerDatas.Instance.playerAttackValue.ToNumberString();
+                UITextMeshProCus playerDesc = this.uiACom.GetComp<UITextMeshProCus>("TextDesc");
+                playerDesc.text = "攻击力: " + PlayerDatas.Instance.playerAttackValue.ToNumberString();
 
-                UITextMeshProCus compDesc2 = this.uiACom.GetComp<UITextMeshProCus>("TextDesc2");
-                if (compDesc2 != null)
+                UITextMeshProCus playerDesc2 = this.uiACom.GetComp<UITextMeshProCus>("TextDesc2");
+                if (playerDesc2 != null)
                 {
-                    // Config 9 with Num 1 turns on a notice that the current formation has fewer
+                    // Config 9 with pamas "1" turns on a notice that the current formation has fewer
                     // than five summoners.
-                    bool isLimitSummoner = DataConfig.GameConfigCategory.Instance.Get(9).Num == 1;
+                    bool isLimitSummoner = DataConfig.GameConfigCategory.Instance.Get(9).pamas == "1";
                     if (isLimitSummoner)
                     {
                         string formatName = DataConfig.FormatConfigCategory.Instance.Get(PlayerDatas.Instance.PlayerFormationId).name;
-                        compDesc2.text = formatName + " <color=green>召唤师数量不足5位</color>";
+                        playerDesc2.text = formatName + " <color=green>召唤师数量不足5位</color>";
                     }
                     else
                     {
-                        compDesc2.text = "";
+                        playerDesc2.text = "";
                     }
                 }
                 // Leaves the star image untouched, so it keeps the previous summoner's sprite.

@@ -132,9 +132,7 @@ namespace HotfixScript.View
         private void ResetAllSummonerDic()
         {
 
-            // Every hero goes under key 0, and only key 0. ChangeSubMenu looks up
-            // (int)currQuality, so a quality tab whose enum value is not 0 finds no list and shows
-            // an empty one.
+            // Heroes are filed by quality, the key ChangeSubMenu looks up as (int)currQuality.
             summonedsDic = new Dictionary<int, List<SummonedPro>>();
             for (int i = 0; i < PlayerDatas.Instance.battlePro.summoneds.Length; i++)
             {
@@ -146,11 +144,11 @@ namespace HotfixScript.View
                     if (!BattleRuntime.Instance.isFormationEditState || //如果没有打开阵型编辑器
                         PlayerDatas.Instance.GetFormationDataBySummonerId(summonedPro.Id) == null) //或者没有上阵数据
                     {
-                        if(!summonedsDic.ContainsKey(0))
+                        if(!summonedsDic.ContainsKey(summonedPro.quality))
                         {
-                            summonedsDic.Add(0, new List<SummonedPro>());
+                            summonedsDic.Add(summonedPro.quality, new List<SummonedPro>());
                         }
-                        summonedsDic[0].Add(summonedPro);
+                        summonedsDic[summonedPro.quality].Add(summonedPro);
                     }
                     
                 }
@@ -166,7 +164,7 @@ namespace HotfixScript.View
                 var formation = PlayerDatas.Instance.battlePro.formations[i];
                 if(formation.summonerId > 0)
                 {
-                    for (int j = 0; j < summoneds.Count; j++)
+                    for (int j = 0; summoneds != null && j < summoneds.Count; j++)
                     {
                         if (summoneds[j].Id == formation.summonerId)
                         {

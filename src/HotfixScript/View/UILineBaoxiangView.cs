@@ -97,8 +97,8 @@ namespace HotfixScript.View
             {
                 currDic = -1;
             }
-            // Spawns at the edge opposite its travel direction so it crosses the screen.
-            goTrans.localPosition = Vector3.right * clampBanWidth * -currDic;
+            // Spawns on the turn line opposite its travel direction so it crosses the screen.
+            goTrans.localPosition = Vector3.right * (clampBanWidth - 100) * -currDic;
         }
 
         protected override void OnUpdate()
@@ -130,7 +130,7 @@ namespace HotfixScript.View
             EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
             // Collecting schedules the next chest; closing only through a reward keeps one chest
             // at a time.
-            GameView.Instance.AddTimerEvent(60 * minInterval, RefshBaoxiang);
+            timerEvent = GameView.Instance.AddTimerEvent(60 * minInterval, RefshBaoxiang);
         }
 
         void OnButton2()
@@ -144,7 +144,7 @@ namespace HotfixScript.View
             // The ad reward uses three times the base percent, for example 20 becomes 0.6.
             PropertyData.PlayerDatas.Instance.Gold += BattleRuntime.Instance.levelRuntime.addLevelGold.CalcMaxValueRatio(currLevelGoldRatio * 0.03f);
             EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
-            GameView.Instance.AddTimerEvent(60 * minInterval, RefshBaoxiang);
+            timerEvent = GameView.Instance.AddTimerEvent(60 * minInterval, RefshBaoxiang);
         }
 
         string slotId = "";

@@ -133,7 +133,7 @@ namespace HotfixScript.View
            }
 
            string url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 1000, 1001);
-           string gameId = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 1000, 999);
+           string gameId = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 999);
            PlatformDataComp.Instance.loginDic = new Dictionary<string, string>()
             {
                 {"user", ExCommonStatic.JsEncrypt(user)},
@@ -188,7 +188,7 @@ namespace HotfixScript.View
            }
 
            string url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 1000, 1002);
-           string gameId = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 1000, 999);
+           string gameId = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 999);
 
            Dictionary<string, string> postDic = new Dictionary<string, string>()
             {

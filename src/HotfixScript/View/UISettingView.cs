@@ -116,7 +116,7 @@ namespace HotfixScript.View
             Http.Post(url, null, bytes, (result) =>
              {
                  slider.value = result.progress;
-                 TextSlider.text = ((int)result.progress).ToString() + "%";
+                 TextSlider.text = ((int)(result.progress * 100)).ToString() + "%";
                  if (result.isDone)
                  {
                      uiACom.GetGameObject("TextDesc").SetActive(true);
@@ -162,7 +162,7 @@ namespace HotfixScript.View
             Http.Get(url, (result) =>
             {
                 slider.value = result.progress;
-                TextSlider.text = ((int)result.progress).ToString() + "%";
+                TextSlider.text = ((int)(result.progress * 100)).ToString() + "%";
                 if (result.isDone)
                 {
                     uiACom.GetGameObject("TextDesc").SetActive(true);

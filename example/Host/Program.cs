@@ -1,0 +1,90 @@
+// The start: does Unity's part and no more — persistentDataPath, the boot object "Main", GameClient.Init(),
+// frames in real time, and the player's finger and eye as commands on standard input.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using UIFramework;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>The launcher's boot object; the game tells it when loading has finished.</summary>
+    public class Main : MonoBehaviour
+    {
+        void LoadFinish()
+        {
+            Console.WriteLine("[host] LoadFinish");
+        }
+    }
+
+    public static class Program
+    {
+        const string Help = "commands: click NAME | type NAME TEXT | views | wait N | quit";
+
+        public static int Main(string[] args)
+        {
+            string dataDir = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("HOST_DATA") ?? "host-data";
+            Directory.CreateDirectory(dataDir);
+            Application.persistentDataPath = Path.GetFullPath(dataDir);
+            Console.WriteLine("[host] data: " + Application.persistentDataPath + "\n[host] " + Help);
+
+            new GameObject("Main").AddComponent<Main>();
+            HotfixScript.GameClient.Init();
+
+            // Standard input is read on its own thread; the commands run on the frame thread between frames.
+            var commands = new BlockingCollection<string>();
+            new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null) commands.Add(line);
+                commands.Add("quit");
+            }) { IsBackground = true }.Start();
+
+            var clock = Stopwatch.StartNew();
+            double last = 0, waitUntil = 0;
+            while (true)
+            {
+                double now = clock.Elapsed.TotalSeconds;
+                EngineLoop.Tick((float)(now - last));
+                last = now;
+                while (now >= waitUntil && commands.TryTake(out string line))
+                {
+                    string[] p = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                    if (p.Length == 0) continue;
+                    string rest = line.Trim().Substring(p[0].Length).Trim();
+                    Console.WriteLine("> " + line.Trim());
+                    switch (p[0])
+                    {
+                        case "click":
+                            if (rest.Length == 0 || !UIManager.Click(rest)) Console.WriteLine("[host] nothing named " + rest);
+                            break;
+                        case "type":
+                            if (p.Length < 2 || !UIManager.TypeText(p[1], p.Length > 2 ? p[2] : "")) Console.WriteLine("[host] no input field " + (p.Length > 1 ? p[1] : ""));
+                            break;
+                        case "views":
+                            foreach (UIBaseView view in UIManager.GetOpenViews())
+                            {
+                                Console.WriteLine("[" + view.property.viewId + "] " + view.GetType().Name);
+                                foreach (var text in UIManager.GetTexts(view)) Console.WriteLine("    " + text.Key + ": " + text.Value.Replace("\n", "\\n"));
+                            }
+                            break;
+                        case "wait":
+                            double.TryParse(rest, out double seconds);
+                            waitUntil = now + seconds;
+                            break;
+                        case "quit":
+                            EngineLoop.Quit();
+                            Console.WriteLine("[host] bye");
+                            return 0;
+                        default:
+                            Console.WriteLine("[host] " + Help);
+                            break;
+                    }
+                }
+                Thread.Sleep(Math.Max(0, (int)(1000 / 60.0 - (clock.Elapsed.TotalSeconds - now) * 1000)));
+            }
+        }
+    }
+}

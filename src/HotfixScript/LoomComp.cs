@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace HotfixScript
+{
+    /// <summary>
+    /// 线程调度：RunAsync 在工作线程执行，QueueOnMainThread 排队到主线程（本组件 OnUpdate）执行
+    /// </summary>
+    public class LoomComp : EntityObject
+    {
+        public static LoomComp Instance;
+
+        private readonly List<Action> queueActions = new List<Action>();
+        private readonly List<Action> runActions = new List<Action>();
+
+        protected override void OnInit()
+        {
+            Instance = this;
+            enabled = true;
+        }
+
+        protected override void OnDestroy()
+        {
+            if (Instance == this)
+            {
+                Instance = null;
+            }
+        }
+
+        public void RunAsync(Action action)
+        {
+            Task.Run(() =>
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    UnityEngine.Debug.LogException(e);
+                }
+            });
+        }
+
+        public void QueueOnMainThread(Action action)
+        {
+            lock (queueActions)
+            {
+                queueActions.Add(action);
+            }
+        }
+
+        protected override void OnUpdate(int millisecond, float deltaTime)
+        {
+            lock (queueActions)
+            {
+                runActions.AddRange(queueActions);
+                queueActions.Clear();
+            }
+            for (int i = 0; i < runActions.Count; i++)
+            {
+                runActions[i]();
+            }
+            runActions.Clear();
+        }
+    }
+}

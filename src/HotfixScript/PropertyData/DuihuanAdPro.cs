@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using System.Linq;
+using System;
+
+namespace HotfixScript.PropertyData
+{
+    /// <summary>
+    /// Daily ad-exchange data: two use counters and the date of the first use.
+    /// </summary>
+    public class DuihuanAdPro : PropertyBasics
+    {
+        public int duihuanNum1;
+        public int duihuanNum2;
+        public string dateTime;
+
+        public DuihuanAdPro()
+        {
+        }
+        public DuihuanAdPro(byte[] bytes)
+        {
+            int index = 0;
+            ApplyBytes(bytes, ref index);
+        }
+        public DuihuanAdPro(byte[] bytes, ref int index)
+        {
+            ApplyBytes(bytes, ref index);
+        }
+        public override void ApplyBytes(byte[] bytes, ref int index)
+        {
+            Dictionary<int, int[]> dir = new System.Collections.Generic.Dictionary<int, int[]>();
+            string[] ipAd = BtConvent.ReadLengthString(bytes, ref index).Split(new char[] { ';' });
+            for (int i = 0; i < ipAd.Length; i++)
+            {
+                if (!string.IsNullOrEmpty(ipAd[i]))
+                {
+                    var tepIp = ipAd[i].Split(new char[] { ',' });
+                    int tepInt;
+                    int.TryParse(tepIp[0], out tepInt);
+                    int intIp;
+                    int.TryParse(tepIp[1], out intIp);
+                    int intPort;
+                    int.TryParse(tepIp[2], out intPort);
+                    dir.Add(tepInt, new int[] { intIp, intPort });
+                }
+            }
+            bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            if (dir.ContainsKey(1))
+            {
+                var aindex = dir[1][0];
+                this.duihuanNum1 = BtConvent.ReadInt(bytes, ref aindex);
+            }
+            if (dir.ContainsKey(2))
+            {
+                var aindex = dir[2][0];
+                this.duihuanNum2 = BtConvent.ReadInt(bytes, ref aindex);
+            }
+            if (dir.ContainsKey(3))
+            {
+                this.dateTime = BtConvent.ReadString(bytes, dir[3][1], ref dir[3][0]);
+            }
+
+        }
+
+        public override byte[] GetBytes()
+        {
+            Dictionary<int, byte[]> dir = new System.Collections.Generic.Dictionary<int, byte[]>();
+            dir.Add(1, BitConverter.GetBytes(this.duihuanNum1));
+            dir.Add(2, BitConverter.GetBytes(this.duihuanNum2));
+            // An empty date is not written and reads back as null.
+            if (!string.IsNullOrEmpty(dateTime))
+            {
+                dir.Add(3, BtConvent.GetStringBytes(dateTime));
+            }
+            string indexJson = "";
+            var enumerator = dir.GetEnumerator();
+            List<byte> jsonBytes = new List<byte>();
+            while (enumerator.MoveNext())
+            {
+                var item = enumerator.Current;
+                int vCount = item.Value.Length;
+                indexJson += item.Key + "," + (jsonBytes.Count) + "," + (vCount) + ";";
+                jsonBytes.AddRange(item.Value);
+            }
+            var jsonByte = BtConvent.GetStringBytes(indexJson);
+            List<byte> allByte = new System.Collections.Generic.List<byte>();
+            allByte.AddRange(BitConverter.GetBytes(jsonByte.Length));
+            allByte.AddRange(jsonByte);
+            allByte.AddRange(jsonBytes);
+            return allByte.ToArray();
+
+        }
+    }
+}

@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.Linq;
+using System;
+
+namespace HotfixScript.PropertyData
+{
+    /// <summary>
+    /// Soul-shop ad data: the shop slots (a slot may be null) and the next refresh time in
+    /// play-seconds.
+    /// </summary>
+    public class SoulShopAdPro : PropertyBasics
+    {
+        public SoulShopAdItem[] soulItems;
+        public int nextRefshTime;
+
+        public SoulShopAdPro()
+        {
+        }
+        public SoulShopAdPro(byte[] bytes)
+        {
+            int index = 0;
+            ApplyBytes(bytes, ref index);
+        }
+        public SoulShopAdPro(byte[] bytes, ref int index)
+        {
+            ApplyBytes(bytes, ref index);
+        }
+        public override void ApplyBytes(byte[] bytes, ref int index)
+        {
+            Dictionary<int, int[]> dir = new System.Collections.Generic.Dictionary<int, int[]>();
+            string[] ipAd = BtConvent.ReadLengthString(bytes, ref index).Split(new char[] { ';' });
+            for (int i = 0; i < ipAd.Length; i++)
+            {
+                if (!string.IsNullOrEmpty(ipAd[i]))
+                {
+                    var tepIp = ipAd[i].Split(new char[] { ',' });
+                    int tepInt;
+                    int.TryParse(tepIp[0], out tepInt);
+                    int intIp;
+                    int.TryParse(tepIp[1], out intIp);
+                    int intPort;
+                    int.TryParse(tepIp[2], out intPort);
+                    dir.Add(tepInt, new int[] { intIp, intPort });
+                }
+            }
+            bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            if (dir.ContainsKey(1))
+            {
+                var bytes1 = BtConvent.ArraySubToCount(bytes, dir[1][0], dir[1][1]);
+                int index1 = 0;
+                var aCount = BtConvent.ReadInt(bytes1, ref index1);
+                if (aCount < 0 || aCount > (bytes1.Length - index1) / 4)
+                {
+                    throw new ArgumentOutOfRangeException("bytes");
+                }
+                soulItems = new SoulShopAdItem[aCount];
+                for (int i = 0; i < aCount; i++)
+                {
+                    var len = BtConvent.ReadInt(bytes1, ref index1);
+                    int pIndex = 0;
+                    // A length of 0 marks an empty slot.
+                    if (len > 0)
+                    {
+                        soulItems[i] = new SoulShopAdItem(BtConvent.ArraySubToCount(bytes1, index1, len), ref pIndex);
+                    }
+                    index1 += len;
+                }
+            }
+            else
+            {
+                soulItems = new SoulShopAdItem[0];
+            }
+            if (dir.ContainsKey(2))
+            {
+                var aindex = dir[2][0];
+                this.nextRefshTime = BtConvent.ReadInt(bytes, ref aindex);
+            }
+
+        }
+
+        public override byte[] GetBytes()
+        {
+            Dictionary<int, byte[]> dir = new System.Collections.Generic.Dictionary<int, byte[]>();
+            if (soulItems != null && soulItems.Length > 0)
+            {
+                List<byte> a = new System.Collections.Generic.List<byte>();
+                a.AddRange(BitConverter.GetBytes(soulItems.Length));
+                for (int i = 0; i < soulItems.Length; i++)
+                {
+                    var tepByte = soulItems[i] == null ? new byte[0] : soulItems[i].GetBytes();
+                    a.AddRange(BitConverter.GetBytes(tepByte.Length));
+                    a.AddRange(tepByte);
+                }
+                dir.Add(1, a.ToArray());
+            }
+            dir.Add(2, BitConverter.GetBytes(this.nextRefshTime));
+            string indexJson = "";
+            var enumerator = dir.GetEnumerator();
+            List<byte> jsonBytes = new List<byte>();
+            while (enumerator.MoveNext())
+            {
+                var item = enumerator.Current;
+                int vCount = item.Value.Length;
+                indexJson += item.Key + "," + (jsonBytes.Count) + "," + (vCount) + ";";
+                jsonBytes.AddRange(item.Value);
+            }
+            var jsonByte = BtConvent.GetStringBytes(indexJson);
+            List<byte> allByte = new System.Collections.Generic.List<byte>();
+            allByte.AddRange(BitConverter.GetBytes(jsonByte.Length));
+            allByte.AddRange(jsonByte);
+            allByte.AddRange(jsonBytes);
+            return allByte.ToArray();
+
+        }
+    }
+}
