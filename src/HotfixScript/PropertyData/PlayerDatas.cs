@@ -448,8 +448,8 @@ namespace HotfixScript.PropertyData
                                     if (battlePro.bossClampIndex >= bossNeedLevelcount)
                                     {
                                         battlePro.isBossLevel = true;
-                                        LevelMaxHp = GetPreRatioNumber(LevelMaxHp, bossHpRatioValue * 0.01f, 1);
-                                        LevelAddGold = GetPreRatioNumber(LevelAddGold, bossGoldRatioValue * 0.01f, 1);
+                                        LevelMaxHp = GetPreRatioNumber(LevelMaxHp, bossHpRatioValue, 1);
+                                        LevelAddGold = GetPreRatioNumber(LevelAddGold, bossGoldRatioValue, 1);
                                     }
                                 }
 

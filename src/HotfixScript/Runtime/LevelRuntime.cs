@@ -438,10 +438,8 @@ namespace HotfixScript.Runtime
                 {
                     PlayerDatas.Instance.battlePro.isBossLevel = true;
 
-                    // bossInterHpRatio is already a fraction, so the extra *0.01 makes a config
-                    // value of 50 give a 0.005 ratio.
-                    maxHp = PlayerDatas.Instance.GetPreRatioNumber(maxHp, bossInterHpRatio * 0.01f, 1);
-                    addLevelGold = PlayerDatas.Instance.GetPreRatioNumber(addLevelGold, bossInterGoldRatio * 0.01f, 1);
+                    maxHp = PlayerDatas.Instance.GetPreRatioNumber(maxHp, bossInterHpRatio, 1);
+                    addLevelGold = PlayerDatas.Instance.GetPreRatioNumber(addLevelGold, bossInterGoldRatio, 1);
                 }
             }
 
