@@ -4,6 +4,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UIFramework;
 using UnityEngine;
@@ -49,42 +50,50 @@ namespace Host
                 double now = clock.Elapsed.TotalSeconds;
                 EngineLoop.Tick((float)(now - last));
                 last = now;
-                while (now >= waitUntil && commands.TryTake(out string line))
-                {
-                    string[] p = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-                    if (p.Length == 0) continue;
-                    string rest = line.Trim().Substring(p[0].Length).Trim();
-                    Console.WriteLine("> " + line.Trim());
-                    switch (p[0])
-                    {
-                        case "click":
-                            if (rest.Length == 0 || !UIManager.Click(rest)) Console.WriteLine("[host] nothing named " + rest);
-                            break;
-                        case "type":
-                            if (p.Length < 2 || !UIManager.TypeText(p[1], p.Length > 2 ? p[2] : "")) Console.WriteLine("[host] no input field " + (p.Length > 1 ? p[1] : ""));
-                            break;
-                        case "views":
-                            foreach (UIBaseView view in UIManager.GetOpenViews())
-                            {
-                                Console.WriteLine("[" + view.property.viewId + "] " + view.GetType().Name);
-                                foreach (var text in UIManager.GetTexts(view)) Console.WriteLine("    " + text.Key + ": " + text.Value.Replace("\n", "\\n"));
-                            }
-                            break;
-                        case "wait":
-                            double.TryParse(rest, out double seconds);
-                            waitUntil = now + seconds;
-                            break;
-                        case "quit":
-                            EngineLoop.Quit();
-                            Console.WriteLine("[host] bye");
-                            return 0;
-                        default:
-                            Console.WriteLine("[host] " + Help);
-                            break;
-                    }
-                }
+                // One command a frame, as a finger would; "wait" holds the next one back.
+                if (now >= waitUntil && commands.TryTake(out string line) && !Run(line.Trim(), now, ref waitUntil))
+                    return 0;
                 Thread.Sleep(Math.Max(0, (int)(1000 / 60.0 - (clock.Elapsed.TotalSeconds - now) * 1000)));
             }
+        }
+
+        /// <summary>Runs one command line; false after quit.</summary>
+        static bool Run(string line, double now, ref double waitUntil)
+        {
+            if (line.Length == 0) return true;
+            Console.WriteLine("> " + line);
+            string[] p = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            string rest = line.Substring(p[0].Length).Trim();
+            switch (p[0])
+            {
+                case "click":
+                    if (rest.Length == 0 || !UIManager.Click(rest)) Console.WriteLine("[host] nothing named " + rest);
+                    break;
+                case "type":
+                    if (p.Length < 2 || !UIManager.TypeText(p[1], p.Length > 2 ? p[2] : "")) Console.WriteLine("[host] no input field " + rest);
+                    break;
+                case "views":
+                    foreach (UIBaseView view in UIManager.GetOpenViews())
+                    {
+                        if (!view.uiACom.gameObject.activeInHierarchy) continue;
+                        Console.WriteLine("[" + view.property.viewId + "] " + view.GetType().Name);
+                        foreach (var text in UIManager.GetTexts(view))
+                            Console.WriteLine("    " + text.Key + ": " + Regex.Replace(text.Value, "<[^>]*>", "").Replace("\n", " / "));
+                    }
+                    break;
+                case "wait":
+                    double.TryParse(rest, out double seconds);
+                    waitUntil = now + seconds;
+                    break;
+                case "quit":
+                    EngineLoop.Quit();
+                    Console.WriteLine("[host] bye");
+                    return false;
+                default:
+                    Console.WriteLine("[host] " + Help);
+                    break;
+            }
+            return true;
         }
     }
 }

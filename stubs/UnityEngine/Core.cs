@@ -47,21 +47,12 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
             => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)Instantiate((Object)original, position, rotation, parent);
         public static Object Instantiate(Object original) => Instantiate(original, null, true);
         public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent = null)
-        {
-            Object o = Clone(original, parent, true, t => { t.position = position; t.rotation = rotation; });
-            return o;
-        }
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-            => Clone(original, parent, instantiateInWorldSpace, null);
+            => Clone(original, parent, instantiateInWorldSpace);
 
-        static Object Clone(Object original, Transform parent, bool worldStays, Action<Transform> place)
+        static Object Clone(Object original, Transform parent, bool worldStays)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -85,7 +76,6 @@ namespace UnityEngine
             t.localRotation = worldStays ? st.rotation : st.localRotation;
             t.localScale = st.localScale;
             if (parent != null) t.SetParentInternal(parent, worldStays);
-            place?.Invoke(t);
             EngineLoop.Activate(go);
             return original is Component oc ? map[oc] : go;
         }

@@ -125,10 +125,21 @@ namespace Game.Tests
             Frame();
         }
 
+        /// <summary>Taps a login button and waits until the server's answer has set a new session.</summary>
+        public static void ClickAndAwaitSession(string name)
+        {
+            string session = PlatformDataComp.Instance.session;
+            Click(name);
+            Assert.True(PumpUntil(() => PlatformDataComp.Instance.session != session), "no session from the server" + Seen());
+        }
+
         public static void Type(string name, string text)
         {
             Assert.True(UIManager.TypeText(name, text), "no input field named " + name);
         }
+
+        /// <summary>The last hints and engine errors, for failure messages.</summary>
+        public static string Seen() => " | hints: " + string.Join(", ", Popups.Skip(Popups.Count - 3)) + " | errors: " + string.Join(" / ", Errors.Skip(Errors.Count - 3));
 
         public static bool IsOpen(int viewId) => UIManager.GetView(viewId) != null;
 
@@ -169,14 +180,14 @@ namespace Game.Tests
             Type("InputField_user", user);
             Type("InputField_passw", "secret12");
             Type("InputField_passw2", "secret12");
-            Click("ButtonReg");
-            Assert.True(PumpUntil(() => UIManager.FindActive("authentication") != null), "no real-name form");
+            ClickAndAwaitSession("ButtonReg");
+            Assert.NotNull(UIManager.FindActive("authentication"));
             Type("InputField_authName", "张三");
             Type("InputField_authId", IdNumber(new DateTime(1990, 1, 1)));
             Click("ButtonAuth");
-            Assert.True(PumpUntil(() => !IsOpen(UIConfigDefine.UILoginView)), "login did not finish");
+            Assert.True(PumpUntil(() => !IsOpen(UIConfigDefine.UILoginView)), "login did not finish" + Seen());
             if (IsOpen(UIConfigDefine.UIUpdateDescView)) Click("Button");
-            Assert.True(PumpUntil(() => BattleRuntime.Instance != null && IsOpen(UIConfigDefine.UIBattleView)), "no battle screen");
+            Assert.True(PumpUntil(() => BattleRuntime.Instance != null && IsOpen(UIConfigDefine.UIBattleView)), "no battle screen" + Seen());
         }
     }
 }

@@ -70,8 +70,8 @@ namespace Game.Tests
             string minor = GameFixture.NewUser("mi");
             RegisterMode(true);
             Fill(minor, "secret12", "secret12");
-            GameFixture.Click("ButtonReg");
-            Assert.True(GameFixture.PumpUntil(AuthShown), "no real-name form after register");
+            GameFixture.ClickAndAwaitSession("ButtonReg");
+            Assert.True(AuthShown(), "no real-name form after register");
 
             // 212: an ID number that is not valid.
             GameFixture.Type("InputField_authName", "李四");
@@ -101,25 +101,24 @@ namespace Game.Tests
             string adult = GameFixture.NewUser("ad");
             RegisterMode(true);
             Fill(adult, "secret12", "secret12");
-            GameFixture.Click("ButtonReg");
-            Assert.True(GameFixture.PumpUntil(AuthShown));
+            GameFixture.ClickAndAwaitSession("ButtonReg");
             RegisterMode(false);
             Fill(adult, "secret12");
-            GameFixture.Click("ButtonStart");
-            Assert.True(GameFixture.PumpUntil(AuthShown), "first login does not ask for the real-name check");
+            GameFixture.ClickAndAwaitSession("ButtonStart");
+            Assert.True(AuthShown(), "first login does not ask for the real-name check");
 
             // An adult goes in: the announcement, then the game load, the battle screen and the guide.
             GameFixture.Type("InputField_authName", "张三");
             GameFixture.Type("InputField_authId", GameFixture.IdNumber(new DateTime(1990, 5, 17)));
             GameFixture.Click("ButtonAuth");
-            Assert.True(GameFixture.PumpUntil(() => GameFixture.IsOpen(UIConfigDefine.UIUpdateDescView)), "no announcement");
+            Assert.True(GameFixture.PumpUntil(() => GameFixture.IsOpen(UIConfigDefine.UIUpdateDescView)), "no announcement" + GameFixture.Seen());
             Assert.False(GameFixture.IsOpen(UIConfigDefine.UILoginView));
             Assert.NotNull(PlayerDatas.Instance);
             Assert.Equal(adult, PlayerPrefs.GetString("user"));
             Assert.Equal("secret12", PlayerPrefs.GetString("passw"));
             GameFixture.Click("Button");
-            Assert.True(GameFixture.PumpUntil(() => BattleRuntime.Instance != null && GameFixture.IsOpen(UIConfigDefine.UIBattleView)), "no battle");
-            Assert.True(GameFixture.PumpUntil(() => GameFixture.IsOpen(UIConfigDefine.UIGuideView)), "no guide");
+            Assert.True(GameFixture.PumpUntil(() => BattleRuntime.Instance != null && GameFixture.IsOpen(UIConfigDefine.UIBattleView)), "no battle" + GameFixture.Seen());
+            Assert.True(GameFixture.PumpUntil(() => GameFixture.IsOpen(UIConfigDefine.UIGuideView)), "no guide" + GameFixture.Seen());
             adultUser = adult;
         }
 
@@ -137,14 +136,15 @@ namespace Game.Tests
             GameFixture.Click("ImageMask");
             Assert.Contains("点击攻击按钮攻击怪物", GameFixture.Texts(UIConfigDefine.UIGuideView));
             GameFixture.Click("TopCanvas/attack");
-            Assert.Contains("点击这里查看角色", GameFixture.Texts(UIConfigDefine.UIGuideView));
-            GameFixture.Click("TopCanvas/Button1");
+            Assert.Contains("点击设置，可以上传和下载云存档", GameFixture.Texts(UIConfigDefine.UIGuideView));
+            GameFixture.Click("TopCanvas/Button5");
+            Assert.True(GameFixture.IsOpen(UIConfigDefine.UISettingView));
             // Last step: a dialog; the next tap closes the guide, which stays done.
             Assert.Contains(GameFixture.Texts(UIConfigDefine.UIGuideView), t => t.StartsWith("击败怪物"));
             GameFixture.Click("ImageMask");
             Assert.False(GameFixture.IsOpen(UIConfigDefine.UIGuideView));
             Assert.Contains(1, PlayerDatas.Instance.playerPro.guideLogValues);
-            foreach (int id in new[] { 2, 3, 4, 5 }) UIManager.CloseView(id);
+            UIManager.CloseView(UIConfigDefine.UISettingView);
         }
 
         [Fact]
@@ -179,7 +179,7 @@ namespace Game.Tests
             GameFixture.Click("ButtonOK");
             Assert.Equal("读取成功", GameFixture.NextPopup(since));
             Assert.Equal(money, PlayerDatas.Instance.playerPro.money);
-            Assert.True(GameFixture.PumpUntil(() => BattleRuntime.Instance != null && GameFixture.IsOpen(UIConfigDefine.UIBattleView)), "no battle after the reset");
+            Assert.True(GameFixture.PumpUntil(() => BattleRuntime.Instance != null && GameFixture.IsOpen(UIConfigDefine.UIBattleView)), "no battle after the reset" + GameFixture.Seen());
         }
     }
 }

@@ -110,10 +110,7 @@ namespace HotfixScript.View {
             unit.go.name = "unit_" + objectId;
             unit.go.transform.position = pos;
             unit.go.transform.localScale = new Vector3(scale * dir, scale, 1);
-            unit.animator = unit.go.GetComponent<Animator>();
-            if (unit.animator == null) {
-                unit.animator = unit.go.AddComponent<Animator>();
-            }
+            unit.animator = unit.go.GetMissOrAddComponent<Animator>();
             if (ImageAnimaConfigCategory.Instance.Contain(animaAssetId)) {
                 ImageAnimaConfig animaConfig = ImageAnimaConfigCategory.Instance.Get(animaAssetId);
                 unit.go.name = animaConfig.name;

@@ -31,7 +31,7 @@ namespace HotfixScript.View
             scrollViewLoop = new ScrollViewLoop(uiACom.GetComp<ScrollRectCus>("Scroll View"),
                 uiACom.GetGameObject("Item"), CreateHandle, DataHandle);
 
-            // Any UpDateEquip event recounts the list. The matching removal in OnDestroy stops the
+            // Any SkillUpLevelEvent recounts the list. The matching removal in OnDestroy stops the
             // handler from outliving the view.
             EventSystem.Instance.AddEvent<int>(EventIdDefine.SkillUpLevelEvent, RefshScrollView);
         }
@@ -135,12 +135,14 @@ namespace HotfixScript.View
         }
 
         /// <summary>
-        /// This overload exists to match the int signature of the UpDateEquip event; the argument
+        /// This overload exists to match the int signature of the SkillUpLevelEvent; the argument
         /// is unused.
         /// </summary>
         void RefshScrollView(int config)
         {
-            scrollViewLoop.SetCount(skillConfigs.Count);
+            // The list exists once the view has been shown.
+            if (skillConfigs != null)
+                scrollViewLoop.SetCount(skillConfigs.Count);
         }
         void RefshScrollView()
         {

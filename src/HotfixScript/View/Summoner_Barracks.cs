@@ -42,7 +42,7 @@ namespace HotfixScript.View
             sortImages = new ImageCus[3];
             for(int i = 0; i < sortImages.Length; i++)
             {
-                sortImages[i] = uiACom.GetGameObject("ButtonSort" + (i+1)).GetComponent<ImageCus>();
+                sortImages[i] = uiACom.GetComp<ImageCus>("ButtonSort" + (i+1));
                 if (i == 0)
                 {
                     sortImages[i].color = sortSelectColo;
@@ -70,7 +70,7 @@ namespace HotfixScript.View
             EventSystem.Instance.AddEvent((int)EventIdDefine.CloseFormationEdit, OnCloseEdit);
 
             
-            // SummonerListRefsh also has a listener with an int argument. It rebuilds the whole
+            // SummonerAddChange also has a listener with an int argument. It rebuilds the whole
             // cache, while the listener without an argument only refreshes the count.
             EventSystem.Instance.AddEvent<int>((int)EventIdDefine.SummonerAddChange, SummonerUpdateChange);
         }

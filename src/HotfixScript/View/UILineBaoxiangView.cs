@@ -45,6 +45,8 @@ namespace HotfixScript.View
             SelectBaoxiangWin.InitComponent();
             SelectBaoxiangWin.SetButtonClickEvent("Button1", OnButton1);
             SelectBaoxiangWin.SetButtonClickEvent("Button2", OnButton2);
+            // The choice panel shows only once a chest is tapped.
+            SelectBaoxiangWin.gameObject.SetActive(false);
         }
 
         protected override void OnShow()
@@ -88,7 +90,7 @@ namespace HotfixScript.View
                 goTrans.SetParent(uiACom.rectTrans);
                 goTrans.localScale = Vector3.one;
                 goTrans.localPosition = Vector3.zero;
-                go.GetComponent<ButtonCus>().onClick.AddListener(ClickBaoxiang);
+                go.GetMissOrAddComponent<ButtonCus>().onClick.AddListener(ClickBaoxiang);
             }
             enabled = true;
             go.SetActive(true);

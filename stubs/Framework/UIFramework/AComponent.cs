@@ -36,7 +36,8 @@ namespace UIFramework
 
         public void SetButtonClickEvent(string name, Action action)
         {
-            Button button = GetComp<Button>(name);
+            // A button node carries its graphic too, as a UI button does.
+            Button button = GetGameObject(name).GetMissOrAddComponent<Button>();
             button.onClick.RemoveAllListeners();
             if (action != null) button.onClick.AddListener(() => action());
         }
