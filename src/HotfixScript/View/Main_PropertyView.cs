@@ -25,10 +25,10 @@ namespace HotfixScript.View
             uiACom.SetButtonClickEvent("ButtonMax", OnClickUpCountMax);
             uiACom.SetButtonClickEvent("ButtonLvUp", OnClickUpLevel);
 
-            buttonImages = new ImageCus[4]{uiACom.GetComp<ImageCus>("Button1"),
-                                           uiACom.GetComp<ImageCus>("Button10"),
-                                           uiACom.GetComp<ImageCus>("Button100"),
-                                           uiACom.GetComp<ImageCus>("ButtonMax")
+            buttonImages = new ImageCus[4]{uiACom.GetGameObject("Button1").GetComponent<ImageCus>(),
+                                           uiACom.GetGameObject("Button10").GetComponent<ImageCus>(),
+                                           uiACom.GetGameObject("Button100").GetComponent<ImageCus>(),
+                                           uiACom.GetGameObject("ButtonMax").GetComponent<ImageCus>()
             };
 
             EventSystem.Instance.AddEvent(EventIdDefine.RolePropertyChange, new Event(RefshBattlePro));

@@ -42,7 +42,7 @@ namespace HotfixScript.View
             sortImages = new ImageCus[3];
             for(int i = 0; i < sortImages.Length; i++)
             {
-                sortImages[i] = uiACom.GetComp<ImageCus>("ButtonSort" + (i+1));
+                sortImages[i] = uiACom.GetGameObject("ButtonSort" + (i+1)).GetComponent<ImageCus>();
                 if (i == 0)
                 {
                     sortImages[i].color = sortSelectColo;

@@ -23,8 +23,8 @@ namespace HotfixScript.View
             uiAcom.InitComponent();
             uiAcom.SetButtonClickEvent("Button1", OnClick_1);
             uiAcom.SetButtonClickEvent("Button10", OnClick_10);
-            image_bt1 = uiAcom.GetComp<ImageCus>("Button1");
-            image_bt10 = uiAcom.GetComp<ImageCus>("Button10");
+            image_bt1 = uiAcom.GetGameObject("Button1").GetComponent<ImageCus>();
+            image_bt10 = uiAcom.GetGameObject("Button10").GetComponent<ImageCus>();
 
             configList = new List<SacrificeSummonerConfig>(SacrificeSummonerConfigCategory.Instance.GetAll().Values);
             scrollItemDic = new Dictionary<GameObject, ScrollLoopItemEx>();
