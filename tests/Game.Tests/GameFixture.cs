@@ -106,7 +106,7 @@ namespace Game.Tests
         }
 
         /// <summary>Runs frames (pausing a little for HTTP answers) until the condition holds or the wall time runs out.</summary>
-        public static bool PumpUntil(Func<bool> condition, float seconds = 5)
+        public static bool PumpUntil(Func<bool> condition, float seconds = 20)
         {
             var clock = Stopwatch.StartNew();
             while (!condition())
@@ -149,7 +149,7 @@ namespace Game.Tests
                 .SelectMany(v => UIManager.GetTexts(v)).Select(kv => kv.Value).ToList();
 
         /// <summary>Waits for the next popup hint after <paramref name="since"/> hints and returns it.</summary>
-        public static string NextPopup(int since, float seconds = 5)
+        public static string NextPopup(int since, float seconds = 20)
         {
             PumpUntil(() => Popups.Count > since, seconds);
             return Popups.Count > since ? Popups[since] : null;

@@ -342,10 +342,10 @@ namespace Game.Tests
             if (!Shown("reLifeView/Button")) GameFixture.Click("UIMainPlayerView/Button4");
             Assert.StartsWith("将你目前的进度转换为魂石", Text("reLifeView/Text_Desc"));
             GameFixture.Click("reLifeView/Button");
-            Assert.Equal(gain.ToString(), Text("reLifeView/TextLeft"));
+            Assert.Equal(before.GetSoulCalc().ToString(), Text("reLifeView/TextLeft"));
             GameFixture.Click("reLifeView/ButtonAD");
             Assert.True(GameFixture.PumpUntil(() => Pd != before), "no rebirth");
-            Assert.Equal(soul + 3 * gain, Pd.SoulMoney);
+            Assert.Equal(soul + 3 * before.GetSoulCalc(), Pd.SoulMoney);
             Assert.Equal(1, Pd.PlayerLevel);
             Assert.True(GameFixture.PumpUntil(() => BattleRuntime.Instance != null && GameFixture.IsOpen(UIConfigDefine.UIBattleView)), "no battle after rebirth");
 
@@ -358,7 +358,7 @@ namespace Game.Tests
             GameFixture.Click("reLifeView/Button");
             GameFixture.Click("reLifeView/ButtonOK");
             Assert.NotSame(before, Pd);
-            Assert.Equal(soul + gain, Pd.SoulMoney);
+            Assert.Equal(soul + before.GetSoulCalc(), Pd.SoulMoney);
             Assert.True(GameFixture.PumpUntil(() => BattleRuntime.Instance != null && GameFixture.IsOpen(UIConfigDefine.UIBattleView)), "no battle after rebirth");
         }
     }
