@@ -121,8 +121,12 @@ namespace Game.Tests
             Assert.Equal(1, hits);
             Assert.True(Level.currHp < full);
 
-            Run(1.5f); // auto attack at PlayerConfig.attackSpeed 2
-            Assert.InRange(hits, 3, 5);
+            Run(2.6f); // auto attack once a second
+            Assert.Equal(3, hits);
+            // A tap between two auto attacks, past the 0.5 s cooldown (attackSpeed 2), hits too.
+            EventSystem.Instance.CallEvent(EventIdDefine.ClickAttack);
+            Run(0.3f);
+            Assert.Equal(4, hits);
         }
 
         [Fact]

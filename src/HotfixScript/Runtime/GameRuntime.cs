@@ -31,6 +31,8 @@ namespace HotfixScript.Runtime
         }
 
         private int milliTime;
+        private int autoAttackTime;
+        private const int autoAttackInterval = 1000;
 
         protected override void OnUpdate(int milliDeltaTime, float deltaTime)
         {
@@ -41,9 +43,11 @@ namespace HotfixScript.Runtime
                 PlayerDatas.Instance.playerPro.totalSeco += milliTime / 1000;
                 milliTime %= 1000;
             }
-            //自动攻击：主角按自身攻速冷却出手
-            if (BattleRuntime.Instance != null)
+            //自动攻击：每秒出手一次；点击攻击走同一冷却(1/攻速)，在两次自动攻击之间补刀
+            autoAttackTime += milliDeltaTime;
+            if (BattleRuntime.Instance != null && autoAttackTime >= autoAttackInterval)
             {
+                autoAttackTime = 0;
                 EventSystem.Instance.CallEvent(EventIdDefine.ClickAttack);
             }
         }
