@@ -91,7 +91,7 @@ namespace UnityEngine.Networking
         public new float progress => isDone ? 1f : m_ProgressSource?.Invoke() ?? 0f;
     }
 
-    // The request runs on the thread pool; isDone flips when it finishes, completed is raised from the next EngineLoop.Tick.
+    // The request runs on the thread pool; isDone and completed take effect at the start of the next EngineLoop.Tick.
     public partial class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
@@ -193,8 +193,8 @@ namespace UnityEngine.Networking
                 error = e is HttpRequestException ? "Cannot connect to destination host" : e.Message;
                 result = Result.ConnectionError;
             }
-            m_Done = true;
-            m_Op.FinishFromWorker();
+            // As in Unity, a request finishes between frames: the request's and the operation's isDone flip together.
+            EngineLoop.Post(() => { m_Done = true; m_Op.Finish(); });
         }
 
         bool m_Disposed;

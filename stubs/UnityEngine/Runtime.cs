@@ -220,8 +220,6 @@ namespace UnityEngine
             remove { lock (m_Lock) m_Completed -= value; }
         }
         internal void Finish() { m_Done = true; Raise(); }
-        // From a worker thread: done at once, completed raised on the frame loop.
-        internal void FinishFromWorker() { m_Done = true; EngineLoop.Post(Raise); }
         void Raise()
         {
             Action<AsyncOperation> c;
