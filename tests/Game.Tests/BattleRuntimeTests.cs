@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ABundle;
 using DataConfig;
 using HotfixScript;
 using HotfixScript.PropertyData;
@@ -33,13 +32,7 @@ namespace Game.Tests
 
         public BattleRuntimeTests()
         {
-            ABundleAsset bundle = new ABundleAsset();
-            bundle.Initialize(false, (s, m, p) => { });
-            LoadConfigHelper.InitAllConfig(typeof(PlayerDatas).Assembly, name =>
-            {
-                AssetObject asset = bundle.LoadAsset("DirPack/Config/" + name, typeof(TextAsset));
-                return ((TextAsset)asset.asset).bytes;
-            });
+            PlayerDataTests.LoadConfigs();
             RandomHelper.random = new System.Random(7);
             Directory.CreateDirectory(dir);
             platform.InitBase();

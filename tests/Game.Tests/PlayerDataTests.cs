@@ -49,7 +49,8 @@ namespace Game.Tests
             Directory.Delete(dir, true);
         }
 
-        static void LoadConfigs()
+        /// <summary>Loads every config category from the shipped bytes, as GameView does.</summary>
+        internal static void LoadConfigs()
         {
             ABundleAsset bundle = new ABundleAsset();
             bundle.Initialize(false, null);
