@@ -177,6 +177,10 @@ namespace UnityEngine
                     if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
 
+        /// Stand-in only: a blank placeholder for a missing prefab or node. Asked for a component it lacks, it adds it,
+        /// as the prefab would carry it.
+        public bool placeholder { get; set; }
+
         public Transform transform => m_Transform;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
@@ -213,7 +217,9 @@ namespace UnityEngine
             return c;
         }
 
-        public T GetComponent<T>() { foreach (var c in m_Components) if (c is T t && !c.m_Destroyed) return t; return default; }
+        public T GetComponent<T>() { T t = Own<T>(); return t != null ? t : Carried<T>(); }
+        T Own<T>() { foreach (var c in m_Components) if (c is T t && !c.m_Destroyed) return t; return default; }
+        T Carried<T>() => placeholder && typeof(Component).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract ? (T)(object)AddComponent(typeof(T)) : default;
         public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.m_Destroyed);
         public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => m_Components.Where(c => type.IsInstanceOfType(c) && !c.m_Destroyed).ToArray();
@@ -229,8 +235,8 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            foreach (GameObject g in Descendants(includeInactive)) { T t = g.GetComponent<T>(); if (t != null) return t; }
-            return default;
+            foreach (GameObject g in Descendants(includeInactive)) { T t = g.Own<T>(); if (t != null) return t; }
+            return Carried<T>();
         }
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
             => Descendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);

@@ -4,6 +4,7 @@ using HotfixScript;
 using HotfixScript.PropertyData;
 using HotfixScript.Runtime;
 using UIFramework;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -37,13 +38,19 @@ namespace Game.Tests
             Assert.Equal(Pd.LevelHp.ToNumberString(), Text("UIBattleView/TextHp"));
             Assert.NotEmpty(UIManager.GetOpenViews().Where(v => v.property.viewId == UIConfigDefine.UIPopupTextView).SelectMany(UIManager.GetTexts));
 
-            // Three-select: a pending drop (as a level drop adds it) opens the cards; picking one adds that summoner.
+            // Three-select: a pending drop (as a level drop adds it) opens the cards, closing and reopening before a pick
+            // shows the same three; picking one adds that summoner.
             if (Pd.ThreeDrops == null || Pd.ThreeDrops.Length == 0) Pd.AddThreeDrop(1);
             int drops = Pd.ThreeDrops.Length;
             int summoneds = Pd.battlePro.summoneds.Length;
+            string Cards() => Text("UIThreeSelectView/Text_desc1") + Text("UIThreeSelectView/Text_desc2") + Text("UIThreeSelectView/Text_desc3");
             GameFixture.Click("UIBattleView/button_three");
             Assert.True(GameFixture.IsOpen(UIConfigDefine.UIThreeSelectView));
-            string card = Text("UIThreeSelectView/Text_desc1");
+            string cards = Cards(), card = Text("UIThreeSelectView/Text_desc1");
+            GameFixture.Click("UIThreeSelectView/ImageMask");
+            Assert.False(GameFixture.IsOpen(UIConfigDefine.UIThreeSelectView));
+            GameFixture.Click("UIBattleView/button_three");
+            Assert.Equal(cards, Cards());
             GameFixture.Click("UIThreeSelectView/select1");
             Assert.Equal(drops - 1, Pd.ThreeDrops?.Length ?? 0);
             Assert.Equal(summoneds + 1, Pd.battlePro.summoneds.Length);
@@ -59,6 +66,37 @@ namespace Game.Tests
             Assert.True(skill.cdTime > Pd.gameMilliTime, "the skill was not used" + GameFixture.Seen());
             GameFixture.Pump(2);
             Assert.EndsWith("s", Text(row + "TextCD"));
+        }
+
+        [Fact]
+        public void WalkingChestCrossesTheScreenAndPaysGold()
+        {
+            // The chest comes GameConfig 11's minutes after the HUD opens, then walks between the turn lines at
+            // ±(half the screen - 100).
+            GameObject chest = null;
+            for (int i = 0; i < 2000 && (chest == null || !chest.activeInHierarchy); i++)
+            {
+                EngineLoop.Tick(0.25f);
+                chest = UIManager.FindActive("UILineBaoxiangView/baoxiang(Clone)");
+            }
+            Assert.NotNull(chest);
+            float turn = Screen.width / 2f - 100, min = 0, max = 0;
+            for (int i = 0; i < 800; i++)
+            {
+                EngineLoop.Tick(0.25f);
+                min = System.Math.Min(min, chest.transform.localPosition.x);
+                max = System.Math.Max(max, chest.transform.localPosition.x);
+            }
+            Assert.InRange(min, -turn - 10, -turn + 10);
+            Assert.InRange(max, turn - 10, turn + 10);
+
+            // A tap shows the choice; the plain catch pays 20% of a level's gold and takes the chest away.
+            GameFixture.Click("UILineBaoxiangView/baoxiang(Clone)");
+            Assert.StartsWith("抓住它？", Text("SelectBaoxiangWin/TextDesc1"));
+            NumberSuperValue gold = Pd.Gold.Clone();
+            Assert.True(UIManager.Click("SelectBaoxiangWin/Button1"));
+            Assert.True(gold + BattleRuntime.Instance.levelRuntime.addLevelGold.CalcMaxValueRatio(20 * 0.01f) == Pd.Gold);
+            Assert.False(chest.activeInHierarchy);
         }
     }
 }

@@ -360,6 +360,9 @@ namespace Game.Tests
             Assert.NotSame(before, Pd);
             Assert.Equal(soul + before.GetSoulCalc(), Pd.SoulMoney);
             Assert.True(GameFixture.PumpUntil(() => BattleRuntime.Instance != null && GameFixture.IsOpen(UIConfigDefine.UIBattleView)), "no battle after rebirth");
+            // The new battle screen opens its first menu and the walking chest anew.
+            Assert.True(GameFixture.PumpUntil(() => GameFixture.IsOpen(UIConfigDefine.UIMainPlayerView) && GameFixture.IsOpen(UIConfigDefine.UILineBaoxiangView)));
+            Assert.Empty(GameFixture.Errors);
         }
     }
 }

@@ -16,10 +16,10 @@ namespace HotfixScript.View
         AComponent chestWin;
 
         /// <summary>
-        /// Always the current PlayerDatas' chestAwardPro (a rebirth replaces PlayerDatas.Instance),
-        /// so writes to cds persist in player data.
+        /// Holds the same chestAwardPro instance as PlayerDatas, so writes to cds persist in player
+        /// data.
         /// </summary>
-        ChestAwardPro chestAwardPro => PlayerDatas.Instance.chestAwardPro;
+        ChestAwardPro chestAwardPro;
         ShopAdChestConfig chestConfig;
 
         TimerEvent timerEvent;
@@ -36,6 +36,8 @@ namespace HotfixScript.View
             chestWin.SetButtonClickEvent("Button", OnLookGuanggao);
 
             chestWin.gameObject.SetActive(false);
+
+            chestAwardPro = PlayerDatas.Instance.chestAwardPro;
         }
 
         protected override void OnShow()

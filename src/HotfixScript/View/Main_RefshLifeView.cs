@@ -18,7 +18,7 @@ namespace HotfixScript.View
         public Main_RefshLifeView(AComponent aComponent, GameObject ClickState) : base(aComponent)
         {
             uiACom.SetButtonClickEvent("Button", Button_onekeyUp);
-            animator = uiACom.GetComp<Animator>("Image");
+            animator = uiACom.GetGameObject("Image").GetComponent<Animator>();
             animator.speed = 5;
             textDesc = uiACom.GetComp<UITextMeshProCus>("Text_Desc");
 

@@ -164,7 +164,7 @@ namespace HotfixScript.View
                 var formation = PlayerDatas.Instance.battlePro.formations[i];
                 if(formation.summonerId > 0)
                 {
-                    for (int j = 0; summoneds != null && j < summoneds.Count; j++)
+                    for (int j = 0; j < summoneds.Count; j++)
                     {
                         if (summoneds[j].Id == formation.summonerId)
                         {

@@ -56,6 +56,8 @@ namespace HotfixScript.View {
             uiACom.SetButtonClickEvent("Button5", OnClickMenu5);
             uiACom.SetButtonClickEvent("button_three", OnButtonThree);
             uiACom.SetButtonClickEvent("button_formation", OnButtonFormation);
+            // The formation button is hidden from the start.
+            uiACom.GetGameObject("button_formation").gameObject.SetActive(false);
             imageHp = uiACom.GetComp<ImageCus>("ImageHp");
             ImageHp_effect = uiACom.GetComp<ImageCus>("ImageHp_effect");
             textHp = uiACom.GetComp<UITextMeshProCus>("TextHp");
@@ -104,6 +106,7 @@ namespace HotfixScript.View {
             uiACom.GetComp<UITextMeshProCus>("TextBtBuff").text = "BUFF";
             // Turns on OnUpdate for the HP trail, cooldowns and boss timer.
             this.enabled = true;
+            UIManager.OpenView(UIConfigDefine.UILineBaoxiangView);
         }
         protected override void OnDestroy() {
             EventSystem.Instance.RemoveEvent(EventIdDefine.LevelHpChange, OnLevelHpChange);
@@ -155,10 +158,6 @@ namespace HotfixScript.View {
         }
 
         protected override void OnShow() {
-            // Shown again after GameView.ResetRefshAllGame closed every view: the chest view and the
-            // first menu open anew.
-            UIManager.OpenView(UIConfigDefine.UILineBaoxiangView);
-            currMenuIndex = -1;
             // Maps the UI anchor into the battle scene. It goes from UI world space to screen
             // space, z is zeroed, and the result is converted to scene world space and stored in
             // ExCommonStatic.zero.

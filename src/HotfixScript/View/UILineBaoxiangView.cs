@@ -90,7 +90,7 @@ namespace HotfixScript.View
                 goTrans.SetParent(uiACom.rectTrans);
                 goTrans.localScale = Vector3.one;
                 goTrans.localPosition = Vector3.zero;
-                go.GetMissOrAddComponent<ButtonCus>().onClick.AddListener(ClickBaoxiang);
+                go.GetComponent<ButtonCus>().onClick.AddListener(ClickBaoxiang);
             }
             enabled = true;
             go.SetActive(true);

@@ -9,9 +9,6 @@ namespace HotfixScript.View
     {
         protected override void OnLoad()
         {
-            // Without the prefab, PopupItem gets here the Animator and text TextPopup.Init looks for.
-            uiACom.GetComp<Animator>("PopupItem");
-            uiACom.GetComp<UITextMeshProCus>("PopupItem");
             TextPopupPool.Instance.Init(uiACom.GetGameObject("PopupItem"), uiACom.trans);
             // PopupText is subscribed twice under different signatures, so string events and (int,
             // string) events reach separate handlers.

@@ -81,9 +81,12 @@ namespace HotfixScript.View
                             PlayerDatas.Instance.battlePro.threeEndSeed = UnityEngine.Random.Range(10, 99999);
                         }
 
-                        // Reseeded on every show, so reopening the view before a pick draws the
-                        // same three cards again.
-                        random = new Random(PlayerDatas.Instance.battlePro.threeEndSeed);
+                        // The Random is created once per view, so a later drop in the same view
+                        // continues this sequence instead of reseeding.
+                        if (random == null)
+                        {
+                            random = new Random(PlayerDatas.Instance.battlePro.threeEndSeed);
+                        }
 
                         // Drawing without replacement: each picked id is removed, so the three ids
                         // differ unless the config list itself has duplicates.

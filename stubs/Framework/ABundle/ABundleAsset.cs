@@ -120,7 +120,7 @@ namespace ABundle
                 UnityEngine.Object.DontDestroyOnLoad(prefabRoot);
                 prefabRoot.SetActive(false);
             }
-            GameObject go = new GameObject(AssetName(path));
+            GameObject go = new GameObject(AssetName(path)) { placeholder = true };
             go.transform.SetParent(prefabRoot.transform, false);
             return go;
         }

@@ -1,4 +1,4 @@
-// Stands in for the author's UIFramework.AComponent: named-child lookup on a panel root; missing children are created (no prefabs here).
+// Stands in for the author's UIFramework.AComponent: named-child lookup on a panel root; missing children are created as blank placeholders (no prefabs here).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,7 +60,7 @@ namespace UIFramework
                     Transform next = t.Find(part);
                     if (next == null)
                     {
-                        next = new GameObject(part, typeof(RectTransform)).transform;
+                        next = new GameObject(part, typeof(RectTransform)) { placeholder = true }.transform;
                         next.SetParent(t, false);
                     }
                     t = next;
@@ -83,7 +83,7 @@ namespace UIFramework
                 {
                     Transform c = t.GetChild(i);
                     if (c.name == name) return c;
-                    if (c.GetComponent<AComponent>() == null) queue.Enqueue(c);
+                    if (c.GetComponents<AComponent>().Length == 0) queue.Enqueue(c);
                 }
             }
             return null;

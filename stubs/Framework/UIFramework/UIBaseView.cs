@@ -18,28 +18,21 @@ namespace UIFramework
         public static string GetLayerName(int layer) => "UILayer" + layer;
     }
 
-    /// <summary>One instance per view id, kept for the whole run: OnLoad once, OnShow on each open, OnUpdate while open and enabled.</summary>
+    /// <summary>One instance per opening of a view: OnLoad, OnShow, OnUpdate while enabled, OnDestroy when closed.</summary>
     public class UIBaseView
     {
         public AComponent uiACom;
         public UIProperty property;
         public int currLayer;
         public bool enabled;
-        public bool IsOpen => isOpen;
-        internal bool isOpen;
         internal Object asset;
         internal Canvas canvas;
 
-        protected virtual void OnLoad() { }
-        protected virtual void OnShow() { }
-        protected virtual void OnUpdate() { }
-        protected virtual void OnDestroy() { }
+        protected internal virtual void OnLoad() { }
+        protected internal virtual void OnShow() { }
+        protected internal virtual void OnUpdate() { }
+        protected internal virtual void OnDestroy() { }
         public virtual void CallEvent(string key, object obj) { }
         public void Close() => UIManager.CloseView(property.viewId);
-
-        internal void DoLoad() => OnLoad();
-        internal void DoShow() => OnShow();
-        internal void DoUpdate() => OnUpdate();
-        internal void DoDestroy() => OnDestroy();
     }
 }

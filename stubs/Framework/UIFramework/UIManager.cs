@@ -10,8 +10,8 @@ using UnityEngine.UI;
 namespace UIFramework
 {
     /// <summary>
-    /// A view is created once (from its registered class) on its first OpenView and kept: OpenView shows it,
-    /// CloseView only hides it; DestroyView really destroys it (OnDestroy, asset handed back).
+    /// OpenView creates a view from its registered class (OnLoad, then OnShow); CloseView ends it (OnDestroy, its object
+    /// destroyed, its asset handed back), so the next OpenView loads it anew.
     /// Views sit under a canvas per layer, or under topCanvas when isForceTop; currLayer is their sorting order.
     /// </summary>
     public class UIManager
@@ -23,7 +23,7 @@ namespace UIFramework
         public Canvas topCanvas;
 
         static readonly Dictionary<int, Type> viewTypes = new Dictionary<int, Type>();
-        static readonly Dictionary<int, UIBaseView> views = new Dictionary<int, UIBaseView>();
+        static readonly Dictionary<int, UIBaseView> views = new Dictionary<int, UIBaseView>(); // the open ones
         static readonly List<UIBaseView> openViews = new List<UIBaseView>(); // stacking order, bottom first
         static readonly Dictionary<int, Canvas> layerCanvases = new Dictionary<int, Canvas>();
         static Action<int, UIProperty> loadProperty;
@@ -53,22 +53,17 @@ namespace UIFramework
 
         public static UIBaseView OpenView(int viewId)
         {
-            if (!views.TryGetValue(viewId, out UIBaseView view))
-            {
-                view = Load(viewId);
-                if (view == null) return null;
-            }
-            if (view.isOpen)
+            if (views.TryGetValue(viewId, out UIBaseView view))
             {
                 if (!view.property.isNotAutoTop) ToTop(view);
                 return view;
             }
-            view.isOpen = true;
-            view.uiACom.gameObject.SetActive(true);
+            view = Load(viewId);
+            if (view == null) return null;
             if (view.property.isNotAutoTop) openViews.Insert(0, view); else openViews.Add(view);
             ToTop(view);
-            view.DoShow();
-            if (view.isOpen && view.property.groupComViewIds != null)
+            view.OnShow();
+            if (GetView(viewId) == view && view.property.groupComViewIds != null)
                 foreach (int id in view.property.groupComViewIds)
                     if (id != viewId) OpenView(id);
             return view;
@@ -76,32 +71,23 @@ namespace UIFramework
 
         public static void CloseView(int viewId)
         {
-            if (!views.TryGetValue(viewId, out UIBaseView view) || !view.isOpen) return;
-            view.isOpen = false;
+            if (!views.Remove(viewId, out UIBaseView view)) return;
             openViews.Remove(view);
-            if (view.uiACom != null) view.uiACom.gameObject.SetActive(false);
+            view.OnDestroy();
+            UnityEngine.Object.Destroy(view.uiACom.gameObject);
+            if (view.asset != null) destroyAsset?.Invoke(view.asset);
             if (view.property.groupComViewIds != null)
                 foreach (int id in view.property.groupComViewIds)
                     if (id != viewId) CloseView(id);
         }
 
-        public static void DestroyView(int viewId)
-        {
-            if (!views.TryGetValue(viewId, out UIBaseView view)) return;
-            CloseView(viewId);
-            views.Remove(viewId);
-            view.DoDestroy();
-            if (view.uiACom != null) UnityEngine.Object.Destroy(view.uiACom.gameObject);
-            if (view.asset != null) destroyAsset?.Invoke(view.asset);
-        }
-
         /// <summary>The view if it is open, else null.</summary>
-        public static UIBaseView GetView(int viewId) => views.TryGetValue(viewId, out UIBaseView v) && v.isOpen ? v : null;
+        public static UIBaseView GetView(int viewId) => views.TryGetValue(viewId, out UIBaseView v) ? v : null;
 
         public static void Update()
         {
             foreach (UIBaseView v in openViews.ToArray())
-                if (v.isOpen && v.enabled) v.DoUpdate();
+                if (GetView(v.property.viewId) == v && v.enabled) v.OnUpdate();
         }
 
         /// <summary>Open views in drawing order, bottom first (the last one is on top).</summary>
@@ -126,8 +112,10 @@ namespace UIFramework
             view.canvas.sortingLayerName = UILayerDefine.GetLayerName(view.property.layer);
             view.uiACom = go.GetMissOrAddComponent<AComponent>();
             view.uiACom.InitComponent();
+            // A view's root fills the screen.
+            view.uiACom.rectTrans.sizeDelta = new Vector2(Screen.width, Screen.height);
             views[viewId] = view;
-            view.DoLoad();
+            view.OnLoad();
             return view;
         }
 
@@ -207,7 +195,7 @@ namespace UIFramework
         public static bool TypeText(string name, string text)
         {
             GameObject go = FindActive(name);
-            TMP_InputField input = go != null ? go.GetComponent<TMP_InputField>() : null;
+            TMP_InputField input = go?.GetComponents<TMP_InputField>().FirstOrDefault();
             if (input == null) return false;
             input.TypeText(text);
             return true;
