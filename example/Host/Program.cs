@@ -22,7 +22,7 @@ namespace Host
 
     public static class Program
     {
-        const string Help = "commands: click NAME | type NAME TEXT | views | wait N | quit";
+        const string Help = "commands: click NAME | press NAME | enter NAME | type NAME TEXT | views | wait N | quit";
 
         public static int Main(string[] args)
         {
@@ -67,7 +67,10 @@ namespace Host
             switch (p[0])
             {
                 case "click":
-                    if (rest.Length == 0 || !UIManager.Click(rest)) Console.WriteLine("[host] nothing named " + rest);
+                case "press":
+                case "enter":
+                    Func<string, bool> finger = p[0] == "click" ? UIManager.Click : p[0] == "press" ? UIManager.Press : UIManager.Enter;
+                    if (rest.Length == 0 || !finger(rest)) Console.WriteLine("[host] nothing named " + rest);
                     break;
                 case "type":
                     if (p.Length < 2 || !UIManager.TypeText(p[1], p.Length > 2 ? p[2] : "")) Console.WriteLine("[host] no input field " + rest);

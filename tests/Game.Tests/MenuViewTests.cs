@@ -154,20 +154,21 @@ namespace Game.Tests
                 .ThenByDescending(s => s.starLevel).First();
             Assert.Equal(top.starLevel.ToString(), UIManager.FindActive("BarracksView/Scroll View/Content/Item(0)/Image_Star").GetComponent<ImageCus>().sprite.name);
 
-            // A long press (0.2 s) picks the first row up; entering the scene opens the formation edit, a tap on a slot drops it.
-            GameObject button = UIManager.FindActive("BarracksView/Scroll View/Content/Item(0)/Button");
-            Input.SetKey(KeyCode.Mouse0, true);
-            var press = new PointerEventData { pointerEnter = button, pointerPress = button };
-            button.GetComponent<PointerDownHandler>().OnPointerDown(press);
+            // The drag, as the host's finger does it: a press held 0.2 s picks the first row up, the finger entering ImageDrap
+            // opens the formation edit, and letting go on slot 2 seats the summoner there; it leaves the list and fights.
+            Assert.Null(Pd.GetFormationDataBySummonerId(top.Id));
+            Assert.True(UIManager.Press("BarracksView/Scroll View/Content/Item(0)/Button"));
             GameFixture.Pump(20);
             Assert.True(Shown("BarracksView/drapTips"));
-            UIManager.FindActive("BarracksView/ImageDrap").GetComponent<PointerEnterHandler>().OnPointerEnter(press);
+            Assert.True(UIManager.Enter("BarracksView/ImageDrap"));
             Assert.True(BattleRuntime.Instance.isFormationEditState);
+            int rows = Rows("BarracksView");
             Assert.True(UIManager.Click("formation_2"));
-            Input.SetKey(KeyCode.Mouse0, false);
-            GameFixture.Pump(2);
+            Assert.Equal(rows - 1, Rows("BarracksView"));
+            GameFixture.Frame();
             Assert.False(BattleRuntime.Instance.isFormationEditState);
-            Assert.NotEqual(0, Pd.GetFormationDataPro(2).summonerId);
+            Assert.Equal(top.Id, Pd.GetFormationDataPro(2).summonerId);
+            Assert.Same(top, BattleRuntime.Instance.GetSummonerCombat(2).summonedPro);
             // The summoning tab is closed in this version.
             Assert.Equal("暂未开放", Hint("UISummonerView/Button4"));
         }

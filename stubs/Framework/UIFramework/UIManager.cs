@@ -177,17 +177,32 @@ namespace UIFramework
         }
 
         /// <summary>A tap on the named object (mouse 0 pressed and released, seen by Input in the next frame): pointer down, up and click, each sent to the handlers of the nearest object
-        /// up the hierarchy that has one (Button is a click handler). False when no active object has that name.</summary>
-        public static bool Click(string name)
+        /// up the hierarchy that has one (Button is a click handler). It also lets go of a finger held since Press. False when no active object has that name.</summary>
+        public static bool Click(string name) => Touch(name, (go, data) =>
         {
-            GameObject go = FindActive(name);
-            if (go == null) return false;
-            var data = new PointerEventData { pointerEnter = go, pointerPress = go, position = Input.mousePosition };
-            Input.SetKey(KeyCode.Mouse0, true);
-            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            Press(go, data);
             Input.SetKey(KeyCode.Mouse0, false);
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
+        });
+
+        /// <summary>A finger put down on the named object and held: pointer down, and mouse 0 stays down across frames until the next Click.</summary>
+        public static bool Press(string name) => Touch(name, Press);
+
+        /// <summary>The held finger dragged onto the named object: pointer enter.</summary>
+        public static bool Enter(string name) => Touch(name, (go, data) => Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(data)));
+
+        static void Press(GameObject go, PointerEventData data)
+        {
+            Input.SetKey(KeyCode.Mouse0, true);
+            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+        }
+
+        static bool Touch(string name, Action<GameObject, PointerEventData> finger)
+        {
+            GameObject go = FindActive(name);
+            if (go == null) return false;
+            finger(go, new PointerEventData { pointerEnter = go, pointerPress = go, position = Input.mousePosition });
             return true;
         }
 
