@@ -20,14 +20,11 @@ namespace SignInServer
     {
         public string Id { get; set; }
         public string User { get; set; }
-        public string Salt { get; set; }
-        public string PasswHash { get; set; }
+        public string Passw { get; set; }
         public string Nick { get; set; }
-        public string GameId { get; set; }
         public string Session { get; set; }
         /// <summary>yyyyMMdd from the passed real-name check; null while unchecked.</summary>
         public string Birth { get; set; }
-        public string Checked { get; set; }
     }
 
     /// <summary>
@@ -131,7 +128,7 @@ namespace SignInServer
                 {
                     switch (seg[i].ToLowerInvariant())
                     {
-                        case "register": Register(ctx, F("user"), F("passw"), F("nick"), F("gameId")); break;
+                        case "register": Register(ctx, F("user"), F("passw"), F("nick")); break;
                         case "login": Login(ctx, F("user"), F("passw")); break;
                         case "realname": RealName(ctx, F("session"), F("name"), F("idcard")); break;
                         case "uploadcheck": UploadCheck(ctx, F("date")); break;
@@ -146,7 +143,7 @@ namespace SignInServer
             }
         }
 
-        void Register(HttpListenerContext ctx, string user, string passw, string nick, string gameId)
+        void Register(HttpListenerContext ctx, string user, string passw, string nick)
         {
             if (user == "" || passw == "")
             {
@@ -162,11 +159,9 @@ namespace SignInServer
             {
                 Id = (accounts.Values.Select(x => long.Parse(x.Id)).DefaultIfEmpty(10000).Max() + 1).ToString(),
                 User = user,
-                Salt = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)),
+                Passw = passw,
                 Nick = nick,
-                GameId = gameId,
             };
-            a.PasswHash = Hash(a.Salt, passw);
             accounts[user] = a;
             NewSession(a);
             Reply(ctx, 200, Answer(a));
@@ -174,7 +169,7 @@ namespace SignInServer
 
         void Login(HttpListenerContext ctx, string user, string passw)
         {
-            if (!accounts.TryGetValue(user, out Account a) || a.PasswHash != Hash(a.Salt, passw))
+            if (!accounts.TryGetValue(user, out Account a) || a.Passw != passw)
             {
                 Reply(ctx, 200, new { error = "210" });
                 return;
@@ -204,7 +199,6 @@ namespace SignInServer
                     return;
                 }
                 a.Birth = birth.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
-                a.Checked = Now();
                 Save(a);
             }
             Reply(ctx, 200, Answer(a));
@@ -238,8 +232,7 @@ namespace SignInServer
             }
             string path = Path.Combine(DataDir, "saves", dir, fileName);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path + ".tmp", data);
-            File.Move(path + ".tmp", path, true);
+            File.WriteAllBytes(path, data);
             Reply(ctx, 200, new { state = 200, date = Now() });
         }
 
@@ -279,12 +272,8 @@ namespace SignInServer
         {
             string name = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(a.User)));
             string path = Path.Combine(DataDir, "accounts", name + ".json");
-            File.WriteAllText(path + ".tmp", JsonSerializer.Serialize(a));
-            File.Move(path + ".tmp", path, true);
+            File.WriteAllText(path, JsonSerializer.Serialize(a));
         }
-
-        static string Hash(string salt, string passw) =>
-            Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(salt + passw)));
 
         static string Now() => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture);
 
