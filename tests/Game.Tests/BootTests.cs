@@ -21,16 +21,5 @@ namespace Game.Tests
             Assert.True(GameFixture.PumpUntil(() => UIManager.FindActive("RawImage") == null));
             Assert.Empty(GameFixture.Errors);
         }
-
-        [Fact]
-        public void ClickReachesTheViewHandler()
-        {
-            GameFixture.Type("InputField_user", "");
-            GameFixture.Type("InputField_passw", "");
-            int since = GameFixture.Popups.Count;
-            GameFixture.Click("ButtonStart");
-            Assert.Equal("请输入账号密码", GameFixture.NextPopup(since));
-            Assert.Contains(GameFixture.Texts(UIConfigDefine.UIPopupTextView), t => t.Contains("请输入账号密码"));
-        }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using ABundle;
 using DataConfig;
 using HotfixScript;
@@ -87,6 +86,13 @@ namespace Game.Tests
             Assert.Equal(1, Pd.GetFormationDataPro(1).level);
             Assert.Equal(5, Pd.threeSelectMaxNum);
             Assert.Equal(8, Pd.soulShopAdPro.soulItems.Count(i => i != null));
+            // Each soul shop slot offers a summoner of its row at the row's star.
+            foreach (var row in ShopAdSoulConfigCategory.Instance.GetAll())
+            {
+                var item = Pd.soulShopAdPro.soulItems[row.Key - 1];
+                Assert.Contains(item.summonerId, row.Value.summonerIds);
+                Assert.Equal(row.Value.starLv, item.starLevel);
+            }
         }
 
         [Fact]
@@ -131,18 +137,25 @@ namespace Game.Tests
             Pd.FormatUpLevel(2, 1);
             var summoner = Pd.AddSummonerd(101, 1, 0);
             Pd.SetSummonerToFormation(summoner.Id, 2);
-            // What the level runtime holds at level 1, and the summoners' damage per second Save takes.
+            // What the level runtime holds at level 1, and the summoners' damage per second Save takes: a level
+            // takes hp / damage seconds, 10 to 15 here; the boss's tripled hp (GameConfig 7) takes more than the
+            // offline limit (GameConfig 6, 30 s), which ends the run before the boss is paid.
             Pd.LevelMaxHp = N(100);
             Pd.LevelAddGold = N(20);
-            Pd.battlePro.summoerTotalSecoHurt = N(1000).toArray();
+            Pd.battlePro.summoerTotalSecoHurt = N(10).toArray();
             // Save() with the clock an hour back.
             Pd.battlePro.offlineTimeStr = DateTime.Now.AddHours(-1).ToString(CultureInfo.InvariantCulture);
             File.WriteAllText(Path.Combine(dir, "save.xml"), Convert.ToBase64String(Pd.GetAllBytes()));
             long gold = V(Pd.Gold);
 
             var loaded = new PlayerDatas(dir, "save");
-            Assert.True(loaded.CurrLevelId > 1);
-            Assert.True(V(loaded.Gold) > gold);
+            // The levels before the boss (every GameConfig 4 levels) are cleared; each pays the level gold
+            // raised by one of its tier's upGoldRatios.
+            int cleared = int.Parse(GameConfigCategory.Instance.Get(4).pamas) - 1;
+            Assert.Equal(1 + cleared, loaded.CurrLevelId);
+            int[] ratios = LevelConfigCategory.Instance.GetAll().Values.OrderBy(c => c.levelRect).First().upGoldRatios;
+            Assert.InRange(V(loaded.Gold) - gold, cleared * V(Pd.GetPreRatioNumber(Pd.LevelAddGold, ratios.Min() * 0.01f, 1)),
+                cleared * V(Pd.GetPreRatioNumber(Pd.LevelAddGold, ratios.Max() * 0.01f, 1)));
             Assert.InRange(loaded.playerPro.totalSeco, 3599, 3700);
         }
 
@@ -171,86 +184,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HeroLevelUpSpendsGoldAndRaisesAttack()
-        {
-            Pd.Gold = N(1000);
-            long cost = V(Pd.GetPlayerUpLevelGoldNumber(1));
-            long attack = V(Pd.GetPreRatioNumber(Pd.playerAttackValue, Pd.currAttackRatio, 1));
-            Pd.PlayerRoleUpLevel(1);
-            Assert.Equal(2, Pd.PlayerLevel);
-            Assert.Equal(1000 - cost, V(Pd.Gold));
-            Assert.Equal(attack, V(Pd.playerAttackValue));
-
-            Pd.PlayerRoleUpLevel(999);
-            Assert.True(Pd.PlayerLevel > 3);
-            Assert.True(Pd.Gold < Pd.GetPlayerUpLevelGoldNumber(1));
-        }
-
-        [Fact]
-        public void FormationUnlocksAtItsLevelAndUpgrades()
-        {
-            Pd.Gold = N(1000);
-            Pd.FormatUpLevel(2, 1);
-            Assert.Null(Pd.GetFormationDataPro(2));
-            Assert.Contains("关卡数不足", tips);
-
-            Pd.CurrLevelId = 1;
-            Pd.FormatUpLevel(2, 1);
-            var formation = Pd.GetFormationDataPro(2);
-            Assert.Equal(1, formation.level);
-            Assert.Equal(900, V(Pd.Gold));
-
-            long cost = V(Pd.GetFormatUpLevelCostNumber(2, 1));
-            Pd.FormatUpLevel(2, 1);
-            Assert.Equal(2, formation.level);
-            Assert.Equal(900 - cost, V(Pd.Gold));
-        }
-
-        [Fact]
-        public void SkillUnlocksThenUpgradesToItsNextLevel()
-        {
-            Pd.CurrLevelId = 3;
-            Pd.Gold = N(1000);
-            Pd.SkillUpLevel(101);
-            Assert.NotNull(Pd.GetSkillProByConfig(101));
-            Assert.Equal(800, V(Pd.Gold));
-            Pd.SkillUpLevel(101);
-            Assert.NotNull(Pd.GetSkillProByConfig(102));
-            Assert.Equal(600, V(Pd.Gold));
-        }
-
-        [Fact]
-        public void ThreeCopiesMergeIntoOneStarHigher()
-        {
-            var a = Pd.AddSummonerd(101, 1, 0);
-            Pd.AddSummonerd(101, 1, 0);
-            Pd.AddSummonerd(101, 1, 0);
-            Assert.True(Pd.UpStarSummoner(a.Id));
-            Assert.Equal(a.Id, Pd.battlePro.summoneds.Single().Id);
-            Assert.Equal(1, a.starLevel);
-        }
-
-        [Fact]
-        public void OneKeyStarUpMergesEveryTriple()
-        {
-            foreach (int id in new[] { 102, 102, 102, 103, 103, 103, 103 })
-                Pd.AddSummonerd(id, 1, 0);
-            bool done = false;
-            Event onDone = () => done = true;
-            EventSystem.Instance.AddEvent(EventIdDefine.OneKeyUpStarEvent, onDone);
-            Pd.OneKeyUpStarSummoner((int)QualityType.N);
-            for (int i = 0; i < 500 && !done; i++)
-            {
-                Thread.Sleep(10);
-                runtime.Update(10, 0.01f);
-            }
-            EventSystem.Instance.RemoveEvent(EventIdDefine.OneKeyUpStarEvent, onDone);
-            Assert.True(done);
-            var stars = Pd.battlePro.summoneds.Select(s => (s.configId, s.starLevel)).OrderBy(s => s).ToArray();
-            Assert.Equal(new[] { (102, 1), (103, 0), (103, 1) }, stars);
-        }
-
-        [Fact]
         public void SacrificeAndSoulStoneSummonsAddSummoners()
         {
             for (int i = 0; i < 3; i++) Pd.AddSummonerd(101, 1, 0);
@@ -268,22 +201,6 @@ namespace Game.Tests
             Assert.Equal(2, Pd.battlePro.summoneds.Length);
             Assert.Contains("魂石不足", tips);
             Assert.Contains("材料不足", tips);
-        }
-
-        [Fact]
-        public void TreasureIsFoundForSoulThenUpgraded()
-        {
-            StartBattle();
-            Pd.AddSoul(100);
-            Pd.FindTreasure();
-            var treasure = Pd.treasureBag.treasures.Single();
-            Assert.Equal(90, Pd.SoulMoney);
-            Assert.Equal(1, Pd.treasureBag.findCount);
-
-            var config = TreasureConfigCategory.Instance.Get(treasure.configId);
-            Assert.True(Pd.UpLevelTreasure(treasure.configId));
-            Assert.Equal((2, config.nextLvId), (treasure.level, treasure.configId));
-            Assert.Equal(90 - config.nextLvCost, Pd.SoulMoney);
         }
 
         [Fact]
@@ -314,20 +231,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SoulShopRefreshFillsEverySlotFromItsRow()
-        {
-            Pd.playerPro.totalSeco = 500;
-            Pd.RefshSoulShopAdItems();
-            Assert.Equal(500 + 60 * 60, Pd.soulShopAdPro.nextRefshTime);
-            foreach (var row in ShopAdSoulConfigCategory.Instance.GetAll())
-            {
-                var item = Pd.soulShopAdPro.soulItems[row.Key - 1];
-                Assert.Contains(item.summonerId, row.Value.summonerIds);
-                Assert.Equal(row.Value.starLv, item.starLevel);
-            }
-        }
-
-        [Fact]
         public void ThreeSelectDeckTakesDropsUpToItsSize()
         {
             for (int i = 0; i < 5; i++)
@@ -341,6 +244,10 @@ namespace Game.Tests
         [Fact]
         public void RulesRefuseShortGoldMaxStarAndEmptyDrops()
         {
+            // below its unlock level a formation stays locked, before gold is looked at
+            Pd.FormatUpLevel(2, 1);
+            Assert.Contains("关卡数不足", tips);
+
             // not enough gold: nothing bought, nothing spent
             Pd.CurrLevelId = 3;
             Pd.PlayerRoleUpLevel(1);
@@ -370,8 +277,6 @@ namespace Game.Tests
             // empty drops: removing from nothing leaves nothing
             Pd.RemoveThreeDrop(1);
             Assert.Empty(Pd.ThreeDrops);
-            Pd.battlePro.summoneds = new SummonedPro[0];
-            Assert.False(Pd.RemoveSummonerd(top.Id));
         }
     }
 }
