@@ -1,8 +1,8 @@
 namespace HotfixScript
 {
     /// <summary>
-    /// Event ids, in bands: 1 to 51 for game, battle and login events, 10001 and up for scene
-    /// changes, 20000 and up for the fade view, and 100001 for the guide. Every value must stay
+    /// Event ids, in bands: 1 to 55 for game, battle and login events, 10001 and up for scene
+    /// changes, 20000 and up for the fade view, and 100001 and up for the guide. Every value must stay
     /// unique, because two events sharing a number cannot be told apart by a listener. Add new
     /// events inside the band of their kind.
     /// </summary>

@@ -1200,8 +1200,6 @@ namespace HotfixScript.PropertyData
         {
             // Builds an array one shorter. An absent Id overflows it, and false is returned with
             // the list unchanged.
-            if (battlePro.summoneds.Length == 0)
-                return false;
             var temp = new SummonedPro[battlePro.summoneds.Length - 1];
             int offset = 0;
             for (int i = 0; i < battlePro.summoneds.Length; i++)
@@ -1543,8 +1541,6 @@ namespace HotfixScript.PropertyData
 
         public void RemoveEquip(int Id)
         {
-            if (battleBag.equips.Length == 0)
-                return;
             var temp = new EquipPro[battleBag.equips.Length - 1];
             int offset = 0;
             for (int i = 0; i < battleBag.equips.Length; i++)
