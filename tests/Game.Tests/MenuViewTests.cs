@@ -73,28 +73,23 @@ namespace Game.Tests
             Tap("propertyView/ButtonLvUp");
             Assert.True(Pd.PlayerLevel > level + 11);
 
-            // Skills: one row per skill; the first unlocks at level 3, then upgrades along its chain.
+            // Skills: one row per skill. At level 5 with none owned, the first (level 3) unlocks, then upgrades along its
+            // chain; the second waits for level 8.
             Pd.Gold = new NumberSuperValue(1000000);
-            if (Pd.CurrLevelId < 5) Pd.CurrLevelId = 5;
+            Pd.CurrLevelId = 5;
+            Pd.battleBag.skills = new SkillPro[0];
             GameFixture.Click("UIMainPlayerView/Button2");
             const string row = "skillView/Scroll View/Content/Item(0)/";
             Assert.Equal(3, Rows("skillView"));
-            if (Pd.CurrLevelId < 8 && Pd.GetSkillProByConfig(201) == null && Pd.GetSkillProByConfig(202) == null)
-                Assert.Equal("8关可解锁", Text("skillView/Scroll View/Content/Item(1)/Text_ButtonDesc"));
-            int[] chain = { 101, 102, 103 };
-            SkillPro[] Owned() => Pd.battleBag.skills.Where(k => chain.Contains(k.configId)).ToArray();
-            if (Owned().Length == 0)
-            {
-                Assert.Equal("可解锁技能", Text(row + "Text_ButtonDesc"));
-                GameFixture.Click(row + "Button");
-            }
-            int skill = Owned().Single().configId;
-            if (skill < 103)
-            {
-                Assert.Equal("升级", Text(row + "Text_ButtonDesc"));
-                Assert.Equal(Pd.GetSkillUpLevelCostNumber(skill).ToNumberString(), Text(row + "Text_Cost"));
-            }
-            while (Owned().Single().configId < 103) GameFixture.Click(row + "Button");
+            Assert.Equal("8关可解锁", Text("skillView/Scroll View/Content/Item(1)/Text_ButtonDesc"));
+            Assert.Equal("可解锁技能", Text(row + "Text_ButtonDesc"));
+            GameFixture.Click(row + "Button");
+            Assert.Equal(101, Pd.battleBag.skills.Single().configId);
+            Assert.Equal("升级", Text(row + "Text_ButtonDesc"));
+            Assert.Equal(Pd.GetSkillUpLevelCostNumber(101).ToNumberString(), Text(row + "Text_Cost"));
+            GameFixture.Click(row + "Button");
+            GameFixture.Click(row + "Button");
+            Assert.Equal(103, Pd.battleBag.skills.Single().configId);
             Assert.Equal("已满级", Text(row + "Text_ButtonDesc"));
             Assert.Equal("对4个敌人造成8倍攻击的物理伤害", Text(row + "TextDesc"));
 
