@@ -7,8 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public partial class Object
     {
         static int s_NextId;
@@ -19,7 +17,6 @@ namespace UnityEngine
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) => m_Name = value ?? "";
-        public int GetInstanceID() => m_InstanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
         public override int GetHashCode() => m_InstanceId;
@@ -32,10 +29,8 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
 
         public static void Destroy(Object obj, float t = 0f) => EngineLoop.RequestDestroy(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) => EngineLoop.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -44,13 +39,8 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static Object Instantiate(Object original) => Instantiate(original, null, true);
-        public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-            => Clone(original, parent, instantiateInWorldSpace);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false);
+        public static Object Instantiate(Object original) => Clone(original, null, true);
 
         static Object Clone(Object original, Transform parent, bool worldStays)
         {
@@ -73,7 +63,6 @@ namespace UnityEngine
             t.m_Parent = null;
             EngineLoop.AddRoot(t);
             t.localPosition = worldStays ? st.position : st.localPosition;
-            t.localRotation = worldStays ? st.rotation : st.localRotation;
             t.localScale = st.localScale;
             if (parent != null) t.SetParentInternal(parent, worldStays);
             EngineLoop.Activate(go);
@@ -151,9 +140,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-            => EngineLoop.AllGameObjects(false).SelectMany(g => g.m_Components).OfType<T>().ToArray();
     }
 
     public partial class GameObject : Object
@@ -183,10 +169,6 @@ namespace UnityEngine
 
         public Transform transform => m_Transform;
         public GameObject gameObject => this;
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
-        public bool CompareTag(string t) => tag == t;
-        public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy);
 
         public void SetActive(bool value)
@@ -222,42 +204,34 @@ namespace UnityEngine
         T Carried<T>() => placeholder && typeof(Component).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract ? (T)(object)AddComponent(typeof(T)) : default;
         public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.m_Destroyed);
         public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => m_Components.Where(c => type.IsInstanceOfType(c) && !c.m_Destroyed).ToArray();
 
-        internal IEnumerable<GameObject> Descendants(bool includeInactive)
+        internal IEnumerable<GameObject> Descendants()
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
+            if (!activeInHierarchy) yield break;
             yield return this;
             foreach (Transform child in m_Transform.m_Children.ToArray())
-                foreach (GameObject g in child.m_GameObject.Descendants(includeInactive))
+                foreach (GameObject g in child.m_GameObject.Descendants())
                     yield return g;
         }
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
-            foreach (GameObject g in Descendants(includeInactive)) { T t = g.Own<T>(); if (t != null) return t; }
+            foreach (GameObject g in Descendants()) { T t = g.Own<T>(); if (t != null) return t; }
             return Carried<T>();
         }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-            => Descendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName)
         {
             bool found = false;
             foreach (MonoBehaviour mb in m_Components.OfType<MonoBehaviour>().ToArray())
             {
                 if (mb.m_Destroyed) continue;
-                MethodInfo m = EngineLoop.FindMethod(mb.GetType(), methodName, value);
+                MethodInfo m = EngineLoop.FindMethod(mb.GetType(), methodName);
                 if (m == null) continue;
                 found = true;
-                try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { value }); }
+                try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new object[] { null }); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             }
-            if (!found && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            if (!found) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)
@@ -267,7 +241,7 @@ namespace UnityEngine
             string path = name.TrimStart('/');
             int slash = path.IndexOf('/');
             string first = slash < 0 ? path : path.Substring(0, slash);
-            foreach (GameObject g in EngineLoop.AllGameObjects(false))
+            foreach (GameObject g in EngineLoop.AllGameObjects())
             {
                 if (g.m_Name != first || (rooted && g.m_Transform.m_Parent != null)) continue;
                 if (slash < 0) return g;
@@ -287,29 +261,23 @@ namespace UnityEngine
 
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.m_Transform;
-        public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
-        public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => m_GameObject.SendMessage(methodName, value, options);
     }
 
-    public partial class Transform : Component, IEnumerable
+    public partial class Transform : Component
     {
         internal Transform m_Parent;
         internal List<Transform> m_Children = new List<Transform>();
         internal override void ResetClone() => m_Children = new List<Transform>();
         public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localEulerAngles { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
 
         internal void ReplaceWith(Transform t)
         {
             t.m_GameObject = m_GameObject; t.m_Parent = m_Parent; t.m_Children = m_Children;
-            t.localPosition = localPosition; t.localRotation = localRotation; t.localScale = localScale;
+            t.localPosition = localPosition; t.localEulerAngles = localEulerAngles; t.localScale = localScale;
             foreach (Transform c in m_Children) c.m_Parent = t;
             if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = t;
             else EngineLoop.ReplaceRoot(this, t);
@@ -318,11 +286,10 @@ namespace UnityEngine
             m_Destroyed = true;
         }
 
-        public Transform parent { get => m_Parent; set => SetParent(value, true); }
+        public Transform parent => m_Parent;
         public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount => m_Children.Count;
         public Transform GetChild(int index) => m_Children[index];
-        public IEnumerator GetEnumerator() => m_Children.ToList().GetEnumerator();
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -340,13 +307,13 @@ namespace UnityEngine
 
         internal void SetParentInternal(Transform p, bool worldPositionStays)
         {
-            Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
+            Vector3 wp = position; Vector3 ws = lossyScale;
             if (m_Parent != null) m_Parent.m_Children.Remove(this); else EngineLoop.RemoveRoot(this);
             m_Parent = p;
             if (p != null) p.m_Children.Add(this); else EngineLoop.AddRoot(this);
             if (worldPositionStays)
             {
-                position = wp; rotation = wr;
+                position = wp;
                 Vector3 ps = p != null ? p.lossyScale : Vector3.one;
                 localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
             }
@@ -374,40 +341,29 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public Vector3 position
         {
             get => m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition);
             set => localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
         }
-        public Quaternion rotation
-        {
-            get => m_Parent == null ? localRotation : m_Parent.rotation * localRotation;
-            set => localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
-        }
         public Vector3 lossyScale => m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale);
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, p);
+            Vector3 local = localPosition + Vector3.Scale(localScale, p);
             return m_Parent == null ? local : m_Parent.TransformPoint(local);
         }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             if (m_Parent != null) p = m_Parent.InverseTransformPoint(p);
-            Vector3 v = Quaternion.Inverse(localRotation) * (p - localPosition);
+            Vector3 v = p - localPosition;
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
     }
 
     public partial class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 anchoredPosition
         {
@@ -415,7 +371,6 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
         public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
     }
 
     public partial class Behaviour : Component
@@ -455,7 +410,6 @@ namespace UnityEngine
         static bool s_InTick;
 
         static readonly System.Collections.Concurrent.ConcurrentQueue<Action> s_MainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
-        public static event Action EndOfFrame;
         /// Queues work (from any thread) to run at the start of the next Tick.
         public static void Post(Action action) => s_MainThread.Enqueue(action);
 
@@ -465,11 +419,10 @@ namespace UnityEngine
         internal static int RootIndex(Transform t) => s_Roots.IndexOf(t);
         internal static void Register(MonoBehaviour mb) => s_Behaviours.Add(mb);
 
-        public static IReadOnlyList<GameObject> RootGameObjects => s_Roots.Select(t => t.m_GameObject).ToList();
-        internal static IEnumerable<GameObject> AllGameObjects(bool includeInactive)
-            => s_Roots.ToArray().SelectMany(r => r.m_GameObject.Descendants(includeInactive));
+        internal static IEnumerable<GameObject> AllGameObjects()
+            => s_Roots.ToArray().SelectMany(r => r.m_GameObject.Descendants());
 
-        internal static MethodInfo FindMethod(Type type, string name, object arg = null)
+        internal static MethodInfo FindMethod(Type type, string name)
         {
             if (s_Methods.TryGetValue((type, name), out var m)) return m;
             for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -498,7 +451,7 @@ namespace UnityEngine
         internal static void Activate(GameObject go)
         {
             if (!go.activeInHierarchy) return;
-            foreach (GameObject g in go.Descendants(false).ToArray())
+            foreach (GameObject g in go.Descendants().ToArray())
                 foreach (MonoBehaviour mb in g.m_Components.OfType<MonoBehaviour>().ToArray())
                 {
                     if (!mb.m_Awoken) Awaken(mb);
@@ -586,7 +539,6 @@ namespace UnityEngine
                 Each(s_Behaviours.ToArray(), "Update");
                 Each(s_Behaviours.ToArray(), "LateUpdate");
                 SceneManagement.SceneManager.OnFrame();
-                EndOfFrame?.Invoke();
                 FlushDestroys();
                 Input.EndFrame();
             }
@@ -608,7 +560,6 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (!mb.m_Destroyed && mb.m_GameObject != null) Call(mb, "OnApplicationQuit");
-            Application.isQuitting = true;
         }
 
         /// Destroys every object, clears the scene and the clock (for tests).
@@ -619,10 +570,8 @@ namespace UnityEngine
             s_Behaviours.Clear();
             s_PendingDestroy.Clear();
             s_FixedAccumulator = 0;
-            EndOfFrame = null;
             Time.ResetClock();
             SceneManagement.SceneManager.ResetState();
-            Application.isQuitting = false;
             PlayerPrefs.Forget();
             while (s_MainThread.TryDequeue(out _)) { }
         }

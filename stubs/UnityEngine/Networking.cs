@@ -17,9 +17,7 @@ namespace UnityEngine
         byte[] m_Data;
         string m_ContentType;
 
-        public bool containsFiles => m_Fields.Any(f => f.fileName != null);
         public void AddField(string fieldName, string value) { m_Fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null)); m_Data = null; }
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
         {
             m_Fields.Add((fieldName, contents ?? Array.Empty<byte>(), fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
@@ -31,7 +29,7 @@ namespace UnityEngine
         {
             if (m_Data != null) return;
             HttpContent content;
-            if (containsFiles)
+            if (m_Fields.Any(f => f.fileName != null))
             {
                 var multi = new MultipartFormDataContent();
                 foreach (var f in m_Fields)
@@ -86,15 +84,14 @@ namespace UnityEngine.Networking
 
     public partial class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
         internal Func<float> m_ProgressSource;
-        public new float progress => isDone ? 1f : m_ProgressSource?.Invoke() ?? 0f;
+        public float progress => isDone ? 1f : m_ProgressSource?.Invoke() ?? 0f;
     }
 
-    // The request runs on the thread pool; isDone and completed take effect at the start of the next EngineLoop.Tick.
+    // The request runs on the thread pool; isDone takes effect at the start of the next EngineLoop.Tick.
     public partial class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
         static readonly HttpClient s_Client = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
         readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
@@ -113,10 +110,8 @@ namespace UnityEngine.Networking
         public UploadHandler uploadHandler { get; set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public bool isDone => m_Done;
         public ulong downloadedBytes => (ulong)Interlocked.Read(ref m_Received);
-        public float uploadProgress => uploadHandler == null ? (m_Done ? 1 : 0) : uploadHandler.progress;
         public float downloadProgress
         {
             get
@@ -143,7 +138,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (m_Op != null) throw new InvalidOperationException("UnityWebRequest has already been sent.");
-            m_Op = new UnityWebRequestAsyncOperation { webRequest = this };
+            m_Op = new UnityWebRequestAsyncOperation();
             m_Op.m_ProgressSource = () => uploadHandler != null && uploadHandler.progress < 1 ? uploadHandler.progress * 0.5f : 0.5f + downloadProgress * 0.5f;
             Task.Run(Run);
             return m_Op;
@@ -162,7 +157,7 @@ namespace UnityEngine.Networking
                 }
                 using HttpResponseMessage resp = await s_Client.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, m_Cancel.Token);
                 if (uploadHandler != null) uploadHandler.progress = 1f;
-                responseCode = (long)resp.StatusCode;
+                long responseCode = (long)resp.StatusCode;
                 Interlocked.Exchange(ref m_Expected, resp.Content.Headers.ContentLength ?? -1);
                 using var body = new MemoryStream();
                 using (Stream s = await resp.Content.ReadAsStreamAsync(m_Cancel.Token))

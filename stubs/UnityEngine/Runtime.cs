@@ -1,9 +1,7 @@
 // Plain headless stand-in for Unity's API: Time, Application, Debug, PlayerPrefs, Input, Camera, assets, Animator, Canvas, scenes.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -12,7 +10,6 @@ namespace UnityEngine
 {
     public static partial class Time
     {
-        static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static float s_Delta;
         internal const float maximumDeltaTime = 1f / 3f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -20,7 +17,6 @@ namespace UnityEngine
         public static float deltaTime => inFixedTimeStep ? fixedDeltaTime : s_Delta;
         public static float time { get; private set; }
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup => (float)s_Clock.Elapsed.TotalSeconds;
 
         internal static void Advance(float dt)
         {
@@ -41,34 +37,25 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         internal static void RaiseLog(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isQuitting { get; internal set; }
         /// Folder for saves and PlayerPrefs; the host sets it.
         public static string persistentDataPath
         {
             get => s_PersistentDataPath ??= Path.Combine(AppContext.BaseDirectory, "PersistentData");
             set => s_PersistentDataPath = value;
         }
-        public static void Quit()
-        {
-            if (isQuitting) return;
-            EngineLoop.Quit();
-            PlayerPrefs.Save();
-        }
     }
 
     public static partial class Debug
     {
         static readonly object s_Lock = new object();
-        public static bool logEnabled { get; set; } = true;
         static void Write(LogType type, object message)
         {
             string text = message?.ToString() ?? "Null";
-            if (logEnabled)
-                lock (s_Lock)
-                {
-                    if (type == LogType.Log) Console.Out.WriteLine(text);
-                    else Console.Error.WriteLine("[" + type + "] " + text);
-                }
+            lock (s_Lock)
+            {
+                if (type == LogType.Log) Console.Out.WriteLine(text);
+                else Console.Error.WriteLine("[" + type + "] " + text);
+            }
             Application.RaiseLog(text, type);
         }
         public static void Log(object message) => Write(LogType.Log, message);
@@ -127,7 +114,6 @@ namespace UnityEngine
             lock (s_Lock) { Values[key] = JsonSerializer.SerializeToElement(value); Save(); }
         }
         public static void SetInt(string key, int value) => Put(key, new object[] { "i", value });
-        public static void SetFloat(string key, float value) => Put(key, new object[] { "f", value });
         public static void SetString(string key, string value) => Put(key, new object[] { "s", value ?? "" });
         static bool Typed(string key, string tag, out JsonElement v)
         {
@@ -140,10 +126,7 @@ namespace UnityEngine
             }
         }
         public static int GetInt(string key, int defaultValue = 0) => Typed(key, "i", out var v) ? v.GetInt32() : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Typed(key, "f", out var v) ? v.GetSingle() : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Typed(key, "s", out var v) ? v.GetString() : defaultValue;
-        public static bool HasKey(string key) { lock (s_Lock) return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (s_Lock) { if (Values.Remove(key)) Save(); } }
         internal static void Forget() { lock (s_Lock) { s_LoadedFrom = null; s_Values = new Dictionary<string, JsonElement>(); } }
         public static void Save()
         {
@@ -156,19 +139,16 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, Mouse0 = 323, Mouse1, Mouse2 }
+    public enum KeyCode { Alpha1 = 49, Alpha2, Alpha3, Alpha4, Alpha5, Mouse0 = 323 }
 
     // Nothing is pressed unless the host says so; presses last until the end of the next frame.
     public static partial class Input
     {
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; set; }
-        public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        /// Host side: press or release a key (mouse buttons are KeyCode.Mouse0..2).
+        public static bool GetMouseButtonUp(int button) => s_Up.Contains(KeyCode.Mouse0 + button);
+        /// Host side: press or release a key (mouse button 0 is KeyCode.Mouse0).
         public static void SetKey(KeyCode key, bool down)
         {
             if (down) { if (s_Held.Add(key)) s_Down.Add(key); }
@@ -187,11 +167,7 @@ namespace UnityEngine
     public partial class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5f;
-        public float depth { get; set; }
         float PixelsPerUnit => Screen.height / (2f * (orthographicSize > 0 ? orthographicSize : 1f));
-
-        public static Camera main => allCameras.FirstOrDefault(c => c.gameObject.CompareTag("MainCamera"));
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).OrderBy(c => c.depth).ToArray();
 
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
@@ -207,25 +183,9 @@ namespace UnityEngine
 
     public partial class AsyncOperation
     {
-        readonly object m_Lock = new object();
         internal volatile bool m_Done;
-        internal float m_Progress;
-        bool m_Raised;
-        Action<AsyncOperation> m_Completed;
         public bool isDone => m_Done;
-        public float progress => m_Done ? 1f : m_Progress;
-        public event Action<AsyncOperation> completed
-        {
-            add { bool now; lock (m_Lock) { now = m_Raised; if (!now) m_Completed += value; } if (now) value(this); }
-            remove { lock (m_Lock) m_Completed -= value; }
-        }
-        internal void Finish() { m_Done = true; Raise(); }
-        void Raise()
-        {
-            Action<AsyncOperation> c;
-            lock (m_Lock) { if (m_Raised) return; m_Raised = true; c = m_Completed; m_Completed = null; }
-            c?.Invoke(this);
-        }
+        internal void Finish() => m_Done = true;
     }
 
     public static partial class Resources
@@ -242,16 +202,11 @@ namespace UnityEngine
     public partial class TextAsset : Object
     {
         readonly byte[] m_Bytes;
-        public TextAsset() : this(Array.Empty<byte>()) { }
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? "")) { }
         public TextAsset(byte[] bytes) { m_Bytes = bytes ?? Array.Empty<byte>(); }
-        public TextAsset(ReadOnlySpan<byte> bytes) { m_Bytes = bytes.ToArray(); }
         public byte[] bytes => m_Bytes;
         public string text => Encoding.UTF8.GetString(m_Bytes);
-        public override string ToString() => text;
     }
 
-    public partial class Texture : Object { }
     public partial class Sprite : Object { }
 
     public partial class RuntimeAnimatorController : Object { }
@@ -260,17 +215,12 @@ namespace UnityEngine
     {
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        /// The state last played (headless: nothing animates).
-        public string currentStateName { get; private set; }
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => currentStateName = stateName;
+        /// Headless: nothing animates.
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
     }
-
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
     public partial class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera { get; set; }
         public bool overrideSorting { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
@@ -293,13 +243,12 @@ namespace UnityEngine.SceneManagement
     // Scenes are blank: loading one replaces the root objects (except DontDestroyOnLoad ones) with a "Main Camera".
     public static partial class SceneManager
     {
-        static readonly List<(AsyncOperation op, string name, int frame)> s_Loading = new List<(AsyncOperation, string, int)>();
-        public static string activeSceneName { get; private set; }
+        static readonly List<(AsyncOperation op, int frame)> s_Loading = new List<(AsyncOperation, int)>();
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            var op = new AsyncOperation { m_Progress = 0.9f };
-            s_Loading.Add((op, sceneName, Time.frameCount));
+            var op = new AsyncOperation();
+            s_Loading.Add((op, Time.frameCount));
             return op;
         }
 
@@ -311,13 +260,12 @@ namespace UnityEngine.SceneManagement
                 if (Time.frameCount <= l.frame) continue;
                 s_Loading.Remove(l);
                 EngineLoop.UnloadScene();
-                activeSceneName = l.name;
-                var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+                var cam = new GameObject("Main Camera");
                 cam.AddComponent<Camera>().transform.localPosition = new Vector3(0, 0, -10);
                 l.op.Finish();
             }
         }
-        internal static void ResetState() { s_Loading.Clear(); activeSceneName = null; }
+        internal static void ResetState() => s_Loading.Clear();
     }
 }
 

@@ -33,12 +33,10 @@ namespace UIFramework
             template.SetActive(false);
         }
 
-        public int Count { get; private set; }
-
         public void SetCount(int count)
         {
-            Count = Math.Max(0, count);
-            while (rows.Count < Count)
+            count = Math.Max(0, count);
+            while (rows.Count < count)
             {
                 GameObject go = UnityEngine.Object.Instantiate(template, content);
                 go.name = template.name + "(" + rows.Count + ")";
@@ -46,15 +44,14 @@ namespace UIFramework
                 rows.Add(go);
                 onCreate?.Invoke(rows.Count - 1, go);
             }
-            for (int i = 0; i < rows.Count; i++) rows[i].SetActive(i < Count);
-            for (int i = 0; i < Count; i++) onBind?.Invoke(i, rows[i]);
+            for (int i = 0; i < rows.Count; i++) rows[i].SetActive(i < count);
+            for (int i = 0; i < count; i++) onBind?.Invoke(i, rows[i]);
         }
 
         public void Destroy()
         {
             foreach (GameObject go in rows) if (go != null) UnityEngine.Object.Destroy(go);
             rows.Clear();
-            Count = 0;
         }
     }
 
@@ -62,13 +59,11 @@ namespace UIFramework
     public class ScrollLoopItemEx
     {
         public int dataIndex;
-        public readonly GameObject gameObject;
         readonly AComponent acom;
 
         public ScrollLoopItemEx(int dataIndex, GameObject go)
         {
             this.dataIndex = dataIndex;
-            gameObject = go;
             acom = go.GetMissOrAddComponent<AComponent>();
             acom.InitComponent();
         }

@@ -5,7 +5,6 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 namespace UIFramework
 {
@@ -202,7 +201,7 @@ namespace UIFramework
         {
             GameObject go = FindActive(name);
             if (go == null) return false;
-            finger(go, new PointerEventData { pointerEnter = go, pointerPress = go, position = Input.mousePosition });
+            finger(go, new PointerEventData { pointerEnter = go, pointerPress = go });
             return true;
         }
 
