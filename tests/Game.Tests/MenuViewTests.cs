@@ -121,11 +121,14 @@ namespace Game.Tests
                 GameFixture.Click(row + "Button");
             }
             int level = Pd.GetFormationDataPro(2).level;
+            NumberSuperValue attack = Pd.GetFormationAttackNumber(2);
             GameFixture.Click("FormatView/ImageMenu3");
             Assert.Equal(Pd.GetFormatUpLevelCostNumber(2, 10).ToNumberString(), Text(row + "TextCost"));
             GameFixture.Click(row + "Button");
             Assert.Equal(level + 10, Pd.GetFormationDataPro(2).level);
             Assert.Equal("Lv." + (level + 10), Text(row + "TextLevel"));
+            Assert.True(Pd.GetFormationAttackNumber(2) > attack, attack.ToNumberString() + " -> " + Pd.GetFormationAttackNumber(2).ToNumberString());
+            Assert.Equal("攻击力：" + Pd.GetFormationAttackNumber(2).ToNumberString(), Text(row + "TextDesc"));
             GameFixture.Click(row + "ButtonFormation");
             Assert.NotNull(GameObject.Find("formation_2"));
 
