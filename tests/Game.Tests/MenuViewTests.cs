@@ -46,6 +46,17 @@ namespace Game.Tests
             Assert.True(GameFixture.IsOpen(viewId), "view " + viewId + " did not open");
         }
 
+        /// <summary>The guide a screen asks for: its dialog, then its arrow on a control lifted onto the top canvas; a tap
+        /// on the control closes it, and it is logged as seen.</summary>
+        static void ClickThroughGuide(int guideId, string dialog, string control)
+        {
+            Assert.Contains(guideId, Pd.playerPro.guideLogValues);
+            Assert.Contains(dialog, GameFixture.Texts(UIConfigDefine.UIGuideView));
+            GameFixture.Click("ImageDlalog");
+            GameFixture.Click("TopCanvas/" + control);
+            Assert.False(GameFixture.IsOpen(UIConfigDefine.UIGuideView));
+        }
+
         static int Rows(string list)
         {
             int n = 0;
@@ -83,7 +94,8 @@ namespace Game.Tests
             Assert.Equal(3, Rows("skillView"));
             Assert.Equal("8关可解锁", Text("skillView/Scroll View/Content/Item(1)/Text_ButtonDesc"));
             Assert.Equal("可解锁技能", Text(row + "Text_ButtonDesc"));
-            GameFixture.Click(row + "Button");
+            // The skill guide points at this row's button; the tap through it unlocks the skill.
+            ClickThroughGuide(2, "技能可以造成大量伤害，通关就能解锁更多技能。", "Button");
             Assert.Equal(101, Pd.battleBag.skills.Single().configId);
             Assert.Equal("升级", Text(row + "Text_ButtonDesc"));
             Assert.Equal(Pd.GetSkillUpLevelCostNumber(101).ToNumberString(), Text(row + "Text_Cost"));
@@ -105,16 +117,15 @@ namespace Game.Tests
             GameFixture.Click("propertyView/ImageMenu2");
             Assert.StartsWith("近战加成：", Text("view_battlePro/Text_1"));
 
-            // Formations: unlock the second one, then ten levels at once; ButtonFormation shows its slot in the scene.
+            // Formations (the summoner guide's arrow opens the tab): unlock the second one, then ten levels at once;
+            // ButtonFormation shows its slot in the scene.
             Pd.Gold = new NumberSuperValue(1000000);
-            if (Pd.CurrLevelId < 5) Pd.CurrLevelId = 5;
-            GameFixture.Click("UISummonerView/Button2");
+            Pd.CurrLevelId = 5;
+            ClickThroughGuide(5, "这里可以查看召唤师的羁绊和属性加成。", "Button2");
             const string row = "FormatView/Scroll View/Content/Item(1)/";
-            if (Pd.GetFormationDataPro(2) == null)
-            {
-                Assert.Equal("可解锁阵形", Text(row + "TextLevel"));
-                GameFixture.Click(row + "Button");
-            }
+            Assert.Null(Pd.GetFormationDataPro(2));
+            Assert.Equal("可解锁阵形", Text(row + "TextLevel"));
+            GameFixture.Click(row + "Button");
             int level = Pd.GetFormationDataPro(2).level;
             NumberSuperValue attack = Pd.GetFormationAttackNumber(2);
             GameFixture.Click("FormatView/ImageMenu3");
@@ -333,7 +344,7 @@ namespace Game.Tests
         public void RebirthGivesSoulAndResetsTheGame()
         {
             OpenMenu(1, UIConfigDefine.UIMainPlayerView);
-            // The video choice gives three times the soul.
+            // The plain confirm, which the rebirth guide points at, gives the soul once.
             var before = Pd;
             before.battlePro.levelBossNum = 12;
             int gain = before.GetSoulCalc(), soul = before.SoulMoney;
@@ -341,23 +352,23 @@ namespace Game.Tests
             if (!Shown("reLifeView/Button")) GameFixture.Click("UIMainPlayerView/Button4");
             Assert.StartsWith("将你目前的进度转换为魂石", Text("reLifeView/Text_Desc"));
             GameFixture.Click("reLifeView/Button");
-            Assert.Equal(before.GetSoulCalc().ToString(), Text("reLifeView/TextLeft"));
-            GameFixture.Click("reLifeView/ButtonAD");
-            Assert.True(GameFixture.PumpUntil(() => Pd != before), "no rebirth");
-            Assert.Equal(soul + 3 * before.GetSoulCalc(), Pd.SoulMoney);
+            Assert.Equal(gain.ToString(), Text("reLifeView/TextLeft"));
+            ClickThroughGuide(4, "转生会把当前进度转换为魂石，让你变得更加强大！", "ButtonOK");
+            Assert.NotSame(before, Pd);
+            Assert.Equal(soul + gain, Pd.SoulMoney);
             Assert.Equal(1, Pd.PlayerLevel);
             Assert.True(GameFixture.PumpUntil(() => BattleRuntime.Instance != null && GameFixture.IsOpen(UIConfigDefine.UIBattleView)), "no battle after rebirth");
 
-            // The plain confirm gives it once.
+            // The video choice gives three times the soul.
             OpenMenu(1, UIConfigDefine.UIMainPlayerView);
             before = Pd;
             before.battlePro.levelBossNum = 12;
             soul = before.SoulMoney;
             if (!Shown("reLifeView/Button")) GameFixture.Click("UIMainPlayerView/Button4");
             GameFixture.Click("reLifeView/Button");
-            GameFixture.Click("reLifeView/ButtonOK");
-            Assert.NotSame(before, Pd);
-            Assert.Equal(soul + before.GetSoulCalc(), Pd.SoulMoney);
+            GameFixture.Click("reLifeView/ButtonAD");
+            Assert.True(GameFixture.PumpUntil(() => Pd != before), "no rebirth");
+            Assert.Equal(soul + 3 * gain, Pd.SoulMoney);
             Assert.True(GameFixture.PumpUntil(() => BattleRuntime.Instance != null && GameFixture.IsOpen(UIConfigDefine.UIBattleView)), "no battle after rebirth");
             // The new battle screen opens its first menu and the walking chest anew.
             Assert.True(GameFixture.PumpUntil(() => GameFixture.IsOpen(UIConfigDefine.UIMainPlayerView) && GameFixture.IsOpen(UIConfigDefine.UILineBaoxiangView)));
