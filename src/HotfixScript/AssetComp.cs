@@ -121,6 +121,7 @@ namespace HotfixScript
 
         protected override void OnDestroy()
         {
+            SpriteAtlasManager.atlasRequested -= atlasRequested;
             if (assetRequestDic != null)
             {
                 // Unloads every cached atlas; spriteAtlaDic only points into these entries.

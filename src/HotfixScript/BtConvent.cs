@@ -251,7 +251,7 @@ namespace HotfixScript
 
         public static float ToFloat(object o)
         {
-            return ToRoundFloat(Convert.ToSingle(o));
+            return ToRoundFloat(Convert.ToSingle(o, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>

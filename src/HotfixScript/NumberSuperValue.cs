@@ -175,8 +175,10 @@ namespace HotfixScript
             if (diff > 0 && diff >= NumberSuperValue.maxCalcCount
                 || diff < 0 && -diff >= NumberSuperValue.maxCalcCount)
             {
-                return a.Clone();
+                return diff > 0 ? a.Clone() : b.Clone();
             }
+            // Past unit 16 the top digit sits in slot 16, so slots line up by the units capped at 16.
+            int shift = Math.Max(a.currUnitType, 16) - Math.Max(b.currUnitType, 16);
             NumberSuperValue n = new NumberSuperValue(0);
             n.currUnitType = a.currUnitType;
             if (n.currUnitType < b.currUnitType)
@@ -191,25 +193,25 @@ namespace HotfixScript
                 }
                 if (a.currUnitType < b.currUnitType)
                 {
-                    if (a.currUnitType < maxCalcCount)
+                    if (b.currUnitType < maxCalcCount)
                     {
                         n.values[i] += a.values[i];
                     }
-                    else if (i - diff < NumberSuperValue.maxCalcCount)
+                    else if (i - shift < NumberSuperValue.maxCalcCount)
                     {
-                        n.values[i] += a.values[i - diff];
+                        n.values[i] += a.values[i - shift];
                     }
                     n.values[i] += b.values[i];
                 }
                 else if (a.currUnitType > b.currUnitType)
                 {
-                    if (b.currUnitType < maxCalcCount)
+                    if (a.currUnitType < maxCalcCount)
                     {
                         n.values[i] += b.values[i];
                     }
-                    else if (i + diff < NumberSuperValue.maxCalcCount)
+                    else if (i + shift < NumberSuperValue.maxCalcCount)
                     {
-                        n.values[i] += b.values[i + diff];
+                        n.values[i] += b.values[i + shift];
                     }
                     n.values[i] += a.values[i];
                 }
@@ -265,6 +267,8 @@ namespace HotfixScript
             {
                 return a.Clone();
             }
+            // Past unit 16 the top digit sits in slot 16, so slots line up by the units capped at 16.
+            int shift = Math.Max(a.currUnitType, 16) - Math.Max(b.currUnitType, 16);
             NumberSuperValue n = a.Clone();
             for (int i = 0; i < NumberSuperValue.maxCalcCount; i++)
             {
@@ -274,13 +278,13 @@ namespace HotfixScript
                 {
                     vb = b.values[i];
                 }
-                else if (b.currUnitType < NumberSuperValue.maxCalcCount)
+                else if (a.currUnitType < NumberSuperValue.maxCalcCount)
                 {
                     vb = b.values[i];
                 }
-                else if (i + diff < NumberSuperValue.maxCalcCount)
+                else if (i + shift < NumberSuperValue.maxCalcCount)
                 {
-                    vb = b.values[i + diff];
+                    vb = b.values[i + shift];
                 }
                 if (va < vb)
                 {
@@ -330,7 +334,7 @@ namespace HotfixScript
         /// </summary>
         public static NumberSuperValue operator *(NumberSuperValue a, int b)
         {
-            NumberSuperValue n = b > 0 ? a : new NumberSuperValue(0);
+            NumberSuperValue n = b > 0 ? a.Clone() : new NumberSuperValue(0);
             for (int i = 1; i < b; i++)
             {
                 n += a;
@@ -472,7 +476,11 @@ namespace HotfixScript
         /// </summary>
         public NumberSuperValue CalcMaxValueRatio(float r)
         {
-            if (r <= 0 || r == 1)
+            if (r <= 0)
+            {
+                return new NumberSuperValue(0);
+            }
+            if (r == 1)
             {
                 return Clone();
             }
@@ -566,12 +574,14 @@ namespace HotfixScript
 
         public override bool Equals(object obj)
         {
-            return base.Equals(obj);
+            // == reads the slot array of its left side, so a side without one goes on the right.
+            return obj is NumberSuperValue n && (values == null ? n == this : this == n);
         }
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equal values share the unit and the top slot; a value with no slot array is zero.
+            return currUnitType * 31 + (values == null ? 0 : values[Math.Min(currUnitType, 16)]);
         }
 
         public override string ToString()

@@ -268,14 +268,15 @@ namespace HotfixScript
         /// </summary>
         public virtual void Destroy(K k)
         {
-            // Only free instances are removed; checked-out ones keep their key mapping and can
-            // still be released back.
+            // Only free instances are removed, with their key mapping; checked-out ones keep
+            // theirs and can still be released back.
             List<T> list;
             if (this.m_poolFreeDic.TryGetValue(k, out list))
             {
                 for (int i = 0; i < list.Count; i++)
                 {
                     OnRemove(list[i]);
+                    m_poolKeyDic.Remove(list[i]);
                 }
                 this.m_poolFreeDic.Remove(k);
             }

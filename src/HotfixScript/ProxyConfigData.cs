@@ -73,7 +73,7 @@ namespace HotfixScript
                         {
                             int key = idx;
                             float num2 = 0;
-                            float.TryParse(sArray1[1], out num2);
+                            float.TryParse(sArray1[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out num2);
                             //带小数的为万分比，保留4位小数
                             if (sArray1[1].IndexOf('.') > -1)
                             {

@@ -310,6 +310,15 @@ namespace Game.Tests
             Same(Pd.Gold, loaded.Gold);
             Assert.Equal(Pd.CurrLevelId, loaded.CurrLevelId);
             Assert.Equal(2000UL, loaded.playerPro.gameTime);
+
+            // A restart at a stage three tiers on (with a tier up to 100 added) builds the last tier's monsters.
+            LevelConfigCategory.Instance.GetAll().Add(4, new LevelConfig { Id = 4, levelRect = 100, upHpRatios = new[] { 10 }, monsterIds = new[] { 1 }, countRect = new[] { 1, 1 }, upGoldRatios = new[] { 5 } });
+            Pd.CurrLevelId = 150;
+            Restart();
+            LevelConfig last = LevelConfigCategory.Instance.Get(3);
+            List<MonsterCombat> monsters = Level.GetEntityObjectList<MonsterCombat>();
+            Assert.InRange(monsters.Count, last.countRect[0], last.countRect[1]);
+            Assert.All(monsters, m => Assert.Contains(m.monsterConfig.Id, last.monsterIds));
         }
 
         [Fact]
@@ -373,6 +382,19 @@ namespace Game.Tests
             Br.RemoveBuff(1); // idempotent
             Br.AddBuff(999); // unknown id: nothing
             Assert.Empty(Pd.buffBag.buffPros);
+
+            // a boss-clamp buff moves the boss threshold once per layer, restored layers too, and expiry takes it all back
+            BuffConfig clamp = BuffConfigCategory.Instance.Get(2);
+            (clamp.buffEffectType, clamp.property, clamp.maxLayer) = ((int)BuffEffectType.bossClamp, "1", 3);
+            for (int i = 0; i < 3; i++)
+            {
+                Br.AddBuff(2);
+            }
+            Assert.Equal(3, Br.bossClampSubIndex);
+            Restart();
+            Assert.Equal(3, Br.bossClampSubIndex);
+            Run(16);
+            Assert.Equal(0, Br.bossClampSubIndex);
         }
     }
 }

@@ -1,11 +1,13 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using ABundle;
 using DataConfig;
+using HotfixScript;
 using HUnityFrame;
 using UnityEngine;
 using Xunit;
@@ -67,6 +69,23 @@ namespace Game.Tests
             Assert.Equal("UILoginView", UIConfigCategory.Instance.Get(10).className);
             Assert.Throws<Exception>(() => GameConfigCategory.Instance.Get(-1));
             Assert.Null(UIConfigCategory.Instance.Get(-1));
+        }
+
+        [Fact]
+        public void StatStringsReadAlikeInEveryLocale()
+        {
+            // "1=20,1=0.05": a whole value and, with a dot, a ratio; a comma-decimal locale reads the dot the same.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                PropertyValue stat = ProxyConfigData.GetCalcProperty("1=20,1=0.05", true)[1];
+                Assert.Equal((20, 0.05f), (stat.value, stat.valuePer));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         static void AssertSame(JsonElement json, object value, string where)

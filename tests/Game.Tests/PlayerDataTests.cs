@@ -127,6 +127,13 @@ namespace Game.Tests
             Assert.NotNull(loaded.GetSkillProByConfig(101));
             Assert.Equal(Pd.treasureBag.treasures.Single().configId, loaded.treasureBag.treasures.Single().configId);
             Assert.Equal(Pd.soulShopAdPro.soulItems.Select(i => i.summonerId), loaded.soulShopAdPro.soulItems.Select(i => i.summonerId));
+
+            // Records read back to back from one buffer: each leaves the index at the next.
+            byte[] two = new SettingPro { saveDate = "20261215" }.GetBytes().Concat(new SettingPro { saveDate = "20261216" }.GetBytes()).ToArray();
+            int at = 0;
+            Assert.Equal("20261215", new SettingPro(two, ref at).saveDate);
+            Assert.Equal("20261216", new SettingPro(two, ref at).saveDate);
+            Assert.Equal(two.Length, at);
         }
 
         [Fact]
@@ -157,6 +164,15 @@ namespace Game.Tests
             Assert.InRange(V(loaded.Gold) - gold, cleared * V(Pd.GetPreRatioNumber(Pd.LevelAddGold, ratios.Min() * 0.01f, 1)),
                 cleared * V(Pd.GetPreRatioNumber(Pd.LevelAddGold, ratios.Max() * 0.01f, 1)));
             Assert.InRange(loaded.playerPro.totalSeco, 3599, 3700);
+
+            // From a save in the last tier the run stays in that tier: its upGoldRatios, no earlier tier's growth.
+            Pd.CurrLevelId = 55;
+            File.WriteAllText(Path.Combine(dir, "save.xml"), Convert.ToBase64String(Pd.GetAllBytes()));
+            loaded = new PlayerDatas(dir, "save");
+            Assert.Equal(55 + cleared, loaded.CurrLevelId);
+            ratios = LevelConfigCategory.Instance.GetAll().Values.OrderBy(c => c.levelRect).Last().upGoldRatios;
+            Assert.InRange(V(loaded.Gold) - gold, cleared * V(Pd.GetPreRatioNumber(Pd.LevelAddGold, ratios.Min() * 0.01f, 1)),
+                cleared * V(Pd.GetPreRatioNumber(Pd.LevelAddGold, ratios.Max() * 0.01f, 1)));
         }
 
         [Fact]
@@ -181,6 +197,17 @@ namespace Game.Tests
             Assert.Equal(123000, V(Pd.Gold));
             Pd.Gold = N(100000000) - N(99999999);
             Assert.Equal((0, 1L), (Pd.Gold.currUnitType, V(Pd.Gold)));
+            // one unit apart, the fill ratio still compares whole values
+            Assert.Equal(0.5f, N(50000000) % N(100000000));
+
+            // Past unit 16 the top digit sits in slot 16 (unit 20: slot i holds 10000^(i + 4)). A value 17 or more
+            // units apart is too small to count, whichever side it is on; a nearer one lines up by its unit.
+            var huge = new NumberSuperValue(20, new[] { 1, 2 });
+            Assert.True(N(5) + huge == huge && huge + N(5) == huge);
+            var small = new NumberSuperValue(5, new[] { 7 });
+            Assert.Equal((ushort)7, (huge + small).values[1]);
+            Assert.Equal((ushort)7, (small + huge).values[1]);
+            Assert.True(huge + small - small == huge);
         }
 
         [Fact]
@@ -265,6 +292,10 @@ namespace Game.Tests
             Assert.False(Pd.UpStarSummoner(lone.Id));
             Assert.Contains("已经是最高星级", tips);
             Assert.Equal(0, lone.starLevel);
+            // with two spare copies the star rises and both copies are used up
+            var three = Enumerable.Range(0, 3).Select(i => Pd.AddSummonerd(103, 1, 1)).ToArray();
+            Assert.True(Pd.UpStarSummoner(three[0].Id, false));
+            Assert.Equal(2, Assert.Single(Pd.battlePro.summoneds, x => x.configId == 103).starLevel);
 
             // fetter star condition: the summoner's star must reach the required one
             Pd.Gold = N(1000);

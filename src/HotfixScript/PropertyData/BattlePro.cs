@@ -319,6 +319,8 @@ namespace HotfixScript.PropertyData
             // Cuts away the header so the stored offsets count from the start of the data. Without
             // this cut, every offset would point into the index text.
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            // The value block ends the record, so index moves past it for a reader that goes on.
+            foreach (var position in keyValue.Values) index += position[1];
             if (keyValue.ContainsKey(1))
             {
                 // Passing the dictionary slot by ref moves only that stored offset. The dictionary
@@ -832,6 +834,7 @@ namespace HotfixScript.PropertyData
 
             // Drops the header so the stored offsets line up with the data.
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            foreach (var position in keyValue.Values) index += position[1];
             if (keyValue.ContainsKey(1))
             {
                 this.Id = BtConvent.ReadInt(bytes, ref keyValue[1][0]);
@@ -1001,6 +1004,7 @@ namespace HotfixScript.PropertyData
 
             // Cuts away the header so the offsets count from the data.
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            foreach (var position in keyValue.Values) index += position[1];
             if (keyValue.ContainsKey(1))
             {
                 this.Id = BtConvent.ReadInt(bytes, ref keyValue[1][0]);
@@ -1146,6 +1150,7 @@ namespace HotfixScript.PropertyData
 
             // Cuts away the header so the offsets count from the data.
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            foreach (var position in keyValue.Values) index += position[1];
             if (keyValue.ContainsKey(1))
             {
                 this.Id = BtConvent.ReadInt(bytes, ref keyValue[1][0]);

@@ -44,6 +44,8 @@ namespace HotfixScript.PropertyData
                 }
             }
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            // The value block ends the record, so index moves past it for a reader that goes on.
+            foreach (var position in dir.Values) index += position[1];
             if (dir.ContainsKey(1))
             {
                 var aindex = dir[1][0];

@@ -75,6 +75,8 @@ namespace HotfixScript.PropertyData
             // whole buffer, so the buffer is cut to begin right after the index; without this cut
             // every offset read below would land inside the index text instead of on its value.
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            // The value block ends the record, so index moves past it for a reader that goes on.
+            foreach (var position in valuePosition.Values) index += position[1];
             // Keys missing from the index leave the property untouched, which is what lets older
             // saves that lack a field still load with the field's default.
             if (valuePosition.ContainsKey(1))
@@ -251,6 +253,7 @@ namespace HotfixScript.PropertyData
             // Offsets in the index are relative to the value block, so the buffer is cut to start
             // after the index before any ReadInt.
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            foreach (var position in valuePosition.Values) index += position[1];
             if (valuePosition.ContainsKey(1))
             {
                 // ReadInt advances the start offset stored in the dictionary entry by ref; the
@@ -379,6 +382,7 @@ namespace HotfixScript.PropertyData
 
 
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            foreach (var position in valuePosition.Values) index += position[1];
             if (valuePosition.ContainsKey(1))
             {
                 summonerId = BtConvent.ReadInt(bytes, ref valuePosition[1][0]);
@@ -547,6 +551,7 @@ namespace HotfixScript.PropertyData
 
 
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            foreach (var position in valuePosition.Values) index += position[1];
             if (valuePosition.ContainsKey(1))
             {
                 id = BtConvent.ReadInt(bytes, ref valuePosition[1][0]);
@@ -806,6 +811,7 @@ namespace HotfixScript.PropertyData
 
 
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            foreach (var position in valuePosition.Values) index += position[1];
             if (valuePosition.ContainsKey(1))
             {
                 // Strings are read using the recorded byte count as their length, since string

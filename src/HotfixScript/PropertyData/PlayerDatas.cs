@@ -314,10 +314,10 @@ namespace HotfixScript.PropertyData
             }
             else
             {
-                // The exchange counters reset when the stored day of month differs from the
-                // server's day of month.
+                // The exchange counters reset when the stored date differs from the server's
+                // date.
                 var date = System.DateTime.Parse(duihuanAdPro.dateTime);
-                if(date.Day != PlatformDataComp.Instance.serverTime.Day)
+                if(date.Date != PlatformDataComp.Instance.serverTime.Date)
                 {
                     duihuanAdPro.duihuanNum1 = 0;
                     duihuanAdPro.duihuanNum2 = 0;
@@ -373,7 +373,7 @@ namespace HotfixScript.PropertyData
                             lists.Sort(SortLevelConfig);
                             for (int i = 1; i <= CurrLevelId; i++)
                             {
-                                if (i <= lists[0].levelRect)
+                                if (CurrLevelId <= lists[0].levelRect)
                                     break;
                                 if (lists.Count > 1)
                                 {
@@ -1324,9 +1324,9 @@ namespace HotfixScript.PropertyData
             //拥有该品阶的召唤兽
             if (battlePro.summoneds == null)
                 return;
-            // Runs on a background thread through LoomComp. The events are queued back to the main
-            // thread.
-            LoomComp.Instance.RunAsync(() =>
+            // Runs on the main thread through LoomComp's queue, as the summoner list is read and
+            // changed there. The events follow in the next pass.
+            LoomComp.Instance.QueueOnMainThread(() =>
             {
                 //按照阵法id从大到小排序
                 Array.Sort(battlePro.summoneds, (a, b) =>

@@ -42,6 +42,8 @@ namespace HotfixScript.PropertyData
                 }
             }
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
+            // The value block ends the record, so index moves past it for a reader that goes on.
+            foreach (var position in dir.Values) index += position[1];
             // A missing key leaves the field at its current value, 0 on a new instance.
             if (dir.ContainsKey(1))
             {

@@ -5,8 +5,8 @@ namespace HotfixScript.Runtime
 
 
     /// <summary>
-    /// One entry per buff in the save data. Each layer applies its property bonus once, and
-    /// OnDestroy removes one copy per layer. lifeTime is in seconds, and -1 means it never expires.
+    /// One entry per buff in the save data. Each layer applies its property bonus or boss clamp
+    /// once, and OnDestroy removes one copy per layer. lifeTime is in seconds, and -1 means it never expires.
     /// </summary>
     internal class BuffEntity : EntityObject
     {
@@ -92,9 +92,9 @@ namespace HotfixScript.Runtime
             {
                 int addValue;
                 // If the property does not parse, addValue is 0, so the clamp index stays the
-                // same. The same parse in OnDestroy keeps the add and remove in balance.
+                // same. Like the bonus above, it counts once per layer, as OnDestroy removes it.
                 int.TryParse(buffConfig.property, out addValue);
-                BattleRuntime.Instance.bossClampSubIndex += addValue;
+                BattleRuntime.Instance.bossClampSubIndex += addValue * (Id > 0 ? currLayer : 1);
             }
             // A permanent buff, with lifeTime -1, is not updated. Any other value, including 0, is
             // updated so it can expire.
@@ -161,7 +161,7 @@ namespace HotfixScript.Runtime
             {
                 int addValue;
                 int.TryParse(buffConfig.property, out addValue);
-                BattleRuntime.Instance.bossClampSubIndex -= addValue;
+                BattleRuntime.Instance.bossClampSubIndex -= addValue * currLayer;
             }
             // Removes the saved record only when the buff expired (a teardown keeps it for the
             // next battle), then asks BattleRuntime, and through it the buff component, to drop

@@ -201,7 +201,7 @@ namespace HotfixScript.Runtime
             else
             {
                 //如果当前关卡高于第一个关卡的血量，则丢弃前面的配置
-                for (int i = 0; i < levelConfigs.Count; i++)
+                for (int i = 0, count = levelConfigs.Count; i < count; i++)
                 {
                     // Drops every band whose upper bound lies below the saved stage. At least one
                     // band is always kept, so a stage past the last band still uses the last one.
