@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 
 namespace HotfixScript
 {
     /// <summary>
-    /// 线程调度：RunAsync 在工作线程执行，QueueOnMainThread 排队到主线程（本组件 OnUpdate）执行
+    /// 线程调度：QueueOnMainThread 排队到主线程（本组件 OnUpdate）执行
     /// </summary>
     public class LoomComp : EntityObject
     {
@@ -26,21 +25,6 @@ namespace HotfixScript
             {
                 Instance = null;
             }
-        }
-
-        public void RunAsync(Action action)
-        {
-            Task.Run(() =>
-            {
-                try
-                {
-                    action();
-                }
-                catch (Exception e)
-                {
-                    UnityEngine.Debug.LogException(e);
-                }
-            });
         }
 
         public void QueueOnMainThread(Action action)

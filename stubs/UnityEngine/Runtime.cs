@@ -115,6 +115,10 @@ namespace UnityEngine
         }
         public static void SetInt(string key, int value) => Put(key, new object[] { "i", value });
         public static void SetString(string key, string value) => Put(key, new object[] { "s", value ?? "" });
+        public static void DeleteKey(string key)
+        {
+            lock (s_Lock) { Values.Remove(key); Save(); }
+        }
         static bool Typed(string key, string tag, out JsonElement v)
         {
             v = default;

@@ -56,6 +56,20 @@ namespace Game.Tests
             Assert.Equal(summoneds + 1, Pd.battlePro.summoneds.Length);
             Assert.Contains(SummonedConfigCategory.Instance.Get(Pd.battlePro.summoneds.Last().configId).name, card);
 
+            // A drop with two candidates after a full one: the third card is left empty, with nothing to pick.
+            while (Pd.ThreeDrops?.Length > 0) Pd.RemoveThreeDrop(Pd.ThreeDrops[0]);
+            ThreeSelectOneConfig pair = ThreeSelectOneConfigCategory.Instance.Get(3);
+            int[] candidates = pair.summonerIds;
+            pair.summonerIds = candidates.Take(2).ToArray();
+            Pd.AddThreeDrop(1);
+            Pd.AddThreeDrop(3);
+            GameFixture.Click("UIBattleView/button_three");
+            GameFixture.Click("UIThreeSelectView/select3");
+            Assert.Equal("", Text("UIThreeSelectView/Text_desc3"));
+            Assert.False(UIManager.Click("UIThreeSelectView/select3"));
+            GameFixture.Click("UIThreeSelectView/select1");
+            pair.summonerIds = candidates;
+
             // Skill: unlocked in the player menu for gold (granted here), a tap on its HUD row uses it and shows the cooldown.
             Pd.Gold += new NumberSuperValue(1000);
             Pd.SkillUpLevel(101);

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using HAppRuntime;
 using HotfixScript;
 using HotfixScript.PropertyData;
 using HotfixScript.Runtime;
+using HotfixScript.View;
+using HttpRequest;
 using UIFramework;
 using UnityEngine;
 using Xunit;
@@ -115,7 +119,7 @@ namespace Game.Tests
             Assert.False(GameFixture.IsOpen(UIConfigDefine.UILoginView));
             Assert.NotNull(PlayerDatas.Instance);
             Assert.Equal(adult, PlayerPrefs.GetString("user"));
-            Assert.Equal("secret12", PlayerPrefs.GetString("passw"));
+            Assert.Equal("", PlayerPrefs.GetString("passw")); // the password is not kept on the device
             GameFixture.Click("Button");
             Assert.True(GameFixture.PumpUntil(() => BattleRuntime.Instance != null && GameFixture.IsOpen(UIConfigDefine.UIBattleView)), "no battle" + GameFixture.Seen());
             Assert.True(GameFixture.PumpUntil(() => GameFixture.IsOpen(UIConfigDefine.UIGuideView)), "no guide" + GameFixture.Seen());
@@ -145,6 +149,29 @@ namespace Game.Tests
             Assert.False(GameFixture.IsOpen(UIConfigDefine.UIGuideView));
             Assert.Contains(1, PlayerDatas.Instance.playerPro.guideLogValues);
             UIManager.CloseView(UIConfigDefine.UISettingView);
+
+            // Two steps in a row on the same control: it keeps the canvas that lifts it above the mask through both.
+            var onAttack = new GuideStepInfo { isArrow = true, isClickEvent = true, isUseMask = true, isLockOtherClick = true, acomResAsset = "UIBattleView", targetComName = "attack" };
+            GuideComp.Instance.currConfig = new GuideConfigSerial { guideStepInfos = { onAttack, onAttack } };
+            UIManager.OpenView(UIConfigDefine.UIGuideView);
+            GameFixture.Click("TopCanvas/attack");
+            Assert.True(Assert.Single(UIManager.FindActive("TopCanvas/attack").GetComponents<Canvas>()).overrideSorting);
+            GameFixture.Click("TopCanvas/attack");
+            Assert.False(GameFixture.IsOpen(UIConfigDefine.UIGuideView));
+        }
+
+        [Fact]
+        public void QueryValuesReachTheServerWhole()
+        {
+            // An account registered by GET with a space, "&" and "=" in its values logs in with them as a form.
+            var values = new Dictionary<string, string> { { "user", "q a&b=" + GameFixture.NewUser() }, { "passw", "p w&x=1" } };
+            HttpResult answer = null;
+            Http.Get(GameFixture.Server.BaseUrl + "/register", values, r => { if (r.isDone) answer = r; });
+            Assert.True(GameFixture.PumpUntil(() => answer != null), "no answer to the register");
+            answer = null;
+            Http.Post(GameFixture.Server.BaseUrl + "/login", values, r => { if (r.isDone) answer = r; });
+            Assert.True(GameFixture.PumpUntil(() => answer != null), "no answer to the login");
+            Assert.Contains("session", answer.text);
         }
 
         [Fact]

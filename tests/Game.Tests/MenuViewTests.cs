@@ -274,6 +274,8 @@ namespace Game.Tests
             GameFixture.Click("DuiHuanView/ButtonFree1");
             Assert.Equal(3, Pd.duihuanAdPro.duihuanNum1);
             Assert.True(GameFixture.PumpUntil(() => Pd.duihuanAdPro.duihuanNum1 == 4), "no ad reward");
+            // the save that follows an ad reward holds it
+            Assert.Equal(4, new PlayerDatas(Application.persistentDataPath, PlatformDataComp.Instance.fileName).duihuanAdPro.duihuanNum1);
             Assert.Equal("（今日可用1/5）", Text("DuiHuanView/TextDaily1"));
             money = Pd.playerPro.money;
             GameFixture.Click("DuiHuanView/ButtonFree2");

@@ -33,6 +33,7 @@ namespace HotfixScript.View {
         }
         protected override void OnDestroy() {
             EventSystem.Instance.RemoveEvent(EventIdDefine.LoginSuccess, StartLoadGame);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.FadeViewInitFinish, EnterLogin);
             Instance = null;
         }
         void Start() {

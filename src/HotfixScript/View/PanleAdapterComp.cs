@@ -36,12 +36,13 @@ namespace HotfixScript.View {
             } else if (message.Equals("rewardVideoAd close")) {
                 // The reward is paid only if verification arrived before the close message. The
                 // callback is cleared before it is queued, so a repeated close cannot run it
-                // twice. The save runs asynchronously and is skipped when there is no player data.
+                // twice. The save is queued after it on the main thread and is skipped when there
+                // is no player data.
                 if (isRewardOK && eventSuccess != null) {
                     Action temp = eventSuccess;
                     eventSuccess = null;
                     LoomComp.Instance.QueueOnMainThread(temp);
-                    LoomComp.Instance.RunAsync(() => {
+                    LoomComp.Instance.QueueOnMainThread(() => {
                         if (PlayerDatas.Instance != null) {
                             PlayerDatas.Instance.Save();
                         }

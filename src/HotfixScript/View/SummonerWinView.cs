@@ -60,12 +60,14 @@ namespace HotfixScript.View
                         playerDesc2.text = "";
                     }
                 }
-                // Leaves the star image untouched, so it keeps the previous summoner's sprite.
+                // The player has no star level, so the star image is hidden.
+                this.uiACom.GetGameObject("Image_Star").SetActive(false);
                 return;
             }
             var summonedConfig = SummonedConfigCategory.Instance.Get(summonedPro.configId);
             // Linear star scaling: attackRatio 10 at starLevel 2 gives 30%.
             float ratio = summonedConfig.attackRatio * (1 + summonedPro.starLevel);//星级加成
+            this.uiACom.GetGameObject("Image_Star").SetActive(true);
             this.uiACom.GetComp<ImageCus>("Image_Star").sprite = AssetComp.Instance.LoadSprite("FilePack/Atlas/Atlas_BattleView", summonedPro.starLevel.ToString());
             //召唤师小头像
             int imageAssetId = DataConfig.SummonedConfigCategory.Instance.Get(summonedPro.configId).animaAssetId;

@@ -103,6 +103,7 @@ namespace HotfixScript.View
             
 
             EventSystem.Instance.RemoveEvent<int>((int)EventIdDefine.SummonerAddChange, SummonerUpdateChange);
+            EventSystem.Instance.RemoveEvent((int)EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
 
             // If the screen is destroyed while the editor is open, this closes the editor so it is
             // not left in edit state.
@@ -473,8 +474,9 @@ namespace HotfixScript.View
 
         private void OnOneKeyUpStar()
         {
-            // This is a one-shot listener that is removed in OnOneKeyUpStarFinish. Pressing again
-            // before success arrives adds another one.
+            // This is a one-shot listener that is removed in OnOneKeyUpStarFinish or OnDestroy.
+            // Pressing again before success arrives keeps a single one.
+            EventSystem.Instance.RemoveEvent((int)EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
             EventSystem.Instance.AddEvent((int)EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
             PlayerDatas.Instance.OneKeyUpStarSummoner((int)currQuality);
         }

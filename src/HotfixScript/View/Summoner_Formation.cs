@@ -99,6 +99,14 @@ namespace HotfixScript.View
                                 scrollItem.GetComp<ImageCus>("ImageIcon").sprite = AssetComp.Instance.LoadSprite("FilePack/Atlas/Atlas_HeadIcon",
                                     ImageAnimaConfigCategory.Instance.Get(spriteId).headIcon);
                             }
+                            else
+                            {
+                                scrollItem.GetGameObject("ImageIcon").SetActive(false);
+                            }
+                        }
+                        else
+                        {
+                            scrollItem.GetGameObject("ImageIcon").SetActive(false);
                         }
                     }
                     else

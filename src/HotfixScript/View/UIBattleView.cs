@@ -354,12 +354,16 @@ namespace HotfixScript.View {
 
         /// <summary>
         /// Item objects are reused for different rows, so dataIndex is updated here. Clicks and
-        /// cooldown lookups then refer to the current skill.
+        /// cooldown lookups then refer to the current skill, and the item's cooldown display
+        /// moves from its previous skill to this one.
         /// </summary>
         void DataHandle(int dataIndex, GameObject go) {
             ScrollLoopItemEx item = scrollItemDic[go];
             item.dataIndex = dataIndex;
             SkillPro skillPro = PlayerDatas.Instance.battleBag.skills[dataIndex];
+            ImageCus imageCD = item.GetComp<ImageCus>("ImageCD");
+            skillCDUnits.RemoveAll(unit => unit.imageCD == imageCD);
+            OnSkillCDSetEvent(skillPro.Id);
             SkillConfig skillConfig = SkillConfigCategory.Instance.Get(skillPro.configId);
             item.GetComp<ImageCus>("Image_icon").sprite = AssetComp.Instance.LoadSprite("FilePack/Atlas/Atlas_Equip", skillConfig.icon);
         }

@@ -107,35 +107,39 @@ namespace HotfixScript.View
 
 		void OnClickMenuPlayer()
 		{
-            // Each tab closes the other three views, so those fields must be assigned before any
-            // tab click or OnShow.
-            beastView.Close();
-            bagView.Close();
-            systemView.Close();
+            // Each tab opens its own view and closes the other three, which are null until their
+            // tab was first opened.
+            zhaohuanshiView = UIManager.OpenView(UIConfigDefine.UIMainPlayerView) as UIMainPlayerView;
+            beastView?.Close();
+            bagView?.Close();
+            systemView?.Close();
             ShowSelectButtonColor(0);
         }
 
         void OnClickBeast()
         {
-            zhaohuanshiView.Close();
-            bagView.Close();
-            systemView.Close();
+            beastView = UIManager.OpenView(UIConfigDefine.UISummonerView) as UISummonerView;
+            zhaohuanshiView?.Close();
+            bagView?.Close();
+            systemView?.Close();
             ShowSelectButtonColor(1);
         }
 
         void OnClickBag()
         {
-            zhaohuanshiView.Close();
-            beastView.Close();
-            systemView.Close();
+            bagView = UIManager.OpenView(UIConfigDefine.UIWarehouseView) as UIWarehouseView;
+            zhaohuanshiView?.Close();
+            beastView?.Close();
+            systemView?.Close();
             ShowSelectButtonColor(2);
         }
 
         void OnClickSystem()
         {
-            zhaohuanshiView.Close();
-            beastView.Close();
-            bagView.Close();
+            systemView = UIManager.OpenView(UIConfigDefine.UISystemView) as UISystemView;
+            zhaohuanshiView?.Close();
+            beastView?.Close();
+            bagView?.Close();
             ShowSelectButtonColor(3);
         }
 

@@ -21,6 +21,8 @@ namespace HotfixScript.View
 
         Canvas currCanvas;
         GraphicRaycaster graphicRaycaster;
+        // The step added the target's Canvas and GraphicRaycaster, so it removes them again.
+        bool isAddCanvas;
 
         GameObject currGo;
         Transform goParent;
@@ -64,15 +66,18 @@ namespace HotfixScript.View
                 clickHandler = null;
             }
 
+            // Removed at once, so a next step on the same target adds them anew.
             if(graphicRaycaster != null)
             {
-                GameObject.Destroy(graphicRaycaster);
+                if (isAddCanvas)
+                    GameObject.DestroyImmediate(graphicRaycaster);
                 graphicRaycaster = null;
             }
 
             if (currCanvas != null)
             {
-                GameObject.Destroy(currCanvas);
+                if (isAddCanvas)
+                    GameObject.DestroyImmediate(currCanvas);
                 currCanvas = null;
             }
         }
@@ -158,6 +163,7 @@ namespace HotfixScript.View
                                     goBind.transform.localPosition = new Vector3(goBind.transform.localPosition.x, goBind.transform.localPosition.y, 0);
                                 }
 
+                                isAddCanvas = goBind.GetComponent<Canvas>() == null;
                                 currCanvas = goBind.GetMissOrAddComponent<Canvas>();
                                 graphicRaycaster = goBind.GetMissOrAddComponent<GraphicRaycaster>();
                                 currCanvas.overrideSorting = true;

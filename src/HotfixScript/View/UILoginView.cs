@@ -299,7 +299,8 @@ namespace HotfixScript.View
                    PlatformDataComp.Instance.account_type = account_type;
                    PlatformDataComp.Instance.deviceUniqueIdentifier = SystemInfo.deviceUniqueIdentifier;
                    PlayerPrefs.SetString("user", inputFieldUser.text);
-                   PlayerPrefs.SetString("passw", inputFieldPassw.text);
+                   // Only the account is remembered; a password an older version kept is dropped.
+                   PlayerPrefs.DeleteKey("passw");
                    string gameId = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 999);
 
 

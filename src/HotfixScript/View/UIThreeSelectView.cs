@@ -52,8 +52,8 @@ namespace HotfixScript.View
                     //抽选出召唤完后，最多三种召唤物;
                     //并且这三种召唤物不能一样，除非可选余量不足三个不足部分补空;
                     List<int> list = new List<int>(ThreeSelectOneConfigCategory.Instance.Get(threeId).summonerIds);
-                    // Fewer than three candidates are padded with 0; id 0 then just fails the
-                    // SummonedConfig lookup and leaves that card slot unchanged.
+                    // Fewer than three candidates are padded with 0; a slot with id 0 is hidden and
+                    // emptied below, so it shows no earlier card and takes no pick.
                     if (list.Count < 3)
                     {
                         //默认补0
@@ -101,6 +101,7 @@ namespace HotfixScript.View
                     for (int i = 0; i < 3; i++)
                     {
                         int _selectId = selectIds[i];
+                        uiACom.GetGameObject("select" + (i + 1)).SetActive(SummonedConfigCategory.Instance.Contain(_selectId));
                         if (SummonedConfigCategory.Instance.Contain(_selectId))
                         {
                             SummonedConfig summonedConfig = SummonedConfigCategory.Instance.Get(_selectId);
@@ -128,6 +129,11 @@ namespace HotfixScript.View
                             desc += "\n\n" + summonedConfig.fettersDesc;
 
                             uiACom.GetComp<UITextMeshProCus>("Text_desc" + (i + 1)).text = desc;
+                        }
+                        else
+                        {
+                            uiACom.GetComp<UITextMeshProCus>("Text_desc" + (i + 1)).text = "";
+                            uiACom.GetComp<Animator>("role_control" + (i + 1)).runtimeAnimatorController = null;
                         }
                     }
                 }

@@ -43,6 +43,16 @@ namespace HotfixScript.View
             m_requestItemList = new List<RequestItem>();
         }
 
+        protected override void OnDestroy()
+        {
+            // Requests still queued go with the component.
+            foreach (var item in m_requestItemList)
+            {
+                item.www.Dispose();
+            }
+            m_requestItemList.Clear();
+        }
+
         protected override void OnUpdate(int milliDeltaTime, float deltaTime)
         {
             if (m_requestItemList != null && m_requestItemList.Count > 0)
@@ -110,13 +120,13 @@ namespace HotfixScript.View
                 foreach (var kv in dic)
                 {
                     // "&" goes before every pair after the first, e.g. {a:1, b:2} gives
-                    // "?a=1&b=2"; keys and values are appended unescaped.
+                    // "?a=1&b=2"; keys and values are escaped, so "a b&c" goes as "a%20b%26c".
                     if (paramStr.Length > 1)
                     {
                         paramStr += "&";
                     }
 
-                    paramStr += kv.Key + "=" + kv.Value;
+                    paramStr += System.Uri.EscapeDataString(kv.Key) + "=" + System.Uri.EscapeDataString(kv.Value);
                 }
             }
 
