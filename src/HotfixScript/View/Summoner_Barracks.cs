@@ -63,16 +63,16 @@ namespace HotfixScript.View
                 CreateHandle, DataHandle);
 
 
-            EventSystem.Instance.AddEvent((int)EventIdDefine.SummonerAddChange, RefshScrollView);
-            EventSystem.Instance.AddEvent((int)EventIdDefine.SummonerStarLevel, RefshScrollView);
-            EventSystem.Instance.AddEvent((int)EventIdDefine.DragUnitChangeFormationEnd, DragUnitChangeFormationEnd);
-            EventSystem.Instance.AddEvent((int)EventIdDefine.OpenFormationEdit, OnOpenEdit);
-            EventSystem.Instance.AddEvent((int)EventIdDefine.CloseFormationEdit, OnCloseEdit);
+            EventSystem.Instance.AddEvent(EventIdDefine.SummonerAddChange, RefshScrollView);
+            EventSystem.Instance.AddEvent(EventIdDefine.SummonerStarLevel, RefshScrollView);
+            EventSystem.Instance.AddEvent(EventIdDefine.DragUnitChangeFormationEnd, DragUnitChangeFormationEnd);
+            EventSystem.Instance.AddEvent(EventIdDefine.OpenFormationEdit, OnOpenEdit);
+            EventSystem.Instance.AddEvent(EventIdDefine.CloseFormationEdit, OnCloseEdit);
 
             
             // SummonerAddChange also has a listener with an int argument. It rebuilds the whole
             // cache, while the listener without an argument only refreshes the count.
-            EventSystem.Instance.AddEvent<int>((int)EventIdDefine.SummonerAddChange, SummonerUpdateChange);
+            EventSystem.Instance.AddEvent<int>(EventIdDefine.SummonerAddChange, SummonerUpdateChange);
         }
 
 
@@ -80,7 +80,7 @@ namespace HotfixScript.View
         protected override void OnShow()
         {
             // The value 7 is passed as the battle scene setting for this screen.
-            EventSystem.Instance.CallEvent((int)EventIdDefine.BattleSceneSet, 7);
+            EventSystem.Instance.CallEvent(EventIdDefine.BattleSceneSet, 7);
 
             ResetAllSummonerDic();
             OnClickSubMenu1(null);
@@ -94,20 +94,20 @@ namespace HotfixScript.View
 
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.SummonerAddChange, RefshScrollView);
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.SummonerStarLevel, RefshScrollView);
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.DragUnitChangeFormationEnd, DragUnitChangeFormationEnd);
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.OpenFormationEdit, OnOpenEdit);
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.CloseFormationEdit, OnCloseEdit);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.SummonerAddChange, RefshScrollView);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.SummonerStarLevel, RefshScrollView);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.DragUnitChangeFormationEnd, DragUnitChangeFormationEnd);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.OpenFormationEdit, OnOpenEdit);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.CloseFormationEdit, OnCloseEdit);
 
             
 
-            EventSystem.Instance.RemoveEvent<int>((int)EventIdDefine.SummonerAddChange, SummonerUpdateChange);
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
+            EventSystem.Instance.RemoveEvent<int>(EventIdDefine.SummonerAddChange, SummonerUpdateChange);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
 
             // If the screen is destroyed while the editor is open, this closes the editor so it is
             // not left in edit state.
-            EventSystem.Instance.CallEvent((int)EventIdDefine.CloseFormationEdit);
+            EventSystem.Instance.CallEvent(EventIdDefine.CloseFormationEdit);
         }
 
         public void Update()
@@ -121,7 +121,7 @@ namespace HotfixScript.View
                 isItemPress = false;
                 if (BattleRuntime.Instance.isFormationEditState)
                 {
-                    EventSystem.Instance.CallEvent((int)EventIdDefine.CloseFormationEdit);
+                    EventSystem.Instance.CallEvent(EventIdDefine.CloseFormationEdit);
                 }
                 
             }
@@ -293,8 +293,8 @@ namespace HotfixScript.View
         private void OnItemImageDrap(PointerEventData pointerEventData)
         {
             uiACom.GetGameObject("drapTips").SetActive(false);
-            EventSystem.Instance.CallEvent((int)EventIdDefine.OpenFormationEdit);
-            EventSystem.Instance.CallEvent((int)EventIdDefine.SummonerFormationFocus, currPressId);
+            EventSystem.Instance.CallEvent(EventIdDefine.OpenFormationEdit);
+            EventSystem.Instance.CallEvent(EventIdDefine.SummonerFormationFocus, currPressId);
         }
 
         
@@ -476,14 +476,14 @@ namespace HotfixScript.View
         {
             // This is a one-shot listener that is removed in OnOneKeyUpStarFinish or OnDestroy.
             // Pressing again before success arrives keeps a single one.
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
-            EventSystem.Instance.AddEvent((int)EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
+            EventSystem.Instance.AddEvent(EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
             PlayerDatas.Instance.OneKeyUpStarSummoner((int)currQuality);
         }
 
         private void OnOneKeyUpStarFinish()
         {
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.OneKeyUpStarEvent, OnOneKeyUpStarFinish);
             ResetAllSummonerDic();
             ChangeSubMenu(currQuality);
         }

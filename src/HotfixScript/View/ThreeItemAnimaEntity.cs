@@ -31,7 +31,7 @@ namespace HotfixScript.View
             // about 0.81 s, which ends the animation.
             animator.transform.localScale = Vector3.one * 195;
             animator.gameObject.SetActive(true);
-            if (UIManager.GetView((int)UIConfigDefine.UISummonerView) != null)
+            if (UIManager.GetView(UIConfigDefine.UISummonerView) != null)
             {
                 currTargetPos = mainBerrackPos;
             }

@@ -35,7 +35,7 @@ namespace HotfixScript.View
         {
             // Config format "minutes,failPercent,goldPercent,adSlot"; fewer than four fields
             // throws here.
-            var str = GameConfigCategory.Instance.GetGameConfigStrEx((int)GameConfigType.lineBaoxiangAward);
+            var str = GameConfigCategory.Instance.GetGameConfigStrEx(GameConfigType.lineBaoxiangAward);
             string[] strs = str.Split(',');
             int.TryParse(strs[0], out minInterval);
             int.TryParse(strs[1], out failRatio);

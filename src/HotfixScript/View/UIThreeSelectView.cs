@@ -179,7 +179,7 @@ namespace HotfixScript.View
 
             // Clearing the seed makes the next drop get a fresh random draw.
             PlayerDatas.Instance.battlePro.threeEndSeed = 0;
-            EventSystem.Instance.CallEvent<int, int>((int) EventIdDefine.ThreeCardSelect, threeId,
+            EventSystem.Instance.CallEvent<int, int>(EventIdDefine.ThreeCardSelect, threeId,
                 selectIds[index]);
 
             // Refreshes for the next pending drop, or closes when none remain.

@@ -24,7 +24,7 @@ namespace HotfixScript.View
         private void OnButton()
         {
             Close();
-            EventSystem.Instance.CallEvent((int) EventIdDefine.LoginSuccess);
+            EventSystem.Instance.CallEvent(EventIdDefine.LoginSuccess);
             GameView.Instance.AddEntityObject<GuideComp>();
         }
     }

@@ -33,7 +33,7 @@ namespace HotfixScript.View
             findtreasure.InitComponent();
             findtreasure.SetButtonClickEvent("Button", OnFindTreasure);
             // Removed again in OnDestroy so the handler does not outlive the view.
-            EventSystem.Instance.AddEvent((int) EventIdDefine.SoulGoldUpdate, RefshSoulValue);
+            EventSystem.Instance.AddEvent(EventIdDefine.SoulGoldUpdate, RefshSoulValue);
         }
 
         protected override void OnDestroy()
@@ -47,7 +47,7 @@ namespace HotfixScript.View
             }
 
             uICompBases = null;
-            EventSystem.Instance.RemoveEvent((int) EventIdDefine.SoulGoldUpdate, RefshSoulValue);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.SoulGoldUpdate, RefshSoulValue);
         }
 
         protected override void OnShow()
@@ -59,12 +59,12 @@ namespace HotfixScript.View
 
         private void OnClickBag()
         {
-            EventSystem.Instance.CallEvent((int) EventIdDefine.PopupText, "暂未开放");
+            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "暂未开放");
         }
 
         private void OnClickMidian()
         {
-            EventSystem.Instance.CallEvent((int) EventIdDefine.PopupText, "暂未开放");
+            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "暂未开放");
         }
 
         private void OnClickBaoku()
