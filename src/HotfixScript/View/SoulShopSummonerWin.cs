@@ -27,7 +27,7 @@ namespace HotfixScript.View
         /// <param name="aComponent"></param>
         public SoulShopSummonerWin(AComponent aComponent) : base(aComponent)
         {
-            string descNames = DataConfig.GameConfigCategory.Instance.Get(5).pamas;
+            string descNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas;
             // The config string is split on commas; entry k-1 is the text for raceType k, so the
             // list order must follow the race type numbering.
             rectDescNames = descNames.Split(',');
@@ -80,11 +80,11 @@ namespace HotfixScript.View
             }
             float attackSpeed = 0;
             DictionaryClass<int, int> dicInt = ProxyConfigData.GetProperty(summonedConfig.propertys);
-            if (dicInt.ContainsKey(3))
+            if (dicInt.ContainsKey(PropertyDefine.attackSpeed))
             {
                 // Property key 3 holds attack speed in hundredths, so a stored 150 shows as
                 // "1.5/s". When the key is absent the speed shows as 0.0.
-                attackSpeed = dicInt[3] * 0.01f;//攻击速度
+                attackSpeed = dicInt[PropertyDefine.attackSpeed] * 0.01f;//攻击速度
             }
             compDesc.text = GetNearOrFarDesc(summonedConfig.nearOrfarType) + GetAttackDesc(summonedConfig.attackType) + "   攻击加成: " + ratio + "%";  //攻击类型
             compDesc.text += "\n攻击个数：" + summonedConfig.attackCount;

@@ -21,7 +21,7 @@ namespace HotfixScript.View
         public Summoner_Property(AComponent aComponent) :base(aComponent) {
             RegsisMenuButton(3);
 
-            string pamas = DataConfig.GameConfigCategory.Instance.Get(5).pamas;
+            string pamas = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas;
             rectDescNames = pamas.Split(',');
             view_fettersPro = uiACom.GetComp<AComponent>("view_FettersPro");
             view_battlePro = uiACom.GetComp<AComponent>("view_battlePro");
@@ -202,17 +202,17 @@ namespace HotfixScript.View
             var view = view_battlePro;
 
             view.GetComp<UITextMeshProCus>("Text_1").text = "近战加成：    " + 
-                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, 102) + "%";
+                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, PropertyDefine.nearAddRatio) + "%";
             view.GetComp<UITextMeshProCus>("Text_2").text = "远程加成：    " +
-                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, 103) + "%";
+                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, PropertyDefine.farAddRatio) + "%";
             view.GetComp<UITextMeshProCus>("Text_3").text = "物理加成：    " + 
-                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, 100) + "%";
+                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, PropertyDefine.physicsAddRatio) + "%";
             view.GetComp<UITextMeshProCus>("Text_4").text = "魔法加成：    " + 
-                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, 101) + "%";
+                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, PropertyDefine.magicAddRatio) + "%";
             view.GetComp<UITextMeshProCus>("Text_5").text = "暴击加成：    " +
-                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, 104) + "%";
+                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, PropertyDefine.hitAddRatio) + "%";
             view.GetComp<UITextMeshProCus>("Text_6").text = "爆伤加成：    " +
-                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, 105) + "%";
+                BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.summoner, PropertyDefine.hitValueAddRatio) + "%";
         }
 
         void RefshFuZhuProperty() {
