@@ -27,10 +27,9 @@ namespace HotfixScript.View
         /// <param name="aComponent"></param>
         public SoulShopSummonerWin(AComponent aComponent) : base(aComponent)
         {
-            string descNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas;
             // The config string is split on commas; entry k-1 is the text for raceType k, so the
             // list order must follow the race type numbering.
-            rectDescNames = descNames.Split(',');
+            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
             uiACom.SetPointerExHandle<PointerClickHandler>("ImageMask", OnPointerClickHandler);
             uiACom.SetButtonClickEvent("ButtonBuy", OnButtonBuy);
         }

@@ -21,8 +21,7 @@ namespace HotfixScript.View
         public Summoner_Property(AComponent aComponent) :base(aComponent) {
             RegsisMenuButton(3);
 
-            string pamas = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas;
-            rectDescNames = pamas.Split(',');
+            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
             view_fettersPro = uiACom.GetComp<AComponent>("view_FettersPro");
             view_battlePro = uiACom.GetComp<AComponent>("view_battlePro");
             view_fuzhuPro = uiACom.GetComp<AComponent>("view_fuzhuPro");

@@ -35,8 +35,7 @@ namespace HotfixScript.View
         {
             // Config format "minutes,failPercent,goldPercent,adSlot"; fewer than four fields
             // throws here.
-            var str = GameConfigCategory.Instance.GetGameConfigStrEx(GameConfigType.lineBaoxiangAward);
-            string[] strs = str.Split(',');
+            string[] strs = GameConfigCategory.Instance.GetGameConfigStrEx(GameConfigType.lineBaoxiangAward).Split(',');
             int.TryParse(strs[0], out minInterval);
             int.TryParse(strs[1], out failRatio);
             int.TryParse(strs[2], out currLevelGoldRatio);

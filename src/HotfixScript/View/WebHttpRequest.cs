@@ -106,8 +106,7 @@ namespace HotfixScript.View
 
         public void Get(string url, HttpResultEvent resultEvent)
         {
-            var unityWebRequest = UnityWebRequest.Get(url);
-            m_requestItemList.Add(new RequestItem(unityWebRequest, resultEvent));
+            m_requestItemList.Add(new RequestItem(UnityWebRequest.Get(url), resultEvent));
             enabled = true;
         }
 
@@ -130,15 +129,13 @@ namespace HotfixScript.View
                 }
             }
 
-            var unityWebRequest = UnityWebRequest.Get(url + paramStr);
-            m_requestItemList.Add(new RequestItem(unityWebRequest, resultEvent));
+            m_requestItemList.Add(new RequestItem(UnityWebRequest.Get(url + paramStr), resultEvent));
             enabled = true;
         }
 
         public void Post(string url, Dictionary<string, string> dic, HttpResultEvent av)
         {
-            var unityWebRequest = UnityWebRequest.Post(url, dic);
-            m_requestItemList.Add(new RequestItem(unityWebRequest, av));
+            m_requestItemList.Add(new RequestItem(UnityWebRequest.Post(url, dic), av));
             enabled = true;
         }
 
@@ -156,8 +153,7 @@ namespace HotfixScript.View
                 }
             }
 
-            var unityWebRequest = UnityWebRequest.Post(url, wWWForm);
-            m_requestItemList.Add(new RequestItem(unityWebRequest, av));
+            m_requestItemList.Add(new RequestItem(UnityWebRequest.Post(url, wWWForm), av));
             enabled = true;
         }
     }
