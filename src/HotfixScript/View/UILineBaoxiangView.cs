@@ -27,7 +27,7 @@ namespace HotfixScript.View
 
         float clampBanWidth;
 
-        int currDic;
+        int currDir;
 
         TimerEvent timerEvent;
 
@@ -93,22 +93,22 @@ namespace HotfixScript.View
             }
             enabled = true;
             go.SetActive(true);
-            currDic = 1;
+            currDir = 1;
             if (UnityEngine.Random.Range(0, 100) < 50)
             {
-                currDic = -1;
+                currDir = -1;
             }
             // Spawns on the turn line opposite its travel direction so it crosses the screen.
-            goTrans.localPosition = Vector3.right * (clampBanWidth - 100) * -currDic;
+            goTrans.localPosition = Vector3.right * (clampBanWidth - 100) * -currDir;
         }
 
         protected override void OnUpdate()
         {
-            goTrans.localPosition += Vector3.right * Time.deltaTime * speed * currDic;
+            goTrans.localPosition += Vector3.right * Time.deltaTime * speed * currDir;
             // Reverses 100 units inside the half width, which keeps the chest on screen.
             if (Mathf.Abs(goTrans.localPosition.x) > clampBanWidth - 100)
             {
-                currDic = -currDic;
+                currDir = -currDir;
             }
         }
 

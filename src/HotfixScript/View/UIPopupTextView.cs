@@ -18,10 +18,10 @@ namespace HotfixScript.View
         }
 
         /// <summary>
-        /// abs flips between 1 and -1 on each damage number so that consecutive hits alternate
+        /// popupToggle flips between 1 and -1 on each damage number so that consecutive hits alternate
         /// between two popup animations.
         /// </summary>
-        int abs = 1;
+        int popupToggle = 1;
         void OnPopupTextHurt(NumberSuperValue value, float x, float y, int attackHurtType, bool isHit)
         {
             Vector3 pos = new Vector3(x, y, 0f);
@@ -54,9 +54,9 @@ namespace HotfixScript.View
                 text = "<size=50>" + text + "</size>";
             }
 
-            var popup = TextPopupPool.Instance.Get().SetText(text, abs == 1 ? "text_popup" : "text_popup2");
+            var popup = TextPopupPool.Instance.Get().SetText(text, popupToggle == 1 ? "text_popup" : "text_popup2");
             popup.go.transform.localPosition = new Vector3(locatePos.x, locatePos.y,0);
-            abs = -abs;
+            popupToggle = -popupToggle;
         }
 
         void OnPopupText(string text)

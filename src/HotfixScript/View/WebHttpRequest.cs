@@ -22,12 +22,12 @@ namespace HotfixScript.View
             /// Sending starts in the constructor, so every queued request is already in flight;
             /// only reporting is sequential.
             /// </summary>
-            public RequestItem(UnityWebRequest w, HttpResultEvent resultEvent)
+            public RequestItem(UnityWebRequest request, HttpResultEvent resultEvent)
             {
-                www = w;
+                www = request;
                 this.resultEvent = resultEvent;
                 httpResult = new HttpResult();
-                httpResult.url = w.url;
+                httpResult.url = request.url;
                 unityWebRequestAsync = www.SendWebRequest();
                 httpResult.downloadedBytes = www.downloadedBytes;
             }
@@ -133,13 +133,13 @@ namespace HotfixScript.View
             enabled = true;
         }
 
-        public void Post(string url, Dictionary<string, string> dic, HttpResultEvent av)
+        public void Post(string url, Dictionary<string, string> dic, HttpResultEvent resultEvent)
         {
-            m_requestItemList.Add(new RequestItem(UnityWebRequest.Post(url, dic), av));
+            m_requestItemList.Add(new RequestItem(UnityWebRequest.Post(url, dic), resultEvent));
             enabled = true;
         }
 
-        public void Post(string url, Dictionary<string, string> dic, byte[] bytes, HttpResultEvent av)
+        public void Post(string url, Dictionary<string, string> dic, byte[] bytes, HttpResultEvent resultEvent)
         {
             WWWForm wWWForm = new WWWForm();
             // Bytes are sent as a binary field named "data" alongside the text fields.
@@ -153,7 +153,7 @@ namespace HotfixScript.View
                 }
             }
 
-            m_requestItemList.Add(new RequestItem(UnityWebRequest.Post(url, wWWForm), av));
+            m_requestItemList.Add(new RequestItem(UnityWebRequest.Post(url, wWWForm), resultEvent));
             enabled = true;
         }
     }
