@@ -6,7 +6,7 @@ using UnityEngine.UI;
 namespace HotfixScript.View
 {
     /// <summary>
-    /// Update notice; confirming closes it, triggers summoner loading and starts the guide.
+    /// Update notice; confirming closes it, raises LoginSuccess and starts the guide.
     /// </summary>
     internal class UIUpdateDescView : UIBaseView
     {
