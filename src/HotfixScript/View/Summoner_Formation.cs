@@ -34,7 +34,7 @@ namespace HotfixScript.View
             // already in place.
             OnClickSubMenu4(null);
 
-            EventSystem.Instance.AddEvent((int)EventIdDefine.BattleLevelChange, OnBattleLevelChange);
+            EventSystem.Instance.AddEvent(EventIdDefine.BattleLevelChange, OnBattleLevelChange);
         }
 
         private void CreateHandle(int dataIndex, GameObject go)
@@ -162,7 +162,7 @@ namespace HotfixScript.View
         protected override void OnShow()
         {
             // The value 6 is passed as the battle scene setting for this screen.
-            EventSystem.Instance.CallEvent((int)EventIdDefine.BattleSceneSet, 6);
+            EventSystem.Instance.CallEvent(EventIdDefine.BattleSceneSet, 6);
             scrollViewLoop.SetCount(formatConfigs.Count);
             
         }
@@ -173,7 +173,7 @@ namespace HotfixScript.View
             // skips the refresh.
             if(uiACom == null)
             {
-                EventSystem.Instance.RemoveEvent((int)EventIdDefine.BattleLevelChange, OnBattleLevelChange);
+                EventSystem.Instance.RemoveEvent(EventIdDefine.BattleLevelChange, OnBattleLevelChange);
                 return;
             }
             scrollViewLoop.SetCount(formatConfigs.Count);
@@ -181,7 +181,7 @@ namespace HotfixScript.View
 
         protected override void OnDestroy()
         {
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.BattleLevelChange, OnBattleLevelChange);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.BattleLevelChange, OnBattleLevelChange);
         }
 
         //一键升级
