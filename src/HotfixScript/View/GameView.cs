@@ -65,7 +65,7 @@ namespace HotfixScript.View {
 
         void EnterLogin() {
             UIManager.OpenView(UIConfigDefine.UIPopupTextView);
-            UIManager.OpenView(10);
+            UIManager.OpenView(UIConfigDefine.UILoginView);
         }
 
         public void StartLoadGame() {
