@@ -18,7 +18,7 @@ namespace HotfixScript.View
             scrollItemDic = new Dictionary<GameObject, ScrollLoopItemEx>();
             scrollViewLoop = new ScrollViewLoop(uiACom.GetComp<ScrollRectCus>("Scroll View"),
                 uiACom.GetGameObject("Item"), CreateHandle, DataHandle);
-            // Re-shows the list whenever TopBuffShow fires; OnDestroy unregisters a new Event
+            // Re-shows the list whenever BuffChangeEvent fires; OnDestroy unregisters a new Event
             // wrapping the same method.
             EventSystem.Instance.AddEvent(EventIdDefine.BuffChangeEvent, new Event(OnShow));
         }

@@ -75,7 +75,7 @@ namespace HotfixScript.View {
         }
 
         /// <summary>
-        /// Closes every view except loading and main, and destroys the battle runtime, the battle
+        /// Closes every view except fade and popup text, and destroys the battle runtime, the battle
         /// view and the object pool. It then reloads the Battle scene. The new BattleEntityView is
         /// created only once the scene change completes.
         /// </summary>
