@@ -24,10 +24,8 @@ namespace HotfixScript.View
 
 			uiACom.SetButtonClickEvent("ButtonFree1", OnButtonFree1);
 			uiACom.SetButtonClickEvent("ButtonFree2", OnButtonFree2);
-			var str1 = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 14);
-			var str2 = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 15);
-			var strs1 = str1.Split(',');
-			var strs2 = str2.Split(',');
+			var strs1 = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 14).Split(',');
+			var strs2 = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 15).Split(',');
 			int.TryParse(strs1[0], out goldRatio);
 			int.TryParse(strs1[1], out goldDailyFreeNum);
 			int.TryParse(strs1[2], out goldDailyTotalNum);

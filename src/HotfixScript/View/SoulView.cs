@@ -137,8 +137,7 @@ namespace HotfixScript.View
         /// </summary>
         void OnButton()
         {
-           var acom= UIManager.OpenView(UIConfigDefine.UIComfigCanelView);
-            acom.CallEvent($"立即刷新需要消耗{forceRefshZhuanshi}钻石，确定吗？",0);
+            UIManager.OpenView(UIConfigDefine.UIComfigCanelView).CallEvent($"立即刷新需要消耗{forceRefshZhuanshi}钻石，确定吗？",0);
             // The listener is added per click and removed at the first result in ForceRefsh, so
             // each answer handles a single request.
             EventSystem.Instance.AddEvent<bool>(EventIdDefine.ComfigCanelClickEvent, ForceRefsh);

@@ -16,9 +16,8 @@ namespace HotfixScript.View
         private string[] rectDescNames;//种族描述
         public SummonerWinView(AComponent aComponent) : base(aComponent)
         {
-            string descNames = DataConfig.GameConfigCategory.Instance.Get(5).pamas;
             // Entry k-1 is the race text for raceType k, as in the shop detail panel.
-            rectDescNames = descNames.Split(',');
+            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(5).pamas.Split(',');
             uiACom.SetPointerExHandle<PointerClickHandler>("ImageMask", OnPointerClickHandler);
         }
 
@@ -97,8 +96,7 @@ namespace HotfixScript.View
                 {
                     // Assumes a combat record exists for every formation a summoner belongs to.
                     SummonerCombat summonerCombat= BattleRuntime.Instance.GetSummonerCombat(formationDataPro.configId);
-                    var formationConfig=FormatConfigCategory.Instance.Get(formationDataPro.configId);
-                    string formatName = formationConfig.name;
+                    string formatName = FormatConfigCategory.Instance.Get(formationDataPro.configId).name;
                     compDesc2.text = string.Format("{0} 攻击力：{1}", formatName, PlayerDatas.Instance.GetFormationAttackNumber(formationDataPro.configId).ToNumberString());
                     compDesc2.text += "\n总攻击力："+summonerCombat.attackValue.ToNumberString();
 

@@ -31,8 +31,7 @@ namespace HotfixScript.View
 
             scrollViewLoop = new ScrollViewLoop(uiAcom.GetComp<ScrollRectCus>("Scroll View"), uiAcom.GetGameObject("Item"),
                 CreateHandle, DataHandle);
-            string pamas = DataConfig.GameConfigCategory.Instance.Get(5).pamas;
-            rectDescNames = pamas.Split(',');
+            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(5).pamas.Split(',');
         }
 
         public void Show() {
@@ -71,7 +70,7 @@ namespace HotfixScript.View
             var scrollLoopItem = scrollItemDic[go];
             scrollLoopItem.dataIndex = dataIndex;
             var config = configList[dataIndex];
-            scrollLoopItem.GetComp<UITextMeshProCus>("TextDesc").text = rectDescNames[config.Id - 1].ToString();
+            scrollLoopItem.GetComp<UITextMeshProCus>("TextDesc").text = rectDescNames[config.Id - 1];
             int totalNum = PlayerDatas.Instance.GetSummonedNumByRaceType((RaceType)config.Id);
             if (totalNum < config.costNum)
             {
