@@ -24,16 +24,16 @@ namespace HotfixScript.View
 
 			uiACom.SetButtonClickEvent("ButtonFree1", OnButtonFree1);
 			uiACom.SetButtonClickEvent("ButtonFree2", OnButtonFree2);
-			var strs1 = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 14).Split(',');
-			var strs2 = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 15).Split(',');
-			int.TryParse(strs1[0], out goldRatio);
-			int.TryParse(strs1[1], out goldDailyFreeNum);
-			int.TryParse(strs1[2], out goldDailyTotalNum);
-			adSlot1 = strs1[3];
-			int.TryParse(strs2[0], out zhuanshiNum);
-			int.TryParse(strs2[1], out zhuanshiDailyFreeNum);
-			int.TryParse(strs2[2], out zhuanshiDailyTotalNum);
-			adSlot2 = strs2[3];
+			var goldFields = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 14).Split(',');
+			var zhuanshiFields = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 15).Split(',');
+			int.TryParse(goldFields[0], out goldRatio);
+			int.TryParse(goldFields[1], out goldDailyFreeNum);
+			int.TryParse(goldFields[2], out goldDailyTotalNum);
+			adSlot1 = goldFields[3];
+			int.TryParse(zhuanshiFields[0], out zhuanshiNum);
+			int.TryParse(zhuanshiFields[1], out zhuanshiDailyFreeNum);
+			int.TryParse(zhuanshiFields[2], out zhuanshiDailyTotalNum);
+			adSlot2 = zhuanshiFields[3];
 
 		}
 
@@ -43,27 +43,27 @@ namespace HotfixScript.View
 			uiACom.GetComp<UITextMeshProCus>("TextAward2").text = zhuanshiNum.ToString();
 			// duihuanNum1 and duihuanNum2 count uses today; the label shows the uses left against
 			// the total.
-			var ad1 = PlayerDatas.Instance.duihuanAdPro.duihuanNum1;
-			var ad2 = PlayerDatas.Instance.duihuanAdPro.duihuanNum2;
-			uiACom.GetComp<UITextMeshProCus>("TextDaily1").text = string.Format("（今日可用{0}/{1}）", goldDailyTotalNum - ad1, goldDailyTotalNum);
-			uiACom.GetComp<UITextMeshProCus>("TextDaily2").text = string.Format("（今日可用{0}/{1}）", zhuanshiDailyTotalNum - ad2, zhuanshiDailyTotalNum);
+			var goldUsedNum = PlayerDatas.Instance.duihuanAdPro.duihuanNum1;
+			var zhuanshiUsedNum = PlayerDatas.Instance.duihuanAdPro.duihuanNum2;
+			uiACom.GetComp<UITextMeshProCus>("TextDaily1").text = string.Format("（今日可用{0}/{1}）", goldDailyTotalNum - goldUsedNum, goldDailyTotalNum);
+			uiACom.GetComp<UITextMeshProCus>("TextDaily2").text = string.Format("（今日可用{0}/{1}）", zhuanshiDailyTotalNum - zhuanshiUsedNum, zhuanshiDailyTotalNum);
 			// The ad icon appears once the free uses are spent, which is when the next use needs
 			// an ad.
-			uiACom.GetGameObject("ImageAd1").SetActive(ad1 >= goldDailyFreeNum);
-			uiACom.GetGameObject("ImageAd2").SetActive(ad2 >= zhuanshiDailyFreeNum);
+			uiACom.GetGameObject("ImageAd1").SetActive(goldUsedNum >= goldDailyFreeNum);
+			uiACom.GetGameObject("ImageAd2").SetActive(zhuanshiUsedNum >= zhuanshiDailyFreeNum);
 		}
 
 		void OnButtonFree1()
 		{
-			var ad = PlayerDatas.Instance.duihuanAdPro.duihuanNum1;
-			if (ad >= goldDailyTotalNum)
+			var usedNum = PlayerDatas.Instance.duihuanAdPro.duihuanNum1;
+			if (usedNum >= goldDailyTotalNum)
 			{
 				EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "今日次数已用完");
 				return;
 			}
 			// The first goldDailyFreeNum uses pay out at once. After that each use needs a watched
 			// ad, up to goldDailyTotalNum.
-			if (ad < goldDailyFreeNum)
+			if (usedNum < goldDailyFreeNum)
 			{
 				PushGold();
 				return;
@@ -73,13 +73,13 @@ namespace HotfixScript.View
 
 		void OnButtonFree2()
 		{
-			var ad = PlayerDatas.Instance.duihuanAdPro.duihuanNum2;
-			if (ad >= zhuanshiDailyTotalNum)
+			var usedNum = PlayerDatas.Instance.duihuanAdPro.duihuanNum2;
+			if (usedNum >= zhuanshiDailyTotalNum)
 			{
 				EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "今日次数已用完");
 				return;
 			}
-			if (ad < zhuanshiDailyFreeNum)
+			if (usedNum < zhuanshiDailyFreeNum)
 			{
 				PushZhuanshi();
 				return;

@@ -47,9 +47,9 @@ namespace HotfixScript.View {
             foreach (var item in UIConfigCategory.Instance.GetAll()) {
                 // Class names from the UI config are looked up in this namespace. Entries with no
                 // matching type are skipped and never registered.
-                var cla = assembly.GetType("HotfixScript.View." + item.Value.className);
-                if (cla != null) {
-                    UIManager.RegisterViewClass(item.Value.Id, cla);
+                var viewType = assembly.GetType("HotfixScript.View." + item.Value.className);
+                if (viewType != null) {
+                    UIManager.RegisterViewClass(item.Value.Id, viewType);
                 }
             }
             // Loading views before this point would fail, since property, load and destroy

@@ -138,7 +138,7 @@ namespace HotfixScript.View
         /// This overload exists to match the int signature of the SkillUpLevelEvent; the argument
         /// is unused.
         /// </summary>
-        void RefshScrollView(int config)
+        void RefshScrollView(int configId)
         {
             // The list exists once the view has been shown.
             if (skillConfigs != null)

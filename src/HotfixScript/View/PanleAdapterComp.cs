@@ -39,9 +39,9 @@ namespace HotfixScript.View {
                 // twice. The save is queued after it on the main thread and is skipped when there
                 // is no player data.
                 if (isRewardOK && eventSuccess != null) {
-                    Action temp = eventSuccess;
+                    Action success = eventSuccess;
                     eventSuccess = null;
-                    LoomComp.Instance.QueueOnMainThread(temp);
+                    LoomComp.Instance.QueueOnMainThread(success);
                     LoomComp.Instance.QueueOnMainThread(() => {
                         if (PlayerDatas.Instance != null) {
                             PlayerDatas.Instance.Save();
