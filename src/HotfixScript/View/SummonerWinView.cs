@@ -121,12 +121,12 @@ namespace HotfixScript.View
                 compDesc2.text = "";
             }
             float attackSpeed = 0;
-            DictionaryClass<int, int> dicInt = ProxyConfigData.GetProperty(summonedConfig.propertys);
-            if (dicInt.ContainsKey(3))
+            DictionaryClass<int, int> propertyDic = ProxyConfigData.GetProperty(summonedConfig.propertys);
+            if (propertyDic.ContainsKey(PropertyDefine.attackSpeed))
             {
                 // Property key 3 holds hundredths: 150 becomes 1.5/s. When the key is absent the
                 // speed shows as 0.0.
-                attackSpeed = dicInt[3] * 0.01f;//攻击速度
+                attackSpeed = propertyDic[PropertyDefine.attackSpeed] * 0.01f;//攻击速度
             }
             compDesc.text = GetNearOrFarDesc(summonedConfig.nearOrfarType) + GetAttackDesc(summonedConfig.attackType) + "   攻击加成: " + ratio + "%";  //攻击类型
             compDesc.text += "\n攻击个数：" + summonedConfig.attackCount;
