@@ -47,9 +47,9 @@ namespace HotfixScript.View {
             foreach (var item in UIConfigCategory.Instance.GetAll()) {
                 // Class names from the UI config are looked up in this namespace. Entries with no
                 // matching type are skipped and never registered.
-                var cla = assembly.GetType("HotfixScript.View." + item.Value.className);
-                if (cla != null) {
-                    UIManager.RegisterViewClass(item.Value.Id, cla);
+                var viewType = assembly.GetType("HotfixScript.View." + item.Value.className);
+                if (viewType != null) {
+                    UIManager.RegisterViewClass(item.Value.Id, viewType);
                 }
             }
             // Loading views before this point would fail, since property, load and destroy
@@ -65,7 +65,7 @@ namespace HotfixScript.View {
 
         void EnterLogin() {
             UIManager.OpenView(UIConfigDefine.UIPopupTextView);
-            UIManager.OpenView(10);
+            UIManager.OpenView(UIConfigDefine.UILoginView);
         }
 
         public void StartLoadGame() {
@@ -75,7 +75,7 @@ namespace HotfixScript.View {
         }
 
         /// <summary>
-        /// Closes every view except loading and main, and destroys the battle runtime, the battle
+        /// Closes every view except fade and popup text, and destroys the battle runtime, the battle
         /// view and the object pool. It then reloads the Battle scene. The new BattleEntityView is
         /// created only once the scene change completes.
         /// </summary>

@@ -16,9 +16,8 @@ namespace HotfixScript.View
         private string[] rectDescNames;//种族描述
         public SummonerWinView(AComponent aComponent) : base(aComponent)
         {
-            string descNames = DataConfig.GameConfigCategory.Instance.Get(5).pamas;
             // Entry k-1 is the race text for raceType k, as in the shop detail panel.
-            rectDescNames = descNames.Split(',');
+            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(5).pamas.Split(',');
             uiACom.SetPointerExHandle<PointerClickHandler>("ImageMask", OnPointerClickHandler);
         }
 
@@ -97,8 +96,7 @@ namespace HotfixScript.View
                 {
                     // Assumes a combat record exists for every formation a summoner belongs to.
                     SummonerCombat summonerCombat= BattleRuntime.Instance.GetSummonerCombat(formationDataPro.configId);
-                    var formationConfig=FormatConfigCategory.Instance.Get(formationDataPro.configId);
-                    string formatName = formationConfig.name;
+                    string formatName = FormatConfigCategory.Instance.Get(formationDataPro.configId).name;
                     compDesc2.text = string.Format("{0} 攻击力：{1}", formatName, PlayerDatas.Instance.GetFormationAttackNumber(formationDataPro.configId).ToNumberString());
                     compDesc2.text += "\n总攻击力："+summonerCombat.attackValue.ToNumberString();
 
@@ -123,12 +121,12 @@ namespace HotfixScript.View
                 compDesc2.text = "";
             }
             float attackSpeed = 0;
-            DictionaryClass<int, int> dicInt = ProxyConfigData.GetProperty(summonedConfig.propertys);
-            if (dicInt.ContainsKey(3))
+            DictionaryClass<int, int> propertyDic = ProxyConfigData.GetProperty(summonedConfig.propertys);
+            if (propertyDic.ContainsKey(PropertyDefine.attackSpeed))
             {
                 // Property key 3 holds hundredths: 150 becomes 1.5/s. When the key is absent the
                 // speed shows as 0.0.
-                attackSpeed = dicInt[3] * 0.01f;//攻击速度
+                attackSpeed = propertyDic[PropertyDefine.attackSpeed] * 0.01f;//攻击速度
             }
             compDesc.text = GetNearOrFarDesc(summonedConfig.nearOrfarType) + GetAttackDesc(summonedConfig.attackType) + "   攻击加成: " + ratio + "%";  //攻击类型
             compDesc.text += "\n攻击个数：" + summonedConfig.attackCount;
