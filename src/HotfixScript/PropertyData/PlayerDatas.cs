@@ -57,7 +57,7 @@ namespace HotfixScript.PropertyData
             {
                 battlePro.levelId = value;
                 // Every level change, including each simulated offline level, raises this event.
-                EventSystem.Instance.CallEvent(43);
+                EventSystem.Instance.CallEvent(EventIdDefine.RedPointUpdate);
             }
         }
         /// <summary>
@@ -664,13 +664,13 @@ namespace HotfixScript.PropertyData
         public void AddMoney(int money)
         {
             playerPro.money += money;
-            EventSystem.Instance.CallEvent(13);
+            EventSystem.Instance.CallEvent(EventIdDefine.SoulGoldUpdate);
         }
 
         public void AddSoul(int value)
         {
             playerPro.soul += value;
-            EventSystem.Instance.CallEvent(13);
+            EventSystem.Instance.CallEvent(EventIdDefine.SoulGoldUpdate);
         }
 
         /// <summary>
@@ -681,7 +681,7 @@ namespace HotfixScript.PropertyData
             if(playerPro.soul >= value)
             {
                 playerPro.soul -= value;
-                EventSystem.Instance.CallEvent(13);
+                EventSystem.Instance.CallEvent(EventIdDefine.SoulGoldUpdate);
             }
         }
 
@@ -812,7 +812,7 @@ namespace HotfixScript.PropertyData
                     NumberSuperValue upLevelCostNumber = GetPreRatioNumber(playerUpLevelCostValue, currCostRatio, 1);
                     if (this.Gold < upLevelCostNumber)
                     {
-                        EventSystem.Instance.CallEvent(8, "金币不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                         return;
                     }
                     count = 0;
@@ -843,17 +843,17 @@ namespace HotfixScript.PropertyData
                     }
                     else
                     {
-                        EventSystem.Instance.CallEvent(8, "金币不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                         return;
                     }
                 }
                 // The ratios are rolled again only after a successful upgrade. The failure paths
                 // return before this.
                 RandomPlayerRatio();
-                EventSystem.Instance.CallEvent(3);
-                EventSystem.Instance.CallEvent(14);
-                EventSystem.Instance.CallEvent(29);
-                EventSystem.Instance.CallEvent(43);
+                EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
+                EventSystem.Instance.CallEvent(EventIdDefine.RolePropertyChange);
+                EventSystem.Instance.CallEvent(EventIdDefine.PlayerUpLevel);
+                EventSystem.Instance.CallEvent(EventIdDefine.RedPointUpdate);
             }
         }
 
@@ -907,12 +907,12 @@ namespace HotfixScript.PropertyData
                     {
                         if (this.CurrLevelId < config.unLockLevel)
                         {
-                            EventSystem.Instance.CallEvent(8, "关卡数不足");
+                            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "关卡数不足");
                             return;
                         }
                         if (this.Gold < upLevelCostNumber)
                         {
-                            EventSystem.Instance.CallEvent(8, "金币不足");
+                            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                             return;
                         }
                     }
@@ -932,8 +932,8 @@ namespace HotfixScript.PropertyData
                         this.Gold -= upLevelCostNumber;
                     }
 
-                    EventSystem.Instance.CallEvent(11, configId);
-                    EventSystem.Instance.CallEvent(43);
+                    EventSystem.Instance.CallEvent(EventIdDefine.FormatUnLock, configId);
+                    EventSystem.Instance.CallEvent(EventIdDefine.RedPointUpdate);
                 }
             }
         }
@@ -972,7 +972,7 @@ namespace HotfixScript.PropertyData
                         NumberSuperValue needGold = GetPreRatioNumber(upLevelCostNumber, formatData.uplevelRatio * 0.01f, 1);
                         if (this.Gold < needGold)
                         {
-                            EventSystem.Instance.CallEvent(8, "金币不足");
+                            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                             return;
                         }
                         count = 0;
@@ -1002,7 +1002,7 @@ namespace HotfixScript.PropertyData
                         }
                         else
                         {
-                            EventSystem.Instance.CallEvent(8, "金币不足");
+                            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                             return;
                         }
                     }
@@ -1013,10 +1013,10 @@ namespace HotfixScript.PropertyData
                     formatData.upLevelCostNumber = upLevelCostNumber.toArray();
                     formatData.attackNumber = attackNumber.toArray();
 
-                    EventSystem.Instance.CallEvent(12, configId);
+                    EventSystem.Instance.CallEvent(EventIdDefine.FormatUpLevel, configId);
                 }
             }
-            EventSystem.Instance.CallEvent(3);
+            EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
         }
 
         /// <summary>
@@ -1058,7 +1058,7 @@ namespace HotfixScript.PropertyData
                             // formation.
                             if (oldFormationData == null)
                             {
-                                EventSystem.Instance.CallEvent(8, "召唤师位置不能替换");
+                                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "召唤师位置不能替换");
                                 return;
                             }
                             //设置玩家阵法
@@ -1272,7 +1272,7 @@ namespace HotfixScript.PropertyData
                 if (summoned.starLevel >= 5)
                 {
                     if(isTips)
-                        EventSystem.Instance.CallEvent(8, "已经是最高星级");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "已经是最高星级");
                     return false;
                 }
                 if (SummonedConfigCategory.Instance.Contain(summoned.configId))
@@ -1301,8 +1301,8 @@ namespace HotfixScript.PropertyData
                                 RemoveSummonerd(otherId);
                                 if (isTips)
                                 {
-                                    EventSystem.Instance.CallEvent(8, "晋升成功");
-                                    EventSystem.Instance.CallEvent(30);
+                                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "晋升成功");
+                                    EventSystem.Instance.CallEvent(EventIdDefine.SummonerStarLevel);
                                 }
                                 return true;
                             }
@@ -1311,7 +1311,7 @@ namespace HotfixScript.PropertyData
                     }
                 }
                 if(isTips)
-                    EventSystem.Instance.CallEvent(8, "需要另外一个同星级才能晋升");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "需要另外一个同星级才能晋升");
             }
             return false;
         }
@@ -1361,9 +1361,9 @@ namespace HotfixScript.PropertyData
 
                 LoomComp.Instance.QueueOnMainThread(() =>
                 {
-                    EventSystem.Instance.CallEvent(30);
+                    EventSystem.Instance.CallEvent(EventIdDefine.SummonerStarLevel);
 
-                    EventSystem.Instance.CallEvent(31);
+                    EventSystem.Instance.CallEvent(EventIdDefine.OneKeyUpStarEvent);
                 });
             });
         }
@@ -1393,7 +1393,7 @@ namespace HotfixScript.PropertyData
                 var needCount = config.costNum * count;
                 if (systemHaveCount < needCount)
                 {
-                    EventSystem.Instance.CallEvent(8, "材料不足");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "材料不足");
                     return;
                 }
                 else
@@ -1425,7 +1425,7 @@ namespace HotfixScript.PropertyData
                         int summoId = config.summonedIds[HUnityFrame.RandomHelper.random.Next(0, config.summonedIds.Length)];
                         AddSummonerd(summoId, 1, 0);
                     }
-                    EventSystem.Instance.CallEvent(8, "召唤成功");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "召唤成功");
                 }
             }
         }
@@ -1446,7 +1446,7 @@ namespace HotfixScript.PropertyData
                     var costSoul = config.costNum * count;
                     if (playerPro.soul < costSoul)
                     {
-                        EventSystem.Instance.CallEvent(8, "魂石不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "魂石不足");
                         return;
                     }
                    else
@@ -1468,8 +1468,8 @@ namespace HotfixScript.PropertyData
                     }
                    
                 }
-                EventSystem.Instance.CallEvent(8, "召唤成功");
-                EventSystem.Instance.CallEvent(19, 0);
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "召唤成功");
+                EventSystem.Instance.CallEvent(EventIdDefine.SummonerAddChange, 0);
             }
         }
         /// <summary>
@@ -1480,11 +1480,11 @@ namespace HotfixScript.PropertyData
             //新的规则：卡牌满了就不能加入了
             if (battlePro.threeDrops != null && battlePro.threeDrops.Length >= threeSelectMaxNum)
             {
-                EventSystem.Instance.CallEvent(8, "三选一卡组获得已达上限");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "三选一卡组获得已达上限");
                 return false;
             }
             battlePro.threeDrops = battlePro.threeDrops.AddToArray(id);
-            EventSystem.Instance.CallEvent(17);
+            EventSystem.Instance.CallEvent(EventIdDefine.ThreeCardChange);
             return true;
         }
 
@@ -1515,7 +1515,7 @@ namespace HotfixScript.PropertyData
                     battlePro.threeDrops = new int[0];
                 }
             }
-            EventSystem.Instance.CallEvent(17);
+            EventSystem.Instance.CallEvent(EventIdDefine.ThreeCardChange);
         }
 
         public void AddToBattleBag(int type, int id, int count)
@@ -1525,7 +1525,7 @@ namespace HotfixScript.PropertyData
             pro.configId = id;
             pro.count = count;
             battleBag.items = battleBag.items.AddToArray(pro);
-            EventSystem.Instance.CallEvent(16, pro);
+            EventSystem.Instance.CallEvent(EventIdDefine.BattleBagChange, pro);
         }
 
         public void AddEquip(int configId, int starLevel)
@@ -1536,7 +1536,7 @@ namespace HotfixScript.PropertyData
             pro.starLevel = starLevel;
             pro.level = 1;
             battleBag.equips = battleBag.equips.AddToArray(pro);
-            EventSystem.Instance.CallEvent(32, configId);
+            EventSystem.Instance.CallEvent(EventIdDefine.GetNewEquip, configId);
         }
 
         public void RemoveEquip(int Id)
@@ -1618,13 +1618,13 @@ namespace HotfixScript.PropertyData
                     var config = SkillConfigCategory.Instance.Get(configId);
                     if (this.CurrLevelId < config.unLockLevel)
                     {
-                        EventSystem.Instance.CallEvent(8, "关卡数不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "关卡数不足");
                         return;
                     }
                     NumberSuperValue upLevelCostNumber = new NumberSuperValue(config.upLevelCostUnitType, config.upLevelCostValue);
                     if (this.Gold < upLevelCostNumber)
                     {
-                        EventSystem.Instance.CallEvent(8, "金币不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                         return;
                     }
 
@@ -1634,7 +1634,7 @@ namespace HotfixScript.PropertyData
                     battleBag.skills = battleBag.skills.AddToArray(skillPro);
 
                     this.Gold -= upLevelCostNumber;
-                    EventSystem.Instance.CallEvent(34, configId);
+                    EventSystem.Instance.CallEvent(EventIdDefine.SkillUpLevelEvent, configId);
                 }
             }
         }
@@ -1665,14 +1665,14 @@ namespace HotfixScript.PropertyData
                     }
                     else
                     {
-                        EventSystem.Instance.CallEvent(8, "金币不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                         return;
                     }
 
-                    EventSystem.Instance.CallEvent(34, configId);
+                    EventSystem.Instance.CallEvent(EventIdDefine.SkillUpLevelEvent, configId);
                 }
             }
-            EventSystem.Instance.CallEvent(3);
+            EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
         }
 
         /// <summary>
@@ -1684,7 +1684,7 @@ namespace HotfixScript.PropertyData
             pro.Id = getNewObjectId();
             pro.configId = configId;
             buffBag.buffPros = buffBag.buffPros.AddToArray(pro);
-            EventSystem.Instance.CallEvent(37);
+            EventSystem.Instance.CallEvent(EventIdDefine.BuffChangeEvent);
             return pro;
         }
 
@@ -1732,7 +1732,7 @@ namespace HotfixScript.PropertyData
                 return false;
             }
             buffBag.buffPros = temp;
-            EventSystem.Instance.CallEvent(37);
+            EventSystem.Instance.CallEvent(EventIdDefine.BuffChangeEvent);
             return true;
         }
         /// <summary>
@@ -1948,10 +1948,10 @@ namespace HotfixScript.PropertyData
                         Runtime.BattleRuntime.Instance.RefshTreasure();
                         return;
                     }
-                    EventSystem.Instance.CallEvent(8, "没有可发掘的宝藏了");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "没有可发掘的宝藏了");
                     return;
                 }
-                EventSystem.Instance.CallEvent(8, "魂石不足");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "魂石不足");
             }
         }
 
@@ -2001,14 +2001,14 @@ namespace HotfixScript.PropertyData
                                 }
                                 else
                                 {
-                                    EventSystem.Instance.CallEvent(8, "魂石不足");
+                                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "魂石不足");
                                     return false;
                                 }
                             }
                             Runtime.BattleRuntime.Instance.RefshTreasure();
                             return true;
                         }
-                        EventSystem.Instance.CallEvent(8, "失败，配置表未找到Id：" + configId);
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "失败，配置表未找到Id：" + configId);
                         return false;
                     }
                 }
