@@ -236,7 +236,7 @@ namespace HotfixScript.PropertyData
 
             // The maximum size of the pick-one-of-three deck comes from config. If the text does
             // not parse, it stays 0, and then no card can be added.
-            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(9).pamas, out threeSelectMaxNum);
+            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.threeSelectMaxNum).pamas, out threeSelectMaxNum);
 
             // An empty userId marks a fresh save. The whole starting state is set up here.
             if (string.IsNullOrEmpty(playerPro.userId))
@@ -269,7 +269,7 @@ namespace HotfixScript.PropertyData
                 battlePro.levelBossNum = 1;
 
                 int formatConfigId;
-                System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(1).pamas, out formatConfigId);
+                System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.initUnlockFormation).pamas, out formatConfigId);
                 battlePro.playerFormationId = formatConfigId;
 
                 battlePro.formations = new FormationDataPro[0];
@@ -383,16 +383,16 @@ namespace HotfixScript.PropertyData
                                     return;
                             }
                             int offlineLimit = 0;
-                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(6).pamas, out offlineLimit);
+                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.levelLifeTime).pamas, out offlineLimit);
                             //一个Boss需要的关卡数
                             int bossNeedLevelcount = 0;
-                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(4).pamas, out bossNeedLevelcount);
+                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.bossCreateThreshold).pamas, out bossNeedLevelcount);
                             int bossHpRatio;
-                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(7).pamas, out bossHpRatio);
+                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.bossInterHpRatio).pamas, out bossHpRatio);
                             var bossHpRatioValue = bossHpRatio * 0.01f;
 
                             int bossGoldRatio;
-                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(8).pamas, out bossGoldRatio);
+                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.bossInterGoldRatio).pamas, out bossGoldRatio);
                             var bossGoldRatioValue = bossGoldRatio * 0.01f;
 
                             //获取当时关卡掉落列表=>防止玩家获取一些关卡中不应得到的装备，比如虎王剑
