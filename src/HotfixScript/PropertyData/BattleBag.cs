@@ -32,21 +32,21 @@ namespace HotfixScript.PropertyData
             Dictionary<int, int[]> dir = new System.Collections.Generic.Dictionary<int, int[]>();
             // The header is a length-prefixed string of "key,offset,length;" entries; an empty
             // entry after the trailing semicolon is skipped.
-            string[] ipAd = BtConvent.ReadLengthString(bytes, ref index).Split(new char[] { ';' });
-            for (int i = 0; i < ipAd.Length; i++)
+            string[] valPosStrs = BtConvent.ReadLengthString(bytes, ref index).Split(new char[] { ';' });
+            for (int i = 0; i < valPosStrs.Length; i++)
             {
-                if (!string.IsNullOrEmpty(ipAd[i]))
+                if (!string.IsNullOrEmpty(valPosStrs[i]))
                 {
-                    var tepIp = ipAd[i].Split(new char[] { ',' });
-                    int tepInt;
-                    int.TryParse(tepIp[0], out tepInt);
-                    int intIp;
-                    int.TryParse(tepIp[1], out intIp);
-                    int intPort;
-                    int.TryParse(tepIp[2], out intPort);
+                    var valPosSplit = valPosStrs[i].Split(new char[] { ',' });
+                    int key;
+                    int.TryParse(valPosSplit[0], out key);
+                    int start;
+                    int.TryParse(valPosSplit[1], out start);
+                    int count;
+                    int.TryParse(valPosSplit[2], out count);
                     // A key repeated in the header makes Dictionary.Add throw, so each field key
                     // must appear only once.
-                    dir.Add(tepInt, new int[] { intIp, intPort });
+                    dir.Add(key, new int[] { start, count });
                 }
             }
             // Offsets in the header are relative to the first byte after the header, so the

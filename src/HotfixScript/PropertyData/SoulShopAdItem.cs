@@ -26,19 +26,19 @@ namespace HotfixScript.PropertyData
         public void ApplyBytes(byte[] bytes, ref int index)
         {
             Dictionary<int, int[]> dir = new System.Collections.Generic.Dictionary<int, int[]>();
-            string[] ipAd = BtConvent.ReadLengthString(bytes, ref index).Split(new char[] { ';' });
-            for (int i = 0; i < ipAd.Length; i++)
+            string[] valPosStrs = BtConvent.ReadLengthString(bytes, ref index).Split(new char[] { ';' });
+            for (int i = 0; i < valPosStrs.Length; i++)
             {
-                if (!string.IsNullOrEmpty(ipAd[i]))
+                if (!string.IsNullOrEmpty(valPosStrs[i]))
                 {
-                    var tepIp = ipAd[i].Split(new char[] { ',' });
-                    int tepInt;
-                    int.TryParse(tepIp[0], out tepInt);
-                    int intIp;
-                    int.TryParse(tepIp[1], out intIp);
-                    int intPort;
-                    int.TryParse(tepIp[2], out intPort);
-                    dir.Add(tepInt, new int[] { intIp, intPort });
+                    var valPosSplit = valPosStrs[i].Split(new char[] { ',' });
+                    int key;
+                    int.TryParse(valPosSplit[0], out key);
+                    int start;
+                    int.TryParse(valPosSplit[1], out start);
+                    int count;
+                    int.TryParse(valPosSplit[2], out count);
+                    dir.Add(key, new int[] { start, count });
                 }
             }
             bytes = BtConvent.ArraySubStartToEnd(bytes, index, bytes.Length);
