@@ -1373,8 +1373,7 @@ namespace HotfixScript.PropertyData
         /// </summary>
         public ZhaohuanPro GetAlreadyZhaohuan(int id)
         {
-            ZhaohuanPro back = new ZhaohuanPro();
-            return back;
+            return new ZhaohuanPro();
         }
 
         private void AddAlreadyZhaohuanCount(int id)
@@ -1398,7 +1397,6 @@ namespace HotfixScript.PropertyData
                 }
                 else
                 {
-                    var oldCount = needCount;
                     //消耗该类型需要献祭的材料
                     var temp = new SummonedPro[battlePro.summoneds.Length - needCount];
                     int offset = 0;
@@ -1743,8 +1741,7 @@ namespace HotfixScript.PropertyData
             PlayerConfig landConfig = PlayerConfigCategory.Instance.Get(playerPro.heroId);
             // The multiplier is 1 / (1/attackSpeed + hurtTime). With speed 2 and hurtTime 0.5,
             // that is 1 / (0.5 + 0.5) = 1, which doubles attack.
-            var secoHurt = GetPreRatioNumber(playerAttackValue, (1f / ( 1f / landConfig.attackSpeed + landConfig.hurtTime)), 1);
-            return secoHurt;
+            return GetPreRatioNumber(playerAttackValue, (1f / ( 1f / landConfig.attackSpeed + landConfig.hurtTime)), 1);
         }
 
         /// <summary>
@@ -1766,8 +1763,7 @@ namespace HotfixScript.PropertyData
             var hitValueRatio = PlayerConfigCategory.Instance.Get(playerPro.heroId).hitValueRatio;
             hitValueRatio = (int)(hitValueRatio * (1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, (int)SkillValueType.color_hit_hurt) * 0.01f));
             // hitValueRatio is a percentage, so 150 means 1.5 times attack.
-            var hitHurt = playerAttackValue.CalcMaxValueRatio(hitValueRatio * 0.01f);
-            return hitHurt;
+            return playerAttackValue.CalcMaxValueRatio(hitValueRatio * 0.01f);
         }
 
         /// <summary>
