@@ -1402,16 +1402,16 @@ namespace HotfixScript.PropertyData
                     int offset = 0;
                     for (int i = 0; i < battlePro.summoneds.Length; i++)
                     {
-                        bool flag = false;
+                        bool isSacrificed = false;
                         if (needCount > 0 
                             && SummonedConfigCategory.Instance.Contain(battlePro.summoneds[i].configId)
                             && SummonedConfigCategory.Instance.Get(battlePro.summoneds[i].configId).raceType == (int)raceType
                             && GetFormationDataBySummonerId(battlePro.summoneds[i].Id) == null)
                         {
-                            flag = true;
+                            isSacrificed = true;
                             needCount--;
                         }
-                        if (!flag)
+                        if (!isSacrificed)
                         {
                             temp[offset++] = battlePro.summoneds[i];
                         }
@@ -1738,10 +1738,10 @@ namespace HotfixScript.PropertyData
         /// </summary>
         public NumberSuperValue GetSecoHurtValue()
         {
-            PlayerConfig landConfig = PlayerConfigCategory.Instance.Get(playerPro.heroId);
+            PlayerConfig heroConfig = PlayerConfigCategory.Instance.Get(playerPro.heroId);
             // The multiplier is 1 / (1/attackSpeed + hurtTime). With speed 2 and hurtTime 0.5,
             // that is 1 / (0.5 + 0.5) = 1, which doubles attack.
-            return GetPreRatioNumber(playerAttackValue, (1f / ( 1f / landConfig.attackSpeed + landConfig.hurtTime)), 1);
+            return GetPreRatioNumber(playerAttackValue, (1f / ( 1f / heroConfig.attackSpeed + heroConfig.hurtTime)), 1);
         }
 
         /// <summary>
@@ -1916,7 +1916,7 @@ namespace HotfixScript.PropertyData
                 if (SoulMoney >= soul)
                 {
                     //所有局外宝藏
-                    List<TreasureConfig> tcs = new List<TreasureConfig>();
+                    List<TreasureConfig> treasureConfigs = new List<TreasureConfig>();
                     List<int> weights = new List<int>();
                     foreach (var kv in TreasureConfigCategory.Instance.GetAll())
                     {
@@ -1924,7 +1924,7 @@ namespace HotfixScript.PropertyData
                         // by source id, can be found.
                         if(kv.Value.weight > 0 && GetTreasurePro(kv.Key, true) == null)
                         {
-                            tcs.Add(kv.Value);
+                            treasureConfigs.Add(kv.Value);
                             weights.Add(kv.Value.weight);
                         }
                     }
@@ -1935,7 +1935,7 @@ namespace HotfixScript.PropertyData
                         CostSoul(soul);
                         int r = HUnityFrame.RandomHelper.RandomByWeight(weights);
 
-                        var treasureConfig = tcs[r];
+                        var treasureConfig = treasureConfigs[r];
                         TreasurePro pro = new TreasurePro();
                         pro.sourceConfigId = treasureConfig.Id;
                         pro.configId = treasureConfig.Id;
