@@ -57,7 +57,7 @@ namespace HotfixScript.PropertyData
             {
                 battlePro.levelId = value;
                 // Every level change, including each simulated offline level, raises this event.
-                EventSystem.Instance.CallEvent(43);
+                EventSystem.Instance.CallEvent(EventIdDefine.RedPointUpdate);
             }
         }
         /// <summary>
@@ -236,7 +236,7 @@ namespace HotfixScript.PropertyData
 
             // The maximum size of the pick-one-of-three deck comes from config. If the text does
             // not parse, it stays 0, and then no card can be added.
-            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(9).pamas, out threeSelectMaxNum);
+            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.threeSelectMaxNum).pamas, out threeSelectMaxNum);
 
             // An empty userId marks a fresh save. The whole starting state is set up here.
             if (string.IsNullOrEmpty(playerPro.userId))
@@ -269,7 +269,7 @@ namespace HotfixScript.PropertyData
                 battlePro.levelBossNum = 1;
 
                 int formatConfigId;
-                System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(1).pamas, out formatConfigId);
+                System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.initUnlockFormation).pamas, out formatConfigId);
                 battlePro.playerFormationId = formatConfigId;
 
                 battlePro.formations = new FormationDataPro[0];
@@ -383,16 +383,16 @@ namespace HotfixScript.PropertyData
                                     return;
                             }
                             int offlineLimit = 0;
-                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(6).pamas, out offlineLimit);
+                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.levelLifeTime).pamas, out offlineLimit);
                             //一个Boss需要的关卡数
                             int bossNeedLevelcount = 0;
-                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(4).pamas, out bossNeedLevelcount);
+                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.bossCreateThreshold).pamas, out bossNeedLevelcount);
                             int bossHpRatio;
-                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(7).pamas, out bossHpRatio);
+                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.bossInterHpRatio).pamas, out bossHpRatio);
                             var bossHpRatioValue = bossHpRatio * 0.01f;
 
                             int bossGoldRatio;
-                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(8).pamas, out bossGoldRatio);
+                            System.Int32.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.bossInterGoldRatio).pamas, out bossGoldRatio);
                             var bossGoldRatioValue = bossGoldRatio * 0.01f;
 
                             //获取当时关卡掉落列表=>防止玩家获取一些关卡中不应得到的装备，比如虎王剑
@@ -664,13 +664,13 @@ namespace HotfixScript.PropertyData
         public void AddMoney(int money)
         {
             playerPro.money += money;
-            EventSystem.Instance.CallEvent(13);
+            EventSystem.Instance.CallEvent(EventIdDefine.SoulGoldUpdate);
         }
 
         public void AddSoul(int value)
         {
             playerPro.soul += value;
-            EventSystem.Instance.CallEvent(13);
+            EventSystem.Instance.CallEvent(EventIdDefine.SoulGoldUpdate);
         }
 
         /// <summary>
@@ -681,7 +681,7 @@ namespace HotfixScript.PropertyData
             if(playerPro.soul >= value)
             {
                 playerPro.soul -= value;
-                EventSystem.Instance.CallEvent(13);
+                EventSystem.Instance.CallEvent(EventIdDefine.SoulGoldUpdate);
             }
         }
 
@@ -812,7 +812,7 @@ namespace HotfixScript.PropertyData
                     NumberSuperValue upLevelCostNumber = GetPreRatioNumber(playerUpLevelCostValue, currCostRatio, 1);
                     if (this.Gold < upLevelCostNumber)
                     {
-                        EventSystem.Instance.CallEvent(8, "金币不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                         return;
                     }
                     count = 0;
@@ -843,17 +843,17 @@ namespace HotfixScript.PropertyData
                     }
                     else
                     {
-                        EventSystem.Instance.CallEvent(8, "金币不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                         return;
                     }
                 }
                 // The ratios are rolled again only after a successful upgrade. The failure paths
                 // return before this.
                 RandomPlayerRatio();
-                EventSystem.Instance.CallEvent(3);
-                EventSystem.Instance.CallEvent(14);
-                EventSystem.Instance.CallEvent(29);
-                EventSystem.Instance.CallEvent(43);
+                EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
+                EventSystem.Instance.CallEvent(EventIdDefine.RolePropertyChange);
+                EventSystem.Instance.CallEvent(EventIdDefine.PlayerUpLevel);
+                EventSystem.Instance.CallEvent(EventIdDefine.RedPointUpdate);
             }
         }
 
@@ -907,12 +907,12 @@ namespace HotfixScript.PropertyData
                     {
                         if (this.CurrLevelId < config.unLockLevel)
                         {
-                            EventSystem.Instance.CallEvent(8, "关卡数不足");
+                            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "关卡数不足");
                             return;
                         }
                         if (this.Gold < upLevelCostNumber)
                         {
-                            EventSystem.Instance.CallEvent(8, "金币不足");
+                            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                             return;
                         }
                     }
@@ -932,8 +932,8 @@ namespace HotfixScript.PropertyData
                         this.Gold -= upLevelCostNumber;
                     }
 
-                    EventSystem.Instance.CallEvent(11, configId);
-                    EventSystem.Instance.CallEvent(43);
+                    EventSystem.Instance.CallEvent(EventIdDefine.FormatUnLock, configId);
+                    EventSystem.Instance.CallEvent(EventIdDefine.RedPointUpdate);
                 }
             }
         }
@@ -972,7 +972,7 @@ namespace HotfixScript.PropertyData
                         NumberSuperValue needGold = GetPreRatioNumber(upLevelCostNumber, formatData.uplevelRatio * 0.01f, 1);
                         if (this.Gold < needGold)
                         {
-                            EventSystem.Instance.CallEvent(8, "金币不足");
+                            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                             return;
                         }
                         count = 0;
@@ -1002,7 +1002,7 @@ namespace HotfixScript.PropertyData
                         }
                         else
                         {
-                            EventSystem.Instance.CallEvent(8, "金币不足");
+                            EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                             return;
                         }
                     }
@@ -1013,10 +1013,10 @@ namespace HotfixScript.PropertyData
                     formatData.upLevelCostNumber = upLevelCostNumber.toArray();
                     formatData.attackNumber = attackNumber.toArray();
 
-                    EventSystem.Instance.CallEvent(12, configId);
+                    EventSystem.Instance.CallEvent(EventIdDefine.FormatUpLevel, configId);
                 }
             }
-            EventSystem.Instance.CallEvent(3);
+            EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
         }
 
         /// <summary>
@@ -1058,7 +1058,7 @@ namespace HotfixScript.PropertyData
                             // formation.
                             if (oldFormationData == null)
                             {
-                                EventSystem.Instance.CallEvent(8, "召唤师位置不能替换");
+                                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "召唤师位置不能替换");
                                 return;
                             }
                             //设置玩家阵法
@@ -1272,7 +1272,7 @@ namespace HotfixScript.PropertyData
                 if (summoned.starLevel >= 5)
                 {
                     if(isTips)
-                        EventSystem.Instance.CallEvent(8, "已经是最高星级");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "已经是最高星级");
                     return false;
                 }
                 if (SummonedConfigCategory.Instance.Contain(summoned.configId))
@@ -1301,8 +1301,8 @@ namespace HotfixScript.PropertyData
                                 RemoveSummonerd(otherId);
                                 if (isTips)
                                 {
-                                    EventSystem.Instance.CallEvent(8, "晋升成功");
-                                    EventSystem.Instance.CallEvent(30);
+                                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "晋升成功");
+                                    EventSystem.Instance.CallEvent(EventIdDefine.SummonerStarLevel);
                                 }
                                 return true;
                             }
@@ -1311,7 +1311,7 @@ namespace HotfixScript.PropertyData
                     }
                 }
                 if(isTips)
-                    EventSystem.Instance.CallEvent(8, "需要另外一个同星级才能晋升");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "需要另外一个同星级才能晋升");
             }
             return false;
         }
@@ -1361,9 +1361,9 @@ namespace HotfixScript.PropertyData
 
                 LoomComp.Instance.QueueOnMainThread(() =>
                 {
-                    EventSystem.Instance.CallEvent(30);
+                    EventSystem.Instance.CallEvent(EventIdDefine.SummonerStarLevel);
 
-                    EventSystem.Instance.CallEvent(31);
+                    EventSystem.Instance.CallEvent(EventIdDefine.OneKeyUpStarEvent);
                 });
             });
         }
@@ -1373,8 +1373,7 @@ namespace HotfixScript.PropertyData
         /// </summary>
         public ZhaohuanPro GetAlreadyZhaohuan(int id)
         {
-            ZhaohuanPro back = new ZhaohuanPro();
-            return back;
+            return new ZhaohuanPro();
         }
 
         private void AddAlreadyZhaohuanCount(int id)
@@ -1393,27 +1392,26 @@ namespace HotfixScript.PropertyData
                 var needCount = config.costNum * count;
                 if (systemHaveCount < needCount)
                 {
-                    EventSystem.Instance.CallEvent(8, "材料不足");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "材料不足");
                     return;
                 }
                 else
                 {
-                    var oldCount = needCount;
                     //消耗该类型需要献祭的材料
                     var temp = new SummonedPro[battlePro.summoneds.Length - needCount];
                     int offset = 0;
                     for (int i = 0; i < battlePro.summoneds.Length; i++)
                     {
-                        bool flag = false;
+                        bool isSacrificed = false;
                         if (needCount > 0 
                             && SummonedConfigCategory.Instance.Contain(battlePro.summoneds[i].configId)
                             && SummonedConfigCategory.Instance.Get(battlePro.summoneds[i].configId).raceType == (int)raceType
                             && GetFormationDataBySummonerId(battlePro.summoneds[i].Id) == null)
                         {
-                            flag = true;
+                            isSacrificed = true;
                             needCount--;
                         }
-                        if (!flag)
+                        if (!isSacrificed)
                         {
                             temp[offset++] = battlePro.summoneds[i];
                         }
@@ -1425,7 +1423,7 @@ namespace HotfixScript.PropertyData
                         int summoId = config.summonedIds[HUnityFrame.RandomHelper.random.Next(0, config.summonedIds.Length)];
                         AddSummonerd(summoId, 1, 0);
                     }
-                    EventSystem.Instance.CallEvent(8, "召唤成功");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "召唤成功");
                 }
             }
         }
@@ -1446,7 +1444,7 @@ namespace HotfixScript.PropertyData
                     var costSoul = config.costNum * count;
                     if (playerPro.soul < costSoul)
                     {
-                        EventSystem.Instance.CallEvent(8, "魂石不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "魂石不足");
                         return;
                     }
                    else
@@ -1468,8 +1466,8 @@ namespace HotfixScript.PropertyData
                     }
                    
                 }
-                EventSystem.Instance.CallEvent(8, "召唤成功");
-                EventSystem.Instance.CallEvent(19, 0);
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "召唤成功");
+                EventSystem.Instance.CallEvent(EventIdDefine.SummonerAddChange, 0);
             }
         }
         /// <summary>
@@ -1480,11 +1478,11 @@ namespace HotfixScript.PropertyData
             //新的规则：卡牌满了就不能加入了
             if (battlePro.threeDrops != null && battlePro.threeDrops.Length >= threeSelectMaxNum)
             {
-                EventSystem.Instance.CallEvent(8, "三选一卡组获得已达上限");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "三选一卡组获得已达上限");
                 return false;
             }
             battlePro.threeDrops = battlePro.threeDrops.AddToArray(id);
-            EventSystem.Instance.CallEvent(17);
+            EventSystem.Instance.CallEvent(EventIdDefine.ThreeCardChange);
             return true;
         }
 
@@ -1515,7 +1513,7 @@ namespace HotfixScript.PropertyData
                     battlePro.threeDrops = new int[0];
                 }
             }
-            EventSystem.Instance.CallEvent(17);
+            EventSystem.Instance.CallEvent(EventIdDefine.ThreeCardChange);
         }
 
         public void AddToBattleBag(int type, int id, int count)
@@ -1525,7 +1523,7 @@ namespace HotfixScript.PropertyData
             pro.configId = id;
             pro.count = count;
             battleBag.items = battleBag.items.AddToArray(pro);
-            EventSystem.Instance.CallEvent(16, pro);
+            EventSystem.Instance.CallEvent(EventIdDefine.BattleBagChange, pro);
         }
 
         public void AddEquip(int configId, int starLevel)
@@ -1536,7 +1534,7 @@ namespace HotfixScript.PropertyData
             pro.starLevel = starLevel;
             pro.level = 1;
             battleBag.equips = battleBag.equips.AddToArray(pro);
-            EventSystem.Instance.CallEvent(32, configId);
+            EventSystem.Instance.CallEvent(EventIdDefine.GetNewEquip, configId);
         }
 
         public void RemoveEquip(int Id)
@@ -1618,13 +1616,13 @@ namespace HotfixScript.PropertyData
                     var config = SkillConfigCategory.Instance.Get(configId);
                     if (this.CurrLevelId < config.unLockLevel)
                     {
-                        EventSystem.Instance.CallEvent(8, "关卡数不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "关卡数不足");
                         return;
                     }
                     NumberSuperValue upLevelCostNumber = new NumberSuperValue(config.upLevelCostUnitType, config.upLevelCostValue);
                     if (this.Gold < upLevelCostNumber)
                     {
-                        EventSystem.Instance.CallEvent(8, "金币不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                         return;
                     }
 
@@ -1634,7 +1632,7 @@ namespace HotfixScript.PropertyData
                     battleBag.skills = battleBag.skills.AddToArray(skillPro);
 
                     this.Gold -= upLevelCostNumber;
-                    EventSystem.Instance.CallEvent(34, configId);
+                    EventSystem.Instance.CallEvent(EventIdDefine.SkillUpLevelEvent, configId);
                 }
             }
         }
@@ -1665,14 +1663,14 @@ namespace HotfixScript.PropertyData
                     }
                     else
                     {
-                        EventSystem.Instance.CallEvent(8, "金币不足");
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "金币不足");
                         return;
                     }
 
-                    EventSystem.Instance.CallEvent(34, configId);
+                    EventSystem.Instance.CallEvent(EventIdDefine.SkillUpLevelEvent, configId);
                 }
             }
-            EventSystem.Instance.CallEvent(3);
+            EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
         }
 
         /// <summary>
@@ -1684,7 +1682,7 @@ namespace HotfixScript.PropertyData
             pro.Id = getNewObjectId();
             pro.configId = configId;
             buffBag.buffPros = buffBag.buffPros.AddToArray(pro);
-            EventSystem.Instance.CallEvent(37);
+            EventSystem.Instance.CallEvent(EventIdDefine.BuffChangeEvent);
             return pro;
         }
 
@@ -1732,7 +1730,7 @@ namespace HotfixScript.PropertyData
                 return false;
             }
             buffBag.buffPros = temp;
-            EventSystem.Instance.CallEvent(37);
+            EventSystem.Instance.CallEvent(EventIdDefine.BuffChangeEvent);
             return true;
         }
         /// <summary>
@@ -1740,11 +1738,10 @@ namespace HotfixScript.PropertyData
         /// </summary>
         public NumberSuperValue GetSecoHurtValue()
         {
-            PlayerConfig landConfig = PlayerConfigCategory.Instance.Get(playerPro.heroId);
+            PlayerConfig heroConfig = PlayerConfigCategory.Instance.Get(playerPro.heroId);
             // The multiplier is 1 / (1/attackSpeed + hurtTime). With speed 2 and hurtTime 0.5,
             // that is 1 / (0.5 + 0.5) = 1, which doubles attack.
-            var secoHurt = GetPreRatioNumber(playerAttackValue, (1f / ( 1f / landConfig.attackSpeed + landConfig.hurtTime)), 1);
-            return secoHurt;
+            return GetPreRatioNumber(playerAttackValue, (1f / ( 1f / heroConfig.attackSpeed + heroConfig.hurtTime)), 1);
         }
 
         /// <summary>
@@ -1766,8 +1763,7 @@ namespace HotfixScript.PropertyData
             var hitValueRatio = PlayerConfigCategory.Instance.Get(playerPro.heroId).hitValueRatio;
             hitValueRatio = (int)(hitValueRatio * (1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, (int)SkillValueType.color_hit_hurt) * 0.01f));
             // hitValueRatio is a percentage, so 150 means 1.5 times attack.
-            var hitHurt = playerAttackValue.CalcMaxValueRatio(hitValueRatio * 0.01f);
-            return hitHurt;
+            return playerAttackValue.CalcMaxValueRatio(hitValueRatio * 0.01f);
         }
 
         /// <summary>
@@ -1920,7 +1916,7 @@ namespace HotfixScript.PropertyData
                 if (SoulMoney >= soul)
                 {
                     //所有局外宝藏
-                    List<TreasureConfig> tcs = new List<TreasureConfig>();
+                    List<TreasureConfig> treasureConfigs = new List<TreasureConfig>();
                     List<int> weights = new List<int>();
                     foreach (var kv in TreasureConfigCategory.Instance.GetAll())
                     {
@@ -1928,7 +1924,7 @@ namespace HotfixScript.PropertyData
                         // by source id, can be found.
                         if(kv.Value.weight > 0 && GetTreasurePro(kv.Key, true) == null)
                         {
-                            tcs.Add(kv.Value);
+                            treasureConfigs.Add(kv.Value);
                             weights.Add(kv.Value.weight);
                         }
                     }
@@ -1939,7 +1935,7 @@ namespace HotfixScript.PropertyData
                         CostSoul(soul);
                         int r = HUnityFrame.RandomHelper.RandomByWeight(weights);
 
-                        var treasureConfig = tcs[r];
+                        var treasureConfig = treasureConfigs[r];
                         TreasurePro pro = new TreasurePro();
                         pro.sourceConfigId = treasureConfig.Id;
                         pro.configId = treasureConfig.Id;
@@ -1948,10 +1944,10 @@ namespace HotfixScript.PropertyData
                         Runtime.BattleRuntime.Instance.RefshTreasure();
                         return;
                     }
-                    EventSystem.Instance.CallEvent(8, "没有可发掘的宝藏了");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "没有可发掘的宝藏了");
                     return;
                 }
-                EventSystem.Instance.CallEvent(8, "魂石不足");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "魂石不足");
             }
         }
 
@@ -2001,14 +1997,14 @@ namespace HotfixScript.PropertyData
                                 }
                                 else
                                 {
-                                    EventSystem.Instance.CallEvent(8, "魂石不足");
+                                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "魂石不足");
                                     return false;
                                 }
                             }
                             Runtime.BattleRuntime.Instance.RefshTreasure();
                             return true;
                         }
-                        EventSystem.Instance.CallEvent(8, "失败，配置表未找到Id：" + configId);
+                        EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "失败，配置表未找到Id：" + configId);
                         return false;
                     }
                 }
