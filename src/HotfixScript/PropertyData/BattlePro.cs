@@ -308,11 +308,11 @@ namespace HotfixScript.PropertyData
                     var datas = arr[i].Split(',');
                     // A piece with fewer than two commas throws on datas[1] or datas[2]. A number
                     // that does not parse becomes 0.
-                    int.TryParse(datas[0], out var index0);
-                    int.TryParse(datas[1], out var index1);
-                    int.TryParse(datas[2], out var index2);
+                    int.TryParse(datas[0], out var key);
+                    int.TryParse(datas[1], out var offset);
+                    int.TryParse(datas[2], out var length);
                     // Dictionary.Add throws if a key is listed twice in the index.
-                    keyValue.Add(index0, new int[] { index1, index2 });
+                    keyValue.Add(key, new int[] { offset, length });
                 }
             }
 
@@ -824,11 +824,11 @@ namespace HotfixScript.PropertyData
                 {
                     // Each entry must have three comma-separated parts, or the indexing throws.
                     var datas = arr[i].Split(',');
-                    int.TryParse(datas[0], out var index0);
-                    int.TryParse(datas[1], out var index1);
-                    int.TryParse(datas[2], out var index2);
+                    int.TryParse(datas[0], out var key);
+                    int.TryParse(datas[1], out var offset);
+                    int.TryParse(datas[2], out var length);
                     // A key that appears twice makes Add throw.
-                    keyValue.Add(index0, new int[] { index1, index2 });
+                    keyValue.Add(key, new int[] { offset, length });
                 }
             }
 
@@ -995,10 +995,10 @@ namespace HotfixScript.PropertyData
                 if (!string.IsNullOrEmpty(arr[i]))
                 {
                     var datas = arr[i].Split(',');
-                    int.TryParse(datas[0], out var index0);
-                    int.TryParse(datas[1], out var index1);
-                    int.TryParse(datas[2], out var index2);
-                    keyValue.Add(index0, new int[] { index1, index2 });
+                    int.TryParse(datas[0], out var key);
+                    int.TryParse(datas[1], out var offset);
+                    int.TryParse(datas[2], out var length);
+                    keyValue.Add(key, new int[] { offset, length });
                 }
             }
 
@@ -1141,10 +1141,10 @@ namespace HotfixScript.PropertyData
                 if (!string.IsNullOrEmpty(arr[i]))
                 {
                     var datas = arr[i].Split(',');
-                    int.TryParse(datas[0], out var index0);
-                    int.TryParse(datas[1], out var index1);
-                    int.TryParse(datas[2], out var index2);
-                    keyValue.Add(index0, new int[] { index1, index2 });
+                    int.TryParse(datas[0], out var key);
+                    int.TryParse(datas[1], out var offset);
+                    int.TryParse(datas[2], out var length);
+                    keyValue.Add(key, new int[] { offset, length });
                 }
             }
 
