@@ -338,12 +338,12 @@ namespace HotfixScript.PropertyData
                 // 12 bytes: the count 2, then 5, then 7.
                 var _bytes = BtConvent.ArraySubToCount(bytes, keyValue[3][0], keyValue[3][1]);
                 // Read position inside the slice. The count comes first.
-                var _l=0;
-                var _count = BtConvent.ReadInt(_bytes, ref _l);
+                var _offset=0;
+                var _count = BtConvent.ReadInt(_bytes, ref _offset);
                 numberGold = new int[_count];
                 for (var i = 0; i < _count; i++)
                 {
-                    numberGold[i] = BtConvent.ReadInt(_bytes, ref _l);
+                    numberGold[i] = BtConvent.ReadInt(_bytes, ref _offset);
                 }
             }
             else
@@ -359,12 +359,12 @@ namespace HotfixScript.PropertyData
             if (keyValue.ContainsKey(5))
             {
                 var _bytes = BtConvent.ArraySubToCount(bytes, keyValue[5][0], keyValue[5][1]);
-                var _l=0;
-                var _count = BtConvent.ReadInt(_bytes, ref _l);
+                var _offset=0;
+                var _count = BtConvent.ReadInt(_bytes, ref _offset);
                 attackNumber = new int[_count];
                 for (var i = 0; i < _count; i++)
                 {
-                    attackNumber[i] = BtConvent.ReadInt(_bytes, ref _l);
+                    attackNumber[i] = BtConvent.ReadInt(_bytes, ref _offset);
                 }
             }
             else
@@ -374,12 +374,12 @@ namespace HotfixScript.PropertyData
             if (keyValue.ContainsKey(6))
             {
                 var _bytes = BtConvent.ArraySubToCount(bytes, keyValue[6][0], keyValue[6][1]);
-                var _l=0;
-                var _count = BtConvent.ReadInt(_bytes, ref _l);
+                var _offset=0;
+                var _count = BtConvent.ReadInt(_bytes, ref _offset);
                 upLevelCostNumber = new int[_count];
                 for (var i = 0; i < _count; i++)
                 {
-                    upLevelCostNumber[i] = BtConvent.ReadInt(_bytes, ref _l);
+                    upLevelCostNumber[i] = BtConvent.ReadInt(_bytes, ref _offset);
                 }
             }
             else
@@ -389,12 +389,12 @@ namespace HotfixScript.PropertyData
             if (keyValue.ContainsKey(7))
             {
                 var _bytes = BtConvent.ArraySubToCount(bytes, keyValue[7][0], keyValue[7][1]);
-                var _l=0;
-                var _count = BtConvent.ReadInt(_bytes, ref _l);
+                var _offset=0;
+                var _count = BtConvent.ReadInt(_bytes, ref _offset);
                 numberHp = new int[_count];
                 for (var i = 0; i < _count; i++)
                 {
-                    numberHp[i] = BtConvent.ReadInt(_bytes, ref _l);
+                    numberHp[i] = BtConvent.ReadInt(_bytes, ref _offset);
                 }
             }
             else
@@ -404,12 +404,12 @@ namespace HotfixScript.PropertyData
             if (keyValue.ContainsKey(8))
             {
                 var _bytes = BtConvent.ArraySubToCount(bytes, keyValue[8][0], keyValue[8][1]);
-                var _l=0;
-                var _count = BtConvent.ReadInt(_bytes, ref _l);
+                var _offset=0;
+                var _count = BtConvent.ReadInt(_bytes, ref _offset);
                 numberMaxHp = new int[_count];
                 for (var i = 0; i < _count; i++)
                 {
-                    numberMaxHp[i] = BtConvent.ReadInt(_bytes, ref _l);
+                    numberMaxHp[i] = BtConvent.ReadInt(_bytes, ref _offset);
                 }
             }
             else
@@ -419,12 +419,12 @@ namespace HotfixScript.PropertyData
             if (keyValue.ContainsKey(9))
             {
                 var _bytes = BtConvent.ArraySubToCount(bytes, keyValue[9][0], keyValue[9][1]);
-                var _l=0;
-                var _count = BtConvent.ReadInt(_bytes, ref _l);
+                var _offset=0;
+                var _count = BtConvent.ReadInt(_bytes, ref _offset);
                 numberAddLevelGold = new int[_count];
                 for (var i = 0; i < _count; i++)
                 {
-                    numberAddLevelGold[i] = BtConvent.ReadInt(_bytes, ref _l);
+                    numberAddLevelGold[i] = BtConvent.ReadInt(_bytes, ref _offset);
                 }
             }
             else
@@ -440,21 +440,21 @@ namespace HotfixScript.PropertyData
                 // The formation block is a count, and then each element as its own length followed
                 // by that element's encoded bytes.
                 var _bytes = BtConvent.ArraySubToCount(bytes, keyValue[11][0], keyValue[11][1]);
-                var _l=0;
-                var _count = BtConvent.ReadInt(_bytes, ref _l);
+                var _offset=0;
+                var _count = BtConvent.ReadInt(_bytes, ref _offset);
                 formations = new FormationDataPro[_count];
                 for (var i = 0; i < _count; i++)
                 {
                     // The byte length of the element that comes next.
-                    var _c = BtConvent.ReadInt(_bytes, ref _l);
+                    var _length = BtConvent.ReadInt(_bytes, ref _offset);
                     var _i=0;
                     // Each formation is decoded from a copy of only its own bytes, so its
                     // positions start at 0.
-                    formations[i] = new FormationDataPro(BtConvent.ArraySubToCount(_bytes, _l, _c), ref _i);
+                    formations[i] = new FormationDataPro(BtConvent.ArraySubToCount(_bytes, _offset, _length), ref _i);
                     // Steps past the element by its stated length, not by what the element's
                     // decoder read. This keeps the next element aligned even if the decoder reads
                     // fewer bytes.
-                    _l += _c;
+                    _offset += _length;
                 }
             }
             else
@@ -466,15 +466,15 @@ namespace HotfixScript.PropertyData
                 // Same layout as formations: a count, then a length and bytes for each summoned
                 // element.
                 var _bytes = BtConvent.ArraySubToCount(bytes, keyValue[12][0], keyValue[12][1]);
-                var _l=0;
-                var _count = BtConvent.ReadInt(_bytes, ref _l);
+                var _offset=0;
+                var _count = BtConvent.ReadInt(_bytes, ref _offset);
                 summoneds = new SummonedPro[_count];
                 for (var i = 0; i < _count; i++)
                 {
-                    var _c = BtConvent.ReadInt(_bytes, ref _l);
+                    var _length = BtConvent.ReadInt(_bytes, ref _offset);
                     var _i=0;
-                    summoneds[i] = new SummonedPro(BtConvent.ArraySubToCount(_bytes, _l, _c), ref _i);
-                    _l += _c;
+                    summoneds[i] = new SummonedPro(BtConvent.ArraySubToCount(_bytes, _offset, _length), ref _i);
+                    _offset += _length;
                 }
             }
             else
@@ -484,12 +484,12 @@ namespace HotfixScript.PropertyData
             if (keyValue.ContainsKey(13))
             {
                 var _bytes = BtConvent.ArraySubToCount(bytes, keyValue[13][0], keyValue[13][1]);
-                var _l=0;
-                var _count = BtConvent.ReadInt(_bytes, ref _l);
+                var _offset=0;
+                var _count = BtConvent.ReadInt(_bytes, ref _offset);
                 threeDrops = new int[_count];
                 for (var i = 0; i < _count; i++)
                 {
-                    threeDrops[i] = BtConvent.ReadInt(_bytes, ref _l);
+                    threeDrops[i] = BtConvent.ReadInt(_bytes, ref _offset);
                 }
             }
             else
@@ -505,12 +505,12 @@ namespace HotfixScript.PropertyData
             if (keyValue.ContainsKey(15))
             {
                 var _bytes = BtConvent.ArraySubToCount(bytes, keyValue[15][0], keyValue[15][1]);
-                var _l=0;
-                var _count = BtConvent.ReadInt(_bytes, ref _l);
+                var _offset=0;
+                var _count = BtConvent.ReadInt(_bytes, ref _offset);
                 summoerTotalSecoHurt = new int[_count];
                 for (var i = 0; i < _count; i++)
                 {
-                    summoerTotalSecoHurt[i] = BtConvent.ReadInt(_bytes, ref _l);
+                    summoerTotalSecoHurt[i] = BtConvent.ReadInt(_bytes, ref _offset);
                 }
             }
             else
@@ -687,10 +687,10 @@ namespace HotfixScript.PropertyData
             while (_Enumerator.MoveNext())
             {
                 var _cur = _Enumerator.Current;
-                var _l = _cur.Value.Length;
+                var _length = _cur.Value.Length;
                 // _list.Count is read before the append, so it is this value's starting offset.
                 // For example, after two 4-byte ints, the third entry starts at offset 8.
-                str += _cur.Key + "," + _list.Count + "," + _l + ";";
+                str += _cur.Key + "," + _list.Count + "," + _length + ";";
                 _list.AddRange(_cur.Value);
             }
             var bytesK =BtConvent.GetStringBytes(str);
@@ -869,9 +869,9 @@ namespace HotfixScript.PropertyData
             while (_Enumerator.MoveNext())
             {
                 var _cur = _Enumerator.Current;
-                var _l = _cur.Value.Length;
+                var _length = _cur.Value.Length;
                 // The offset is the data length before this value is appended.
-                str += _cur.Key + "," + _list.Count + "," + _l + ";";
+                str += _cur.Key + "," + _list.Count + "," + _length + ";";
                 _list.AddRange(_cur.Value);
             }
             var bytesK =BtConvent.GetStringBytes(str);
@@ -1038,8 +1038,8 @@ namespace HotfixScript.PropertyData
             while (_Enumerator.MoveNext())
             {
                 var _cur = _Enumerator.Current;
-                var _l = _cur.Value.Length;
-                str += _cur.Key + "," + _list.Count + "," + _l + ";";
+                var _length = _cur.Value.Length;
+                str += _cur.Key + "," + _list.Count + "," + _length + ";";
                 _list.AddRange(_cur.Value);
             }
             var bytesK =BtConvent.GetStringBytes(str);
@@ -1179,8 +1179,8 @@ namespace HotfixScript.PropertyData
             while (_Enumerator.MoveNext())
             {
                 var _cur = _Enumerator.Current;
-                var _l = _cur.Value.Length;
-                str += _cur.Key + "," + _list.Count + "," + _l + ";";
+                var _length = _cur.Value.Length;
+                str += _cur.Key + "," + _list.Count + "," + _length + ";";
                 _list.AddRange(_cur.Value);
             }
             var bytesK =BtConvent.GetStringBytes(str);
