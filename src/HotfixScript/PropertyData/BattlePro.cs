@@ -693,12 +693,12 @@ namespace HotfixScript.PropertyData
                 str += _cur.Key + "," + _list.Count + "," + _length + ";";
                 _list.AddRange(_cur.Value);
             }
-            var bytesK =BtConvent.GetStringBytes(str);
+            var indexBytes =BtConvent.GetStringBytes(str);
 
             var _listF = new System.Collections.Generic.List<byte>();
             // A 4-byte length ahead of the index text lets the reader know where the data starts.
-            _listF.AddRange(System.BitConverter.GetBytes(bytesK.Length));
-            _listF.AddRange(bytesK);
+            _listF.AddRange(System.BitConverter.GetBytes(indexBytes.Length));
+            _listF.AddRange(indexBytes);
             // The data comes after the index. Offsets in the index count from here, not from the
             // start of the whole buffer.
             _listF.AddRange(_list);
@@ -874,12 +874,12 @@ namespace HotfixScript.PropertyData
                 str += _cur.Key + "," + _list.Count + "," + _length + ";";
                 _list.AddRange(_cur.Value);
             }
-            var bytesK =BtConvent.GetStringBytes(str);
+            var indexBytes =BtConvent.GetStringBytes(str);
 
             var _listF = new System.Collections.Generic.List<byte>();
             // The length of the index text comes first, ahead of the index and the data.
-            _listF.AddRange(System.BitConverter.GetBytes(bytesK.Length));
-            _listF.AddRange(bytesK);
+            _listF.AddRange(System.BitConverter.GetBytes(indexBytes.Length));
+            _listF.AddRange(indexBytes);
             _listF.AddRange(_list);
             return _listF.ToArray();
         }
@@ -1042,11 +1042,11 @@ namespace HotfixScript.PropertyData
                 str += _cur.Key + "," + _list.Count + "," + _length + ";";
                 _list.AddRange(_cur.Value);
             }
-            var bytesK =BtConvent.GetStringBytes(str);
+            var indexBytes =BtConvent.GetStringBytes(str);
 
             var _listF = new System.Collections.Generic.List<byte>();
-            _listF.AddRange(System.BitConverter.GetBytes(bytesK.Length));
-            _listF.AddRange(bytesK);
+            _listF.AddRange(System.BitConverter.GetBytes(indexBytes.Length));
+            _listF.AddRange(indexBytes);
             _listF.AddRange(_list);
             return _listF.ToArray();
         }
@@ -1183,11 +1183,11 @@ namespace HotfixScript.PropertyData
                 str += _cur.Key + "," + _list.Count + "," + _length + ";";
                 _list.AddRange(_cur.Value);
             }
-            var bytesK =BtConvent.GetStringBytes(str);
+            var indexBytes =BtConvent.GetStringBytes(str);
 
             var _listF = new System.Collections.Generic.List<byte>();
-            _listF.AddRange(System.BitConverter.GetBytes(bytesK.Length));
-            _listF.AddRange(bytesK);
+            _listF.AddRange(System.BitConverter.GetBytes(indexBytes.Length));
+            _listF.AddRange(indexBytes);
             _listF.AddRange(_list);
             return _listF.ToArray();
         }
