@@ -401,12 +401,12 @@ namespace HotfixScript.PropertyData
                 // offset 0 with its own cursor. For example, three costs take 4 + 3 * 4 = 16
                 // bytes.
                 byte[] temp = BtConvent.ArraySubToCount(bytes, valuePosition[4][0], valuePosition[4][1]);
-                int _i = 0;
-                int length = BtConvent.ReadInt(temp, ref _i);
+                int offset = 0;
+                int length = BtConvent.ReadInt(temp, ref offset);
                 upLevelCostNumber = new int[length];
                 for (int i = 0; i < length; i++)
                 {
-                    upLevelCostNumber[i] = BtConvent.ReadInt(temp, ref _i);
+                    upLevelCostNumber[i] = BtConvent.ReadInt(temp, ref offset);
                 }
             }
             else
@@ -418,12 +418,12 @@ namespace HotfixScript.PropertyData
             if (valuePosition.ContainsKey(5))
             {
                 byte[] temp = BtConvent.ArraySubToCount(bytes, valuePosition[5][0], valuePosition[5][1]);
-                int _i = 0;
-                int length = BtConvent.ReadInt(temp, ref _i);
+                int offset = 0;
+                int length = BtConvent.ReadInt(temp, ref offset);
                 attackNumber = new int[length];
                 for (int i = 0; i < length; i++)
                 {
-                    attackNumber[i] = BtConvent.ReadInt(temp, ref _i);
+                    attackNumber[i] = BtConvent.ReadInt(temp, ref offset);
                 }
             }
             else
@@ -859,13 +859,13 @@ namespace HotfixScript.PropertyData
                 // The guide flags are copied out by start and count, then read as a 4-byte element
                 // count followed by that many ints.
                 byte[] tempBytes = BtConvent.ArraySubToCount(bytes, valuePosition[11][0], valuePosition[11][1]);
-                int _i = 0;
-                int length = BtConvent.ReadInt(tempBytes, ref _i);
+                int offset = 0;
+                int length = BtConvent.ReadInt(tempBytes, ref offset);
 
                 guideLogValues = new int[length];
                 for (int i = 0; i < length; i++)
                 {
-                    guideLogValues[i] = BtConvent.ReadInt(tempBytes, ref _i);
+                    guideLogValues[i] = BtConvent.ReadInt(tempBytes, ref offset);
                 }
             }
             else
