@@ -21,7 +21,7 @@ namespace HotfixScript
         {
             // Every live driver instance raises AppQuit, so each subclass instance adds another
             // call.
-            EventSystem.Instance.CallEvent((int)EventIdDefine.GameQuit);
+            EventSystem.Instance.CallEvent(EventIdDefine.GameQuit);
         }
 
     }

@@ -20,7 +20,7 @@ namespace HotfixScript
             enabled = false;
             // ChangeScene only raises ChangeSceneStart; the load itself starts when GoToNewScene
             // fires.
-            EventSystem.Instance.AddEvent((int)EventIdDefine.OnFadeToBlack, new Event(OnFadeToBlack));
+            EventSystem.Instance.AddEvent(EventIdDefine.OnFadeToBlack, new Event(OnFadeToBlack));
         }
      
         private void OnFadeToBlack()
@@ -34,7 +34,7 @@ namespace HotfixScript
         protected override void OnDestroy()
         {
             Instance = null;
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.OnFadeToBlack, new Event(OnFadeToBlack));
+            EventSystem.Instance.RemoveEvent(EventIdDefine.OnFadeToBlack, new Event(OnFadeToBlack));
         }
 
         protected override void OnUpdate(int milliDeltaTime, float deltaTime)
@@ -63,7 +63,7 @@ namespace HotfixScript
                 {
                     camera = go.GetComponent<Camera>();
                 }
-                EventSystem.Instance.CallEvent((int)EventIdDefine.FadeToClear);
+                EventSystem.Instance.CallEvent(EventIdDefine.FadeToClear);
             }
         }
 
@@ -76,7 +76,7 @@ namespace HotfixScript
         {
             callBackEvent = callBack;
             this.currScene = sceneName;
-            EventSystem.Instance.CallEvent((int)EventIdDefine.FadeToBlack);
+            EventSystem.Instance.CallEvent(EventIdDefine.FadeToBlack);
         }
 
 

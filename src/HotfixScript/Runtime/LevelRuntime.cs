@@ -46,7 +46,7 @@ namespace HotfixScript.Runtime
             set
             {
                 PlayerDatas.Instance.CurrLevelId = value;
-                EventSystem.Instance.CallEvent((int)EventIdDefine.BattleLevelChange);
+                EventSystem.Instance.CallEvent(EventIdDefine.BattleLevelChange);
             }
         }
 
@@ -62,7 +62,7 @@ namespace HotfixScript.Runtime
             set
             {
                 PlayerDatas.Instance.Gold = value;
-                EventSystem.Instance.CallEvent((int)EventIdDefine.GoldUpdate);
+                EventSystem.Instance.CallEvent(EventIdDefine.GoldUpdate);
             }
         }
 
@@ -273,7 +273,7 @@ namespace HotfixScript.Runtime
                     monsterCombatList.Add(combat);
                 }
 
-                EventSystem.Instance.CallEvent((int)EventIdDefine.LevelHpChange);
+                EventSystem.Instance.CallEvent(EventIdDefine.LevelHpChange);
             }
         }
 
@@ -303,7 +303,7 @@ namespace HotfixScript.Runtime
             // upLostLevelPro, which NextLevelMonster stores each time it advances.
             if (currLevelId - 1 == PlayerDatas.Instance.upLostLevelPro.levelId)
             {
-                EventSystem.Instance.CallEvent((int)EventIdDefine.PopupText, "挑战失败");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "挑战失败");
 
                 //还原数据
                 addLevelGold = new NumberSuperValue(PlayerDatas.Instance.upLostLevelPro.numberAddLevelGold);//倒退到上一个关卡的金币爆率
@@ -362,7 +362,7 @@ namespace HotfixScript.Runtime
                     monsterCombatList.Add(combat);
                 }
 
-                EventSystem.Instance.CallEvent((int)EventIdDefine.LevelHpChange);
+                EventSystem.Instance.CallEvent(EventIdDefine.LevelHpChange);
             }
         }
 
@@ -509,8 +509,8 @@ namespace HotfixScript.Runtime
 
             // Set after spawning; a clone, so later currHp subtraction leaves maxHp unchanged.
             currHp = maxHp.Clone();//当前血量
-            EventSystem.Instance.CallEvent((int)EventIdDefine.LevelHpChange);
-            EventSystem.Instance.CallEvent((int)EventIdDefine.BattleLevelChange);
+            EventSystem.Instance.CallEvent(EventIdDefine.LevelHpChange);
+            EventSystem.Instance.CallEvent(EventIdDefine.BattleLevelChange);
         }
 
         /// <summary>
@@ -575,7 +575,7 @@ namespace HotfixScript.Runtime
             // Shares the dictionary's instance, which the next refresh changes with +=.
             maxHp = levelHpInitDic[monsterType];//当前血量
             currHp = maxHp.Clone();//当前血量
-            EventSystem.Instance.CallEvent((int)EventIdDefine.LevelHpChange);
+            EventSystem.Instance.CallEvent(EventIdDefine.LevelHpChange);
         }
 
         public int GetBossMaxClamp()
@@ -617,7 +617,7 @@ namespace HotfixScript.Runtime
                 }
                 return;
             }
-            EventSystem.Instance.CallEvent((int)EventIdDefine.PopupTextHurt, attack, target.position.x, target.position.y, attackHurtType, isHit);
+            EventSystem.Instance.CallEvent(EventIdDefine.PopupTextHurt, attack, target.position.x, target.position.y, attackHurtType, isHit);
 
             // A lethal hit removes only that monster's remaining hp from the stage, not the whole
             // attack.
@@ -659,7 +659,7 @@ namespace HotfixScript.Runtime
                 target.currHp -= attack;
                 currHp -= attack;
             }
-            EventSystem.Instance.CallEvent((int)EventIdDefine.LevelHpChange);
+            EventSystem.Instance.CallEvent(EventIdDefine.LevelHpChange);
         }
 
         /// <summary>
@@ -718,15 +718,15 @@ namespace HotfixScript.Runtime
                 //增加三选一卡
                 if (PlayerDatas.Instance.AddThreeDrop(dropValue))
                 {
-                    EventSystem.Instance.CallEvent((int)EventIdDefine.PopupText, "获得三选一卡");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "获得三选一卡");
 
-                    EventSystem.Instance.CallEvent((int)EventIdDefine.PopupText, 0, "+1");
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, 0, "+1");
                 }
             }
             else if (levelDrop.dropType == 2)
             {
                 PlayerDatas.Instance.AddToBattleBag(1, dropValue, 1);
-                EventSystem.Instance.CallEvent((int)EventIdDefine.PopupText, "获得特殊召唤卡");
+                EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "获得特殊召唤卡");
             }
             else if (levelDrop.dropType == 3)
             {
@@ -734,7 +734,7 @@ namespace HotfixScript.Runtime
 
                 if (EquipConfigCategory.Instance.Contain(dropValue))
                 {
-                    EventSystem.Instance.CallEvent((int)EventIdDefine.PopupText, "获得装备：" + EquipConfigCategory.Instance.Get(dropValue).name);
+                    EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "获得装备：" + EquipConfigCategory.Instance.Get(dropValue).name);
                 }
             }
         }
@@ -752,7 +752,7 @@ namespace HotfixScript.Runtime
                     // A click picks the first monster within 0.5 units.
                     if ((pos - monsterCombatList[i].position).magnitude < 0.5f)
                     {
-                        EventSystem.Instance.CallEvent((int)EventIdDefine.BattleSelectMonsterInfo, monsterCombatList[i].currHp, monsterCombatList[i].monsterConfig.Id);
+                        EventSystem.Instance.CallEvent(EventIdDefine.BattleSelectMonsterInfo, monsterCombatList[i].currHp, monsterCombatList[i].monsterConfig.Id);
                         break;
                     }
                 }

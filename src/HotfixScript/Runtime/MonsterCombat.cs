@@ -26,7 +26,7 @@ namespace HotfixScript.Runtime
         {
             position = new Vector2(x, y);
             // The z coordinate is set to y.
-            EventSystem.Instance.CallEvent((int)EventIdDefine.CreateUnitView, objectId, monsterConfig.animaAssetId, new Vector3(x, y, y), monsterConfig.scale, -1);
+            EventSystem.Instance.CallEvent(EventIdDefine.CreateUnitView, objectId, monsterConfig.animaAssetId, new Vector3(x, y, y), monsterConfig.scale, -1);
         }
 
         protected override void OnDestroy()
@@ -35,7 +35,7 @@ namespace HotfixScript.Runtime
             // monster as hits on a dead target.
             isDie = true;
 
-            EventSystem.Instance.CallEvent((int)EventIdDefine.RemoveUnitView, objectId);
+            EventSystem.Instance.CallEvent(EventIdDefine.RemoveUnitView, objectId);
         }
     }
 }

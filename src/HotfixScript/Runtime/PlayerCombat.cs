@@ -82,19 +82,19 @@ namespace HotfixScript.Runtime
             base.OnInit();
             // Each AddEvent must have a matching RemoveEvent in OnDestroy, or callbacks keep
             // firing on a destroyed unit.
-            EventSystem.Instance.AddEvent((int)EventIdDefine.RolePropertyChange,CalcProperty);
-            EventSystem.Instance.AddEvent((int)EventIdDefine.PlayerUpLevel, CalcProperty);
-            EventSystem.Instance.AddEvent((int)EventIdDefine.ClickAttack, Attack);
+            EventSystem.Instance.AddEvent(EventIdDefine.RolePropertyChange,CalcProperty);
+            EventSystem.Instance.AddEvent(EventIdDefine.PlayerUpLevel, CalcProperty);
+            EventSystem.Instance.AddEvent(EventIdDefine.ClickAttack, Attack);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.RolePropertyChange, CalcProperty);
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.PlayerUpLevel, CalcProperty);
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.ClickAttack, Attack);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.RolePropertyChange, CalcProperty);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.PlayerUpLevel, CalcProperty);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.ClickAttack, Attack);
 
-            EventSystem.Instance.CallEvent((int)EventIdDefine.RemoveUnitView, objectId);
+            EventSystem.Instance.CallEvent(EventIdDefine.RemoveUnitView, objectId);
         }
 
         public void InitConfig(int formationId)
@@ -162,7 +162,7 @@ namespace HotfixScript.Runtime
             }
 
             //播放动画
-            EventSystem.Instance.CallEvent((int)EventIdDefine.PlayUnitAnima, objectId, bulletEffectConfig.animaName);
+            EventSystem.Instance.CallEvent(EventIdDefine.PlayUnitAnima, objectId, bulletEffectConfig.animaName);
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace HotfixScript.Runtime
                 }
 
                 //播放动画
-                EventSystem.Instance.CallEvent((int)EventIdDefine.PlayUnitAnima, objectId, bulletEffectConfig.animaName);
+                EventSystem.Instance.CallEvent(EventIdDefine.PlayUnitAnima, objectId, bulletEffectConfig.animaName);
             }
         }
 
@@ -216,7 +216,7 @@ namespace HotfixScript.Runtime
         {
             // The hero is drawn at z 0 with scale 1.5, unlike monsters, which use their configured
             // scale and z = y.
-            EventSystem.Instance.CallEvent((int)EventIdDefine.CreateUnitView, objectId, playerConfig.animaAssetId, new Vector3(x, y, 0), 1.5f,1);
+            EventSystem.Instance.CallEvent(EventIdDefine.CreateUnitView, objectId, playerConfig.animaAssetId, new Vector3(x, y, 0), 1.5f,1);
         }
     }
 }
