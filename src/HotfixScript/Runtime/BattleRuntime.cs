@@ -592,7 +592,7 @@ namespace HotfixScript.Runtime
             skillPro.cdTime = PlayerDatas.Instance.gameMilliTime + (ulong)config.cd * 1000;
             // effectType 1 also triggers the player's skill attack. The buffs below apply whatever
             // the effect type.
-            if (config.effectType == 1)
+            if (config.effectType == SkillEffectType.pointHurt)
             {
                 mainRole.UseSkillAttack(config);
             }

@@ -155,7 +155,7 @@ namespace HotfixScript.Runtime
             bossCreateThreshold = 0;
             // A missing or unparsable entry leaves zero, and zero falls back to 8 regular stages
             // before a boss.
-            int.TryParse(GameConfigCategory.Instance.Get(4).pamas, out bossCreateThreshold);
+            int.TryParse(GameConfigCategory.Instance.Get(GameConfigType.bossCreateThreshold).pamas, out bossCreateThreshold);
             if (bossCreateThreshold == 0)
             {
                 bossCreateThreshold = 8;
@@ -163,10 +163,10 @@ namespace HotfixScript.Runtime
             levelLifeTime = 0;
             // Boss time limit in seconds; an unparsable value leaves 0, so a boss stage would
             // expire as soon as it starts.
-            int.TryParse(GameConfigCategory.Instance.Get(6).pamas, out levelLifeTime);
+            int.TryParse(GameConfigCategory.Instance.Get(GameConfigType.levelLifeTime).pamas, out levelLifeTime);
 
             int bossInterHpRatioF = 0;
-            int.TryParse(GameConfigCategory.Instance.Get(7).pamas, out bossInterHpRatioF);
+            int.TryParse(GameConfigCategory.Instance.Get(GameConfigType.bossInterHpRatio).pamas, out bossInterHpRatioF);
             // The config holds a whole percent, so 50 becomes 0.5f here.
             bossInterHpRatio = bossInterHpRatioF * 0.01f;
 
@@ -188,10 +188,10 @@ namespace HotfixScript.Runtime
                 // Values left at zero by a failed parse give a new game zero starting hp or zero
                 // gold.
                 int maxHpF = 0;
-                int.TryParse(GameConfigCategory.Instance.Get(2).pamas, out maxHpF);
+                int.TryParse(GameConfigCategory.Instance.Get(GameConfigType.initLevelHp).pamas, out maxHpF);
 
                 int addLevelGoldF = 0;
-                int.TryParse(GameConfigCategory.Instance.Get(3).pamas, out addLevelGoldF);
+                int.TryParse(GameConfigCategory.Instance.Get(GameConfigType.initLevelGold).pamas, out addLevelGoldF);
 
                 maxHp = new NumberSuperValue(maxHpF);           //获取当前血量
                 addLevelGold = new NumberSuperValue(addLevelGoldF);    //获取当前关卡金币
@@ -713,7 +713,7 @@ namespace HotfixScript.Runtime
             }
 
             int dropValue = levelDrop.dropValue[BattleRuntime.Instance.Random(0, levelDrop.dropValue.Length)];
-            if (levelDrop.dropType == 1)
+            if (levelDrop.dropType == DropType.ThreeSelectOne)
             {
                 //增加三选一卡
                 if (PlayerDatas.Instance.AddThreeDrop(dropValue))
@@ -723,12 +723,12 @@ namespace HotfixScript.Runtime
                     EventSystem.Instance.CallEvent(EventIdDefine.PopupText, 0, "+1");
                 }
             }
-            else if (levelDrop.dropType == 2)
+            else if (levelDrop.dropType == DropType.FixedSummoner)
             {
-                PlayerDatas.Instance.AddToBattleBag(1, dropValue, 1);
+                PlayerDatas.Instance.AddToBattleBag(ItemType.FixedSummoner, dropValue, 1);
                 EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "获得特殊召唤卡");
             }
-            else if (levelDrop.dropType == 3)
+            else if (levelDrop.dropType == DropType.Equip)
             {
                 PlayerDatas.Instance.AddEquip(dropValue, 0);
 

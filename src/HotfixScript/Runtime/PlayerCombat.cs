@@ -187,12 +187,12 @@ namespace HotfixScript.Runtime
                 {
                     // Type 1 is boosted by player property 100 and type 2 by property 101, both as
                     // percents: 30 gives a 1.3x multiplier.
-                    hurtValue = hurtValue.CalcMaxValueRatio(1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, 100) * 0.01f);
+                    hurtValue = hurtValue.CalcMaxValueRatio(1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, PropertyDefine.physicsAddRatio) * 0.01f);
                 }
                 //丹药伤害
                 else if (skillConfig.attackType == 2)
                 {
-                    hurtValue = hurtValue.CalcMaxValueRatio(1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, 101) * 0.01f);
+                    hurtValue = hurtValue.CalcMaxValueRatio(1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, PropertyDefine.magicAddRatio) * 0.01f);
                 }
 
                 for (int i = 0; i < monsterCombatList.Count; i++)
