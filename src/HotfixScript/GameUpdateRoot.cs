@@ -19,8 +19,8 @@ namespace HotfixScript
 
         void OnApplicationQuit()
         {
-            // Every live driver instance raises AppQuit, so each subclass instance adds another
-            // call.
+            // Every live driver instance raises EventIdDefine.GameQuit, so each subclass instance adds
+            // another call.
             EventSystem.Instance.CallEvent(EventIdDefine.GameQuit);
         }
 

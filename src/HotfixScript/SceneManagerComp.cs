@@ -18,7 +18,7 @@ namespace HotfixScript
         {
             Instance = this;
             enabled = false;
-            // ChangeScene only raises ChangeSceneStart; the load itself starts when GoToNewScene
+            // ChangeScene only raises FadeToBlack; the load itself starts when OnFadeToBlack
             // fires.
             EventSystem.Instance.AddEvent(EventIdDefine.OnFadeToBlack, new Event(OnFadeToBlack));
         }

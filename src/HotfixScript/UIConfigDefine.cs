@@ -1,7 +1,7 @@
 namespace HotfixScript
 {
     /// <summary>
-    /// Screen ids. The values have gaps (9 to 20, 24 to 100), so a new screen must take an unused
+    /// Screen ids. The values have gaps (11 to 19, 25 to 99), so a new screen must take an unused
     /// value and must not be found by counting.
     /// </summary>
     public class UIConfigDefine

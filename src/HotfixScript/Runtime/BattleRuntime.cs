@@ -565,7 +565,7 @@ namespace HotfixScript.Runtime
         }
 
         /// <summary>
-        /// Every bonus change raises EventChangeBaseValue, so the UI and stats recalculate. Pass
+        /// Every bonus change raises PropertyChange, so the UI and stats recalculate. Pass
         /// add false with the same dictionary to undo it.
         /// </summary>
         public void AddCalcPropertyUnitValue(PropertyUnitType unitType, DictionaryClass<int, PropertyValue> addProperty, bool add)

@@ -34,7 +34,7 @@ namespace HotfixScript.Runtime
         private float bossInterGoldRatio;
 
         /// <summary>
-        /// Writing this property always raises change_LevelId, so any assignment refreshes
+        /// Writing this property always raises BattleLevelChange, so any assignment refreshes
         /// listeners even when the value is unchanged.
         /// </summary>
         public int currLevelId

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace HotfixScript.Runtime
 {
     /// <summary>
-    /// The hero. It attacks on the auto_attack event, limited by a cooldown equal to 1/attackSpeed
+    /// The hero. It attacks on the ClickAttack event, limited by a cooldown equal to 1/attackSpeed
     /// seconds.
     /// </summary>
     internal class PlayerCombat : UnitCombat
