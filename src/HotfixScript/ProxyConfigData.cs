@@ -25,17 +25,17 @@ namespace HotfixScript
                     // whose id is not a positive int are skipped, and a value that does not parse
                     // becomes 0. A repeated id keeps the last value, and a positive id with no '='
                     // throws IndexOutOfRangeException.
-                    string[] sArray = property.Split(',');
-                    foreach (string i in sArray)
+                    string[] pairs = property.Split(',');
+                    foreach (string pair in pairs)
                     {
-                        string[] sArray1 = i.Split('=');
-                        int idx = 0;
-                        int.TryParse(sArray1[0], out idx);
-                        if (idx > 0)
+                        string[] keyValue = pair.Split('=');
+                        int id = 0;
+                        int.TryParse(keyValue[0], out id);
+                        if (id > 0)
                         {
-                            int num1 = 0;
-                            int.TryParse(sArray1[1], out num1);
-                            retDic[idx] = num1;
+                            int value = 0;
+                            int.TryParse(keyValue[1], out value);
+                            retDic[id] = value;
                         }
                     }
                 }
@@ -63,31 +63,30 @@ namespace HotfixScript
                 {
                     // A value containing '.' fills valuePer and any other value fills value.
                     // Example: "1=20,1=0.05" gives id 1 with value 20 and valuePer 0.05.
-                    string[] sArray = property.Split(',');
-                    foreach (string i in sArray)
+                    string[] pairs = property.Split(',');
+                    foreach (string pair in pairs)
                     {
-                        string[] sArray1 = i.Split('=');
-                        int idx = 0;
-                        int.TryParse(sArray1[0], out idx);
-                        if (idx > 0)
+                        string[] keyValue = pair.Split('=');
+                        int key = 0;
+                        int.TryParse(keyValue[0], out key);
+                        if (key > 0)
                         {
-                            int key = idx;
-                            float num2 = 0;
-                            float.TryParse(sArray1[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out num2);
+                            float number = 0;
+                            float.TryParse(keyValue[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number);
                             //带小数的为万分比，保留4位小数
-                            if (sArray1[1].IndexOf('.') > -1)
+                            if (keyValue[1].IndexOf('.') > -1)
                             {
                                 // The same id may appear once for each part, and each pair sets
                                 // only its own part while keeping the other.
                                 if (retDic.ContainsKey(key))
                                 {
                                     var temp = retDic[key];
-                                    temp.valuePer = num2;
+                                    temp.valuePer = number;
                                     retDic[key] = temp;
                                 }
                                 else
                                 {
-                                    retDic[key] = new PropertyValue(0, num2);
+                                    retDic[key] = new PropertyValue(0, number);
                                 }
                             }
                             else
@@ -97,12 +96,12 @@ namespace HotfixScript
                                     var temp = retDic[key];
                                     // Integer values pass through float, so the cast truncates any
                                     // fraction.
-                                    temp.value = (int)num2;
+                                    temp.value = (int)number;
                                     retDic[key] = temp;
                                 }
                                 else
                                 {
-                                    retDic[key] = new PropertyValue((int)num2, 0);
+                                    retDic[key] = new PropertyValue((int)number, 0);
                                 }
                             }
                         }
