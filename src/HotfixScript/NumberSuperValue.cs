@@ -49,7 +49,7 @@ namespace HotfixScript
             if (arrays != null && arrays.Length != 0)
             {
                 int loop = 0;
-                int length = 0;
+                int index = 0;
                 loop = currUnitType;
                 if (loop >= NumberSuperValue.maxCalcCount)
                 {
@@ -59,15 +59,15 @@ namespace HotfixScript
                 {
                     loop = currUnitType + 1;
                 }
-                length = 0;
+                index = 0;
                 int k = loop - 1;
-                while (length < arrays.Length)
+                while (index < arrays.Length)
                 {
                     if (k > -1)
                     {
-                        values[k] = (ushort)arrays[length];
+                        values[k] = (ushort)arrays[index];
                     }
-                    length++;
+                    index++;
                     k--;
                 }
             }

@@ -296,7 +296,7 @@ namespace HotfixScript.Runtime
                     {
                         count = fettersConfig.stars.Length;
                     }
-                    List<int[]> arr = new List<int[]>();
+                    List<int[]> raceStarPairs = new List<int[]>();
                     for (int i = 0; i < count; i++)
                     {
                         int star = 0;
@@ -309,17 +309,17 @@ namespace HotfixScript.Runtime
                         {
                             race = fettersConfig.races[i];
                         }
-                        // A pair with both race and star 0 is left out of arr, yet still counts
+                        // A pair with both race and star 0 is left out of raceStarPairs, yet still counts
                         // toward the required total. Such a pair raises the bar without adding
                         // anything that can match it.
                         if (star != 0 || race != 0)
                         {
-                            arr.Add(new int[] { race, star });
+                            raceStarPairs.Add(new int[] { race, star });
                         }
                     }
                     // If both arrays are empty, count is 0 and the condition passes, so the fetter
                     // is always active.
-                    if (PlayerDatas.Instance.IsFormationFettersByConfigId(arr) >= count)
+                    if (PlayerDatas.Instance.IsFormationFettersByConfigId(raceStarPairs) >= count)
                     {
                         if (!fetterEntityDic.ContainsKey(item.Key))
                         {
@@ -496,16 +496,16 @@ namespace HotfixScript.Runtime
 
         public float GetSummonerMaxAttackSpeed()
         {
-            float attack = 0;
+            float maxSpeed = 0;
             List<SummonerCombat> summonerCombats = this.GetEntityObjectList<SummonerCombat>();
             for (int i = 0; i < summonerCombats.Count; i++)
             {
-                if (summonerCombats[i].attackSpeed > attack)
+                if (summonerCombats[i].attackSpeed > maxSpeed)
                 {
-                    attack = summonerCombats[i].attackSpeed;
+                    maxSpeed = summonerCombats[i].attackSpeed;
                 }
             }
-            return attack;
+            return maxSpeed;
         }
         /// <summary>
         /// For each summoner, the attack is combined with its hitHurtRatio through

@@ -173,15 +173,15 @@ namespace HotfixScript.Runtime
         {
             if (skillConfig.effectPamas != null && skillConfig.effectPamas.Length > 1)
             {
-                int effectPamas_1 = skillConfig.effectPamas[0];
-                int effectPamas_2 = skillConfig.effectPamas[1];
+                int attackMultiple = skillConfig.effectPamas[0];
+                int targetCount = skillConfig.effectPamas[1];
                 int bulletEffectId = playerConfig.bulletEffectId[GameRuntime.Instance.Random(0, playerConfig.bulletEffectId.Length)];
                 BulletEffectConfig bulletEffectConfig = BulletEffectConfigCategory.Instance.Get(bulletEffectId);
                 //根据配置获取单位数量
-                var monsterCombatList = BattleRuntime.Instance.levelRuntime.GetRandomMonsterByCount(effectPamas_2);
+                var monsterCombatList = BattleRuntime.Instance.levelRuntime.GetRandomMonsterByCount(targetCount);
 
                 //匹配伤害
-                NumberSuperValue hurtValue = attackValue * effectPamas_1;
+                NumberSuperValue hurtValue = attackValue * attackMultiple;
 
                 if (skillConfig.attackType == 1)
                 {
