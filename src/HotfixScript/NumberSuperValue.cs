@@ -358,7 +358,7 @@ namespace HotfixScript
         /// </summary>
         public static bool operator >(NumberSuperValue a, NumberSuperValue b)
         {
-            return EqulsGessValue(a, b);
+            return GreaterValue(a, b);
         }
 
         public static bool operator <(NumberSuperValue a, NumberSuperValue b)
@@ -367,17 +367,17 @@ namespace HotfixScript
             {
                 return false;
             }
-            return !EqulsGessValue(a, b);
+            return !GreaterValue(a, b);
         }
 
         public static bool operator >=(NumberSuperValue a, NumberSuperValue b)
         {
-            return EqulsValue(a, b) || EqulsGessValue(a, b);
+            return EqulsValue(a, b) || GreaterValue(a, b);
         }
 
         public static bool operator <=(NumberSuperValue a, NumberSuperValue b)
         {
-            return !EqulsGessValue(a, b);
+            return !GreaterValue(a, b);
         }
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace HotfixScript
             return false;
         }
 
-        private static bool EqulsGessValue(NumberSuperValue a, NumberSuperValue b)
+        private static bool GreaterValue(NumberSuperValue a, NumberSuperValue b)
         {
             if (a.currUnitType > b.currUnitType)
             {
