@@ -19,9 +19,9 @@ namespace HotfixScript
 
         void OnApplicationQuit()
         {
-            // Every live driver instance raises AppQuit, so each subclass instance adds another
-            // call.
-            EventSystem.Instance.CallEvent((int)EventIdDefine.GameQuit);
+            // Every live driver instance raises EventIdDefine.GameQuit, so each subclass instance adds
+            // another call.
+            EventSystem.Instance.CallEvent(EventIdDefine.GameQuit);
         }
 
     }

@@ -49,7 +49,7 @@ namespace HotfixScript
             if (arrays != null && arrays.Length != 0)
             {
                 int loop = 0;
-                int length = 0;
+                int index = 0;
                 loop = currUnitType;
                 if (loop >= NumberSuperValue.maxCalcCount)
                 {
@@ -59,15 +59,15 @@ namespace HotfixScript
                 {
                     loop = currUnitType + 1;
                 }
-                length = 0;
+                index = 0;
                 int k = loop - 1;
-                while (length < arrays.Length)
+                while (index < arrays.Length)
                 {
                     if (k > -1)
                     {
-                        values[k] = (ushort)arrays[length];
+                        values[k] = (ushort)arrays[index];
                     }
-                    length++;
+                    index++;
                     k--;
                 }
             }
@@ -358,7 +358,7 @@ namespace HotfixScript
         /// </summary>
         public static bool operator >(NumberSuperValue a, NumberSuperValue b)
         {
-            return EqulsGessValue(a, b);
+            return GreaterValue(a, b);
         }
 
         public static bool operator <(NumberSuperValue a, NumberSuperValue b)
@@ -367,17 +367,17 @@ namespace HotfixScript
             {
                 return false;
             }
-            return !EqulsGessValue(a, b);
+            return !GreaterValue(a, b);
         }
 
         public static bool operator >=(NumberSuperValue a, NumberSuperValue b)
         {
-            return EqulsValue(a, b) || EqulsGessValue(a, b);
+            return EqulsValue(a, b) || GreaterValue(a, b);
         }
 
         public static bool operator <=(NumberSuperValue a, NumberSuperValue b)
         {
-            return !EqulsGessValue(a, b);
+            return !GreaterValue(a, b);
         }
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace HotfixScript
             return false;
         }
 
-        private static bool EqulsGessValue(NumberSuperValue a, NumberSuperValue b)
+        private static bool GreaterValue(NumberSuperValue a, NumberSuperValue b)
         {
             if (a.currUnitType > b.currUnitType)
             {

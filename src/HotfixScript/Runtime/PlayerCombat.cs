@@ -6,7 +6,7 @@ using UnityEngine;
 namespace HotfixScript.Runtime
 {
     /// <summary>
-    /// The hero. It attacks on the auto_attack event, limited by a cooldown equal to 1/attackSpeed
+    /// The hero. It attacks on the ClickAttack event, limited by a cooldown equal to 1/attackSpeed
     /// seconds.
     /// </summary>
     internal class PlayerCombat : UnitCombat
@@ -82,19 +82,19 @@ namespace HotfixScript.Runtime
             base.OnInit();
             // Each AddEvent must have a matching RemoveEvent in OnDestroy, or callbacks keep
             // firing on a destroyed unit.
-            EventSystem.Instance.AddEvent((int)EventIdDefine.RolePropertyChange,CalcProperty);
-            EventSystem.Instance.AddEvent((int)EventIdDefine.PlayerUpLevel, CalcProperty);
-            EventSystem.Instance.AddEvent((int)EventIdDefine.ClickAttack, Attack);
+            EventSystem.Instance.AddEvent(EventIdDefine.RolePropertyChange,CalcProperty);
+            EventSystem.Instance.AddEvent(EventIdDefine.PlayerUpLevel, CalcProperty);
+            EventSystem.Instance.AddEvent(EventIdDefine.ClickAttack, Attack);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.RolePropertyChange, CalcProperty);
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.PlayerUpLevel, CalcProperty);
-            EventSystem.Instance.RemoveEvent((int)EventIdDefine.ClickAttack, Attack);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.RolePropertyChange, CalcProperty);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.PlayerUpLevel, CalcProperty);
+            EventSystem.Instance.RemoveEvent(EventIdDefine.ClickAttack, Attack);
 
-            EventSystem.Instance.CallEvent((int)EventIdDefine.RemoveUnitView, objectId);
+            EventSystem.Instance.CallEvent(EventIdDefine.RemoveUnitView, objectId);
         }
 
         public void InitConfig(int formationId)
@@ -162,7 +162,7 @@ namespace HotfixScript.Runtime
             }
 
             //播放动画
-            EventSystem.Instance.CallEvent((int)EventIdDefine.PlayUnitAnima, objectId, bulletEffectConfig.animaName);
+            EventSystem.Instance.CallEvent(EventIdDefine.PlayUnitAnima, objectId, bulletEffectConfig.animaName);
         }
 
         /// <summary>
@@ -173,26 +173,26 @@ namespace HotfixScript.Runtime
         {
             if (skillConfig.effectPamas != null && skillConfig.effectPamas.Length > 1)
             {
-                int effectPamas_1 = skillConfig.effectPamas[0];
-                int effectPamas_2 = skillConfig.effectPamas[1];
+                int attackMultiple = skillConfig.effectPamas[0];
+                int targetCount = skillConfig.effectPamas[1];
                 int bulletEffectId = playerConfig.bulletEffectId[GameRuntime.Instance.Random(0, playerConfig.bulletEffectId.Length)];
                 BulletEffectConfig bulletEffectConfig = BulletEffectConfigCategory.Instance.Get(bulletEffectId);
                 //根据配置获取单位数量
-                var monsterCombatList = BattleRuntime.Instance.levelRuntime.GetRandomMonsterByCount(effectPamas_2);
+                var monsterCombatList = BattleRuntime.Instance.levelRuntime.GetRandomMonsterByCount(targetCount);
 
                 //匹配伤害
-                NumberSuperValue hurtValue = attackValue * effectPamas_1;
+                NumberSuperValue hurtValue = attackValue * attackMultiple;
 
                 if (skillConfig.attackType == 1)
                 {
                     // Type 1 is boosted by player property 100 and type 2 by property 101, both as
                     // percents: 30 gives a 1.3x multiplier.
-                    hurtValue = hurtValue.CalcMaxValueRatio(1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, 100) * 0.01f);
+                    hurtValue = hurtValue.CalcMaxValueRatio(1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, PropertyDefine.physicsAddRatio) * 0.01f);
                 }
                 //丹药伤害
                 else if (skillConfig.attackType == 2)
                 {
-                    hurtValue = hurtValue.CalcMaxValueRatio(1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, 101) * 0.01f);
+                    hurtValue = hurtValue.CalcMaxValueRatio(1 + BattleRuntime.Instance.GetPropertyUnitValue(PropertyUnitType.player, PropertyDefine.magicAddRatio) * 0.01f);
                 }
 
                 for (int i = 0; i < monsterCombatList.Count; i++)
@@ -207,7 +207,7 @@ namespace HotfixScript.Runtime
                 }
 
                 //播放动画
-                EventSystem.Instance.CallEvent((int)EventIdDefine.PlayUnitAnima, objectId, bulletEffectConfig.animaName);
+                EventSystem.Instance.CallEvent(EventIdDefine.PlayUnitAnima, objectId, bulletEffectConfig.animaName);
             }
         }
 
@@ -216,7 +216,7 @@ namespace HotfixScript.Runtime
         {
             // The hero is drawn at z 0 with scale 1.5, unlike monsters, which use their configured
             // scale and z = y.
-            EventSystem.Instance.CallEvent((int)EventIdDefine.CreateUnitView, objectId, playerConfig.animaAssetId, new Vector3(x, y, 0), 1.5f,1);
+            EventSystem.Instance.CallEvent(EventIdDefine.CreateUnitView, objectId, playerConfig.animaAssetId, new Vector3(x, y, 0), 1.5f,1);
         }
     }
 }
