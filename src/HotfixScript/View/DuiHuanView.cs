@@ -24,8 +24,8 @@ namespace HotfixScript.View
 
 			uiACom.SetButtonClickEvent("ButtonFree1", OnButtonFree1);
 			uiACom.SetButtonClickEvent("ButtonFree2", OnButtonFree2);
-			var goldFields = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 14).Split(',');
-			var zhuanshiFields = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 15).Split(',');
+			var goldFields = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.duihuanGoldId).Split(',');
+			var zhuanshiFields = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.duihuanZhuanshi).Split(',');
 			int.TryParse(goldFields[0], out goldRatio);
 			int.TryParse(goldFields[1], out goldDailyFreeNum);
 			int.TryParse(goldFields[2], out goldDailyTotalNum);

@@ -43,7 +43,7 @@ namespace HotfixScript.View
 
             // Config entry 10 holds the boss level needed for rebirth. If it does not parse,
             // levelNum stays 0 and every player qualifies.
-            int.TryParse(DataConfig.GameConfigCategory.Instance.Get(10).pamas, out int levelNum);
+            int.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.zhuanshengCondition).pamas, out int levelNum);
             if (PropertyData.PlayerDatas.Instance.battlePro.levelBossNum >= levelNum)
             {
                 textDesc.fontSize = 28;
@@ -91,7 +91,7 @@ namespace HotfixScript.View
         {
             // This rechecks the same threshold as OnShow, because progress may have changed while
             // the panel was open.
-            int.TryParse(DataConfig.GameConfigCategory.Instance.Get(10).pamas, out int levelNum);
+            int.TryParse(DataConfig.GameConfigCategory.Instance.Get(GameConfigType.zhuanshengCondition).pamas, out int levelNum);
             if (PropertyData.PlayerDatas.Instance.battlePro.levelBossNum < levelNum)
             {
                 EventSystem.Instance.CallEvent(EventIdDefine.PopupText, "关卡数不足");
@@ -116,7 +116,7 @@ namespace HotfixScript.View
         {
             // Config entry 16 supplies the ad slot for the rewarded rebirth. The reward is only
             // applied in the success callback.
-            PanleAdapterComp.Instance.LoadRewardAd(ExCommonStatic.GetGameConfigStrEx(DataConfig.GameConfigCategory.Instance, 16), AdSlotSuccessBack);
+            PanleAdapterComp.Instance.LoadRewardAd(ExCommonStatic.GetGameConfigStrEx(DataConfig.GameConfigCategory.Instance, GameConfigType.zhuanshengSlotId), AdSlotSuccessBack);
         }
 
         void AdSlotSuccessBack()

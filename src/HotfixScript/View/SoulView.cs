@@ -50,7 +50,7 @@ namespace HotfixScript.View
             soulShopSummonerWin.Close();
             
             // If the config value does not parse, the refresh cost stays 0.
-            int.TryParse(ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 13), out forceRefshZhuanshi);
+            int.TryParse(ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.soulShopForceRefshMoney), out forceRefshZhuanshi);
 
             // Keeps the diamond count label current while this tab exists; removed again in
             // OnDestroy.

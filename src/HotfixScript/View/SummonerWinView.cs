@@ -17,7 +17,7 @@ namespace HotfixScript.View
         public SummonerWinView(AComponent aComponent) : base(aComponent)
         {
             // Entry k-1 is the race text for raceType k, as in the shop detail panel.
-            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(5).pamas.Split(',');
+            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
             uiACom.SetPointerExHandle<PointerClickHandler>("ImageMask", OnPointerClickHandler);
         }
 

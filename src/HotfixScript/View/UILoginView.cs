@@ -132,8 +132,8 @@ namespace HotfixScript.View
                return;
            }
 
-           string url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 1000, 1001);
-           string gameId = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 999);
+           string url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.userServerId, GameConfigType.userLoginServerId);
+           string gameId = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.gameId);
            PlatformDataComp.Instance.loginDic = new Dictionary<string, string>()
             {
                 {"user", ExCommonStatic.JsEncrypt(user)},
@@ -187,8 +187,8 @@ namespace HotfixScript.View
                return;
            }
 
-           string url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 1000, 1002);
-           string gameId = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 999);
+           string url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.userServerId, GameConfigType.userRegServerId);
+           string gameId = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.gameId);
 
            Dictionary<string, string> postDic = new Dictionary<string, string>()
             {

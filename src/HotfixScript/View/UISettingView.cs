@@ -49,7 +49,7 @@ namespace HotfixScript.View
         {
             if (!string.IsNullOrEmpty(PlayerDatas.Instance.settingPro.saveDate))
             {
-                var url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 1000, 2003);
+                var url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.userServerId, GameConfigType.checkTimeCanUpload);
 
                 Http.Get(url, new Dictionary<string, string>()
                 {
@@ -102,8 +102,8 @@ namespace HotfixScript.View
             uiACom.GetGameObject("TextDesc").SetActive(false);
             uiACom.GetGameObject("Slider").SetActive(true);
 
-            string url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 1000, 2002) + "?dir=" +
-                ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 999) + "&fileName=" + PlatformDataComp.Instance.userId;
+            string url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.userServerId, GameConfigType.upload) + "?dir=" +
+                ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.gameId) + "&fileName=" + PlatformDataComp.Instance.userId;
             if (!string.IsNullOrWhiteSpace(currServerDate))
             {
                 PlayerDatas.Instance.settingPro.saveDate = currServerDate;
@@ -156,8 +156,8 @@ namespace HotfixScript.View
 
             uiACom.GetGameObject("TextDesc").SetActive(false);
             uiACom.GetGameObject("Slider").SetActive(true);
-            var url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 2001) +
-                "/" + ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, 999) + "/" + PlatformDataComp.Instance.userId;
+            var url = ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.downData) +
+                "/" + ExCommonStatic.GetGameConfigStrEx(GameConfigCategory.Instance, GameConfigType.gameId) + "/" + PlatformDataComp.Instance.userId;
 
             Http.Get(url, (result) =>
             {

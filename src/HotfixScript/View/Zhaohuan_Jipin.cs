@@ -31,7 +31,7 @@ namespace HotfixScript.View
 
             scrollViewLoop = new ScrollViewLoop(uiAcom.GetComp<ScrollRectCus>("Scroll View"), uiAcom.GetGameObject("Item"),
                 CreateHandle, DataHandle);
-            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(5).pamas.Split(',');
+            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
         }
 
         public void Show() {
