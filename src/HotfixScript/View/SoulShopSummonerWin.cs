@@ -16,7 +16,7 @@ namespace HotfixScript.View
     /// </summary>
     class SoulShopSummonerWin :UICompBase
     {
-        private string[] rectDescNames;//种族描述
+        private string[] raceDescNames;//种族描述
         /// <summary>
         /// 购买回退
         /// </summary>
@@ -29,7 +29,7 @@ namespace HotfixScript.View
         {
             // The config string is split on commas; entry k-1 is the text for raceType k, so the
             // list order must follow the race type numbering.
-            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
+            raceDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
             uiACom.SetPointerExHandle<PointerClickHandler>("ImageMask", OnPointerClickHandler);
             uiACom.SetButtonClickEvent("ButtonBuy", OnButtonBuy);
         }
@@ -64,7 +64,7 @@ namespace HotfixScript.View
             //召唤师名称
             this.uiACom.GetComp<UITextMeshProCus>("TextName").text = summonedConfig.name;    
             //种族
-            this.uiACom.GetComp<UITextMeshProCus>("TextRace").text = rectDescNames[summonedConfig.raceType - 1];
+            this.uiACom.GetComp<UITextMeshProCus>("TextRace").text = raceDescNames[summonedConfig.raceType - 1];
             QualityType qualityType = (QualityType)summonedConfig.quality;
             //品级
             this.uiACom.GetComp<UITextMeshProCus>("TextQuatity").text = qualityType.ToString();

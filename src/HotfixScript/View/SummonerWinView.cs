@@ -13,11 +13,11 @@ namespace HotfixScript.View
     /// </summary>
     class SummonerWinView:UICompBase
     {
-        private string[] rectDescNames;//种族描述
+        private string[] raceDescNames;//种族描述
         public SummonerWinView(AComponent aComponent) : base(aComponent)
         {
             // Entry k-1 is the race text for raceType k, as in the shop detail panel.
-            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
+            raceDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
             uiACom.SetPointerExHandle<PointerClickHandler>("ImageMask", OnPointerClickHandler);
         }
 
@@ -78,7 +78,7 @@ namespace HotfixScript.View
             this.uiACom.GetComp<UITextMeshProCus>("TextName").text = summonedConfig.name;
 
             //种族
-            this.uiACom.GetComp<UITextMeshProCus>("TextRace").text = rectDescNames[summonedConfig.raceType - 1];
+            this.uiACom.GetComp<UITextMeshProCus>("TextRace").text = raceDescNames[summonedConfig.raceType - 1];
             // The quality comes from the owned summoner, not from the config, unlike the shop
             // panel.
             QualityType qualityType = (QualityType)summonedPro.quality;

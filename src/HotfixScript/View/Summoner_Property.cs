@@ -14,14 +14,14 @@ namespace HotfixScript.View
         List<FettersConfig> fettersConfigs;
         UITextMeshProCus TextFetters;
 
-        string[] rectDescNames;
+        string[] raceDescNames;
         List<string> descSuccessList = new List<string>();
         List<string> descNomelList = new List<string>();
 
         public Summoner_Property(AComponent aComponent) :base(aComponent) {
             RegsisMenuButton(3);
 
-            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
+            raceDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
             view_fettersPro = uiACom.GetComp<AComponent>("view_FettersPro");
             view_battlePro = uiACom.GetComp<AComponent>("view_battlePro");
             view_fuzhuPro = uiACom.GetComp<AComponent>("view_fuzhuPro");
@@ -164,7 +164,7 @@ namespace HotfixScript.View
 
         string GetRaceName(int race) {
             if (race > 0) {
-                return rectDescNames[race - 1];
+                return raceDescNames[race - 1];
             }
             return "";
         }

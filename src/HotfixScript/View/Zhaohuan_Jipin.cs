@@ -15,7 +15,7 @@ namespace HotfixScript.View
         ImageCus image_bt1;
         ImageCus image_bt10;
         bool isTen;
-        string[] rectDescNames;
+        string[] raceDescNames;
 
         public Zhaohuan_Jipin(AComponent aComponent) {
             uiAcom = aComponent;
@@ -31,7 +31,7 @@ namespace HotfixScript.View
 
             scrollViewLoop = new ScrollViewLoop(uiAcom.GetComp<ScrollRectCus>("Scroll View"), uiAcom.GetGameObject("Item"),
                 CreateHandle, DataHandle);
-            rectDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
+            raceDescNames = DataConfig.GameConfigCategory.Instance.Get(GameConfigType.raceTypeNameId).pamas.Split(',');
         }
 
         public void Show() {
@@ -70,7 +70,7 @@ namespace HotfixScript.View
             var scrollLoopItem = scrollItemDic[go];
             scrollLoopItem.dataIndex = dataIndex;
             var config = configList[dataIndex];
-            scrollLoopItem.GetComp<UITextMeshProCus>("TextDesc").text = rectDescNames[config.Id - 1];
+            scrollLoopItem.GetComp<UITextMeshProCus>("TextDesc").text = raceDescNames[config.Id - 1];
             int totalNum = PlayerDatas.Instance.GetSummonedNumByRaceType((RaceType)config.Id);
             if (totalNum < config.costNum)
             {
