@@ -16,7 +16,7 @@ namespace HotfixScript.Runtime
         /// Stage divisor used by RefshMaxHP: stages that are multiples of this value (10 by
         /// default) get the boss type.
         /// </summary>
-        public int level_hp_NumberUnit_split = 10;
+        public int bossLevelInterval = 10;
 
         public MonsterType monsterType;
         private List<MonsterCombat> monsterCombatList;//怪物单位列表
@@ -547,7 +547,7 @@ namespace HotfixScript.Runtime
                 {
                     // Boss hp grows faster on multiples of the split: stage 200 adds 2*0.05 to the
                     // boss ratio. On other stages it grows at the normal rate.
-                    if (currLevelId % level_hp_NumberUnit_split == 0)
+                    if (currLevelId % bossLevelInterval == 0)
                     {
                         targetHpRatio += (currLevelId / 100) * 0.05f;
                     }
@@ -560,7 +560,7 @@ namespace HotfixScript.Runtime
                 levelHpInitDic[monsterType1] += preHp;
             }
             //通关10关后开始出现boss并刷新boss概率
-            if (currLevelId % level_hp_NumberUnit_split == 0)
+            if (currLevelId % bossLevelInterval == 0)
             {
                 monsterType = MonsterType.boss;
             }

@@ -184,8 +184,8 @@ namespace HotfixScript.View
             }
             // Shows the position within a block of levels, for example level 12 with a split of 10
             // gives (11 % 10) + 1 = 2, so "2/10".
-            text_boss_Tisp.text = ((levelRuntime.currLevelId - 1) % levelRuntime.level_hp_NumberUnit_split + 1).ToString() +
-                "/" + levelRuntime.level_hp_NumberUnit_split.ToString();
+            text_boss_Tisp.text = ((levelRuntime.currLevelId - 1) % levelRuntime.bossLevelInterval + 1).ToString() +
+                "/" + levelRuntime.bossLevelInterval.ToString();
 			text_Level.text = $"第{levelRuntime.currLevelId}关";
 		}
 
