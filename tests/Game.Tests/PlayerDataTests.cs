@@ -301,9 +301,9 @@ namespace Game.Tests
             Pd.Gold = N(1000);
             Pd.FormatUpLevel(2, 1);
             Pd.SetSummonerToFormation(top.Id, 2);
-            Assert.Equal(1, Pd.IsFormationFettersByConfigId(new List<int[]> { new[] { 1, 3 } }));
+            Assert.Equal(1, Pd.CountFormationFetters(new List<int[]> { new[] { 1, 3 } }));
             Pd.SetSummonerToFormation(lone.Id, 2);
-            Assert.Equal(0, Pd.IsFormationFettersByConfigId(new List<int[]> { new[] { 0, 3 } }));
+            Assert.Equal(0, Pd.CountFormationFetters(new List<int[]> { new[] { 0, 3 } }));
 
             // empty drops: removing from nothing leaves nothing
             Pd.RemoveThreeDrop(1);

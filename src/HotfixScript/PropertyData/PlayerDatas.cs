@@ -1802,7 +1802,7 @@ namespace HotfixScript.PropertyData
         /// <summary>
         /// 满足返回出战数量
         /// </summary>
-        public int IsFormationFettersByConfigId(List<int[]> conditions)
+        public int CountFormationFetters(List<int[]> conditions)
         {
             // Each condition is [race, star], where 0 means any. Each matched condition is removed
             // from the caller's list, so each one is filled by at most one formation.

@@ -319,7 +319,7 @@ namespace HotfixScript.Runtime
                     }
                     // If both arrays are empty, count is 0 and the condition passes, so the fetter
                     // is always active.
-                    if (PlayerDatas.Instance.IsFormationFettersByConfigId(raceStarPairs) >= count)
+                    if (PlayerDatas.Instance.CountFormationFetters(raceStarPairs) >= count)
                     {
                         if (!fetterEntityDic.ContainsKey(item.Key))
                         {

@@ -148,7 +148,7 @@ namespace HotfixScript.View
                         list.Add(new int[] { race, star });
                     }
                 }
-                int successNum = PlayerDatas.Instance.IsFormationFettersByConfigId(list);
+                int successNum = PlayerDatas.Instance.CountFormationFetters(list);
                 string fette = fetters.name + "  (" + successNum.ToString() + "/" + tempNum.ToString()
                     + ")\n" + fetters.desc + "\n" + fetters.effectDesc + "\n\n";
                 if (successNum >= tempNum) {//满足
