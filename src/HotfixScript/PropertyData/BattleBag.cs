@@ -171,25 +171,25 @@ namespace HotfixScript.PropertyData
                 }
                 dir.Add(3, a.ToArray());
             }
-            string indexJson = "";
+            string valPosStr = "";
             var enumerator = dir.GetEnumerator();
-            List<byte> jsonBytes = new List<byte>();
+            List<byte> valueBytes = new List<byte>();
             while (enumerator.MoveNext())
             {
                 var item = enumerator.Current;
                 int vCount = item.Value.Length;
                 // The offset is the payload size before this field, e.g. a 12-byte field 1
                 // followed by field 2 gives "1,0,12;2,12,...;".
-                indexJson += item.Key + "," + (jsonBytes.Count) + "," + (vCount) + ";";
-                jsonBytes.AddRange(item.Value);
+                valPosStr += item.Key + "," + (valueBytes.Count) + "," + (vCount) + ";";
+                valueBytes.AddRange(item.Value);
             }
-            var jsonByte = BtConvent.GetStringBytes(indexJson);
+            var valPosBytes = BtConvent.GetStringBytes(valPosStr);
             List<byte> allByte = new System.Collections.Generic.List<byte>();
             // The header is written as a 4-byte length followed by the header string bytes, then
             // the field payloads in header order.
-            allByte.AddRange(BitConverter.GetBytes(jsonByte.Length));
-            allByte.AddRange(jsonByte);
-            allByte.AddRange(jsonBytes);
+            allByte.AddRange(BitConverter.GetBytes(valPosBytes.Length));
+            allByte.AddRange(valPosBytes);
+            allByte.AddRange(valueBytes);
             return allByte.ToArray();
 
         }

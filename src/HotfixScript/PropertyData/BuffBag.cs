@@ -89,23 +89,23 @@ namespace HotfixScript.PropertyData
                 }
                 dir.Add(1, a.ToArray());
             }
-            string indexJson = "";
+            string valPosStr = "";
             var enumerator = dir.GetEnumerator();
-            List<byte> jsonBytes = new List<byte>();
+            List<byte> valueBytes = new List<byte>();
             while (enumerator.MoveNext())
             {
                 var item = enumerator.Current;
                 int vCount = item.Value.Length;
                 // With one field the header is "1,0,N;" where N is 4 plus, per effect, 4 plus that
                 // effect's size.
-                indexJson += item.Key + "," + (jsonBytes.Count) + "," + (vCount) + ";";
-                jsonBytes.AddRange(item.Value);
+                valPosStr += item.Key + "," + (valueBytes.Count) + "," + (vCount) + ";";
+                valueBytes.AddRange(item.Value);
             }
-            var jsonByte = BtConvent.GetStringBytes(indexJson);
+            var valPosBytes = BtConvent.GetStringBytes(valPosStr);
             List<byte> allByte = new System.Collections.Generic.List<byte>();
-            allByte.AddRange(BitConverter.GetBytes(jsonByte.Length));
-            allByte.AddRange(jsonByte);
-            allByte.AddRange(jsonBytes);
+            allByte.AddRange(BitConverter.GetBytes(valPosBytes.Length));
+            allByte.AddRange(valPosBytes);
+            allByte.AddRange(valueBytes);
             return allByte.ToArray();
 
         }

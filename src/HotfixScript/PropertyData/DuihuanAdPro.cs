@@ -73,21 +73,21 @@ namespace HotfixScript.PropertyData
             {
                 dir.Add(3, BtConvent.GetStringBytes(dateTime));
             }
-            string indexJson = "";
+            string valPosStr = "";
             var enumerator = dir.GetEnumerator();
-            List<byte> jsonBytes = new List<byte>();
+            List<byte> valueBytes = new List<byte>();
             while (enumerator.MoveNext())
             {
                 var item = enumerator.Current;
                 int vCount = item.Value.Length;
-                indexJson += item.Key + "," + (jsonBytes.Count) + "," + (vCount) + ";";
-                jsonBytes.AddRange(item.Value);
+                valPosStr += item.Key + "," + (valueBytes.Count) + "," + (vCount) + ";";
+                valueBytes.AddRange(item.Value);
             }
-            var jsonByte = BtConvent.GetStringBytes(indexJson);
+            var valPosBytes = BtConvent.GetStringBytes(valPosStr);
             List<byte> allByte = new System.Collections.Generic.List<byte>();
-            allByte.AddRange(BitConverter.GetBytes(jsonByte.Length));
-            allByte.AddRange(jsonByte);
-            allByte.AddRange(jsonBytes);
+            allByte.AddRange(BitConverter.GetBytes(valPosBytes.Length));
+            allByte.AddRange(valPosBytes);
+            allByte.AddRange(valueBytes);
             return allByte.ToArray();
 
         }

@@ -120,23 +120,23 @@ namespace HotfixScript.PropertyData
             }
             // The level id is always written, so key 3 is present even when both lists are empty.
             dir.Add(3, BitConverter.GetBytes(this.levelId));
-            string indexJson = "";
+            string valPosStr = "";
             var enumerator = dir.GetEnumerator();
-            List<byte> jsonBytes = new List<byte>();
+            List<byte> valueBytes = new List<byte>();
             while (enumerator.MoveNext())
             {
                 var item = enumerator.Current;
                 int vCount = item.Value.Length;
                 // With two 3-value lists, each field is 4 + 12 = 16 bytes and the header reads
                 // "1,0,16;2,16,16;3,32,4;".
-                indexJson += item.Key + "," + (jsonBytes.Count) + "," + (vCount) + ";";
-                jsonBytes.AddRange(item.Value);
+                valPosStr += item.Key + "," + (valueBytes.Count) + "," + (vCount) + ";";
+                valueBytes.AddRange(item.Value);
             }
-            var jsonByte = BtConvent.GetStringBytes(indexJson);
+            var valPosBytes = BtConvent.GetStringBytes(valPosStr);
             List<byte> allByte = new System.Collections.Generic.List<byte>();
-            allByte.AddRange(BitConverter.GetBytes(jsonByte.Length));
-            allByte.AddRange(jsonByte);
-            allByte.AddRange(jsonBytes);
+            allByte.AddRange(BitConverter.GetBytes(valPosBytes.Length));
+            allByte.AddRange(valPosBytes);
+            allByte.AddRange(valueBytes);
             return allByte.ToArray();
 
         }
