@@ -177,7 +177,7 @@ namespace HotfixScript
             {
                 return diff > 0 ? a.Clone() : b.Clone();
             }
-            // Past unit 16 the top digit sits in slot 16, so slots line up by the units capped at 16.
+            // Past unit 16 the top digit sits in slot 16, so slots shift by how far each unit lies past 16.
             int shift = Math.Max(a.currUnitType, 16) - Math.Max(b.currUnitType, 16);
             NumberSuperValue n = new NumberSuperValue(0);
             n.currUnitType = a.currUnitType;
@@ -267,7 +267,7 @@ namespace HotfixScript
             {
                 return a.Clone();
             }
-            // Past unit 16 the top digit sits in slot 16, so slots line up by the units capped at 16.
+            // Past unit 16 the top digit sits in slot 16, so slots shift by how far each unit lies past 16.
             int shift = Math.Max(a.currUnitType, 16) - Math.Max(b.currUnitType, 16);
             NumberSuperValue n = a.Clone();
             for (int i = 0; i < NumberSuperValue.maxCalcCount; i++)
